@@ -1,0 +1,11 @@
+namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
+{
+    public enum MPosLabelBlock
+    {
+        MPOS_LABEL_DRAW_BLOCK_OPTION_LINE_DELETE = 0x44,
+        MPOS_LABEL_DRAW_BLOCK_OPTION_LINE_EXCLUSIVE_OR = 0x78,
+        MPOS_LABEL_DRAW_BLOCK_OPTION_LINE_OVERWRITING = 0x6F,
+        MPOS_LABEL_DRAW_BLOCK_OPTION_BOX = 0x62,
+        MPOS_LABEL_DRAW_BLOCK_OPTION_SLOPE = 0x6C
+    }
+}

@@ -1,0 +1,7 @@
+namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
+{
+    interface IMPosDeviceFactory
+    {
+        MPosControllerDevices createDevice(MPosDeviceType deviceType);
+    }
+}
