@@ -40,6 +40,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         }
 
         public async Task<int> openService(uint deviceId = 0x00, uint timeout = 3)
+#if UNBUILT_VARIANT
         {
             
             var result = _ErrorHandler.MPOS_SUCCESS;
@@ -69,7 +70,60 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("DevicePrinterImplementation openService : END", _DebugId);
             return (int)result;
         }
+#else
+        {
+            MPosDebug.WriteLine("DevicePrinterImplementation openService : START", _DebugId);
+            _MPosConnection = MPosConnectionBuilderImplementation.Build(InterfaceType, _ConnectionString, (int)CommandMode);
+            if (_MPosConnection == null)
+            {
+                MPosDebug.WriteLine("DevicePrinterImplementation openService : Build failed", _DebugId);
+                return 1000;
+            }
 
+            _MPosConnection.addStatusUpdateEvent(onStatusUpdateEvent);
+            _MPosConnection.addDataReadEvent(onDataReadEvent);
+            _MPosConnection.addDisconnectedEvent(onDisconnectedEvent);
+            _MPosConnection.addConnectedEvent(onConnectedEvent);
+            _DeviceDataProcessor.initDataStream();
+
+            bool opened = await _MPosConnection.openAsync(DeviceType, timeout);
+            if (opened && CommandMode == MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT)
+            {
+                if (deviceId < 1 || deviceId > 254) deviceId = (uint)await _MPosConnection.getLowestDeviceId(1500, this);
+                opened = await _MPosConnection.isAvailableDeviceId(this, deviceId);
+                if (opened)
+                {
+                    DeviceID = (int)deviceId;
+                    await _MPosConnection.writeAsync(DeviceID, MPosBgateCmdBuilder.getReadModeCmd((uint)DeviceID, BgateDeviceReadMode.AUTO_ENABLE), false, false);
+                    MPosConnectionBuilderImplementation.AddDevice(DeviceID);
+                }
+            }
+
+            if (!opened)
+            {
+                _MPosConnection.removeStatusUpdateEvent(onStatusUpdateEvent);
+                _MPosConnection.removeDataReadEvent(onDataReadEvent);
+                _MPosConnection.removeDisconnectedEvent(onDisconnectedEvent);
+                _MPosConnection.removeConnectedEvent(onConnectedEvent);
+                await _MPosConnection.closeAsync();
+                _MPosConnection = null;
+                MPosDebug.WriteLine("DevicePrinterImplementation openService : END (failed)", _DebugId);
+                return 1000;
+            }
+
+            IsOpen = true;
+            _PageModeInOut = _MPosConnection._PageModeInOut;
+            _TransactionModeInOut = false;
+            await getModelName((name) => _ModelName = name);
+            await getFirmwareVersion((version) => _FirmwareVersion = version);
+            await getCodePageName((name) => _CodePageName = name);
+
+            MPosDebug.WriteLine("DevicePrinterImplementation openService : END", _DebugId);
+            return 0;
+        }
+#endif
+
+#if UNBUILT_VARIANT
         public async Task<int> openService(uint timeout = 3)
         {
             var result = _ErrorHandler.MPOS_SUCCESS;
@@ -84,7 +138,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("DevicePrinterImplementation openService : END", _DebugId);
             return (int)result;
         }
+#endif
         
+#if UNBUILT_VARIANT
         public async Task<int> closeService(uint closeTimeout = 0)
         {
             var result = _ErrorHandler.MPOS_SUCCESS;
@@ -105,6 +161,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("DevicePrinterImplementation closeService : END", _DebugId);
             return (int)result;
         }
+#endif
 
         public int selectInterface(int interfaceType, string address)
         {
@@ -157,6 +214,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return IsOpen;
         }
 
+#if UNBUILT_VARIANT
         public async Task<int> directIO(byte[] data)
         {
             int result = _ErrorHandler.MPOS_SUCCESS;
@@ -180,6 +238,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return result;
         }
+#endif
 
         private byte[] getEscapeCharCmd(ref string data)
         {

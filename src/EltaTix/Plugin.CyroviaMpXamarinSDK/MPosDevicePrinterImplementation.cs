@@ -8,6 +8,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 {
     internal partial class MPosDevicePrinterImplementation : MPosControllerPrinter, MPosControllerDevices
     {
+#if UNBUILT_VARIANT
         public async Task<int> printText(byte[] data, MPosFontAttribute attribute)
         {
             MPosDebug.WriteLine("PrinterImplementation printText : START", _DebugId);
@@ -76,7 +77,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printPDFfile(string filePath, int startPage, int endPage, int width, int alignment, int brightness, bool isDithering, bool isCompress)
         {
             MPosDebug.WriteLine("PrinterImplementation printPDFfile : START", _DebugId);
@@ -124,7 +127,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printBitmapFile(string filePath, int width, int alignment, int brightness, bool isDithering, bool isCompress)
         {
             MPosDebug.WriteLine("PrinterImplementation printBitmapFile : START", _DebugId);
@@ -165,7 +170,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printBitmapFile(string filePath, int width, int alignment, int threshold, int ditheringType, int compressType)
         {
             MPosDebug.WriteLine("PrinterImplementation printBitmapFile : START", _DebugId);
@@ -206,7 +213,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> PrintBitmapWithBase64(string base64String, int width, int alignment, int brightness, bool isDithering, bool isCompress)
         {
             MPosDebug.WriteLine("PrinterImplementation PrintBitmapWithBase64 : START", _DebugId);
@@ -247,7 +256,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> PrintBitmapWithBase64(string base64String, int width, int alignment, int threshold, int ditheringType, int compressType)
         {
             MPosDebug.WriteLine("PrinterImplementation PrintBitmapWithBase64 : START", _DebugId);
@@ -288,7 +299,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printBitmap(Object platformImage, int width, int alignment, int brightness, bool isDithering, bool isCompress)
         {
             MPosDebug.WriteLine("PrinterImplementation PrintBitmapWithPlatformImage : START", _DebugId);
@@ -329,7 +342,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printBitmap(Object platformImage, int width, int alignment, int threshold, int ditheringType, int compressType)
         {
             MPosDebug.WriteLine("PrinterImplementation PrintBitmapWithPlatformImage : START", _DebugId);
@@ -370,7 +385,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printLine(int x1, int y1, int x2, int y2, int thickness)
         {
             MPosDebug.WriteLine("PrinterImplementation printLine : START", _DebugId);
@@ -411,7 +428,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printBox(int x1, int y1, int x2, int y2, int thickness)
         {
             MPosDebug.WriteLine("PrinterImplementation printBox : START", _DebugId);
@@ -452,12 +471,16 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         private void raiseReceiveData(byte[] dataArray)
         {
             ReceiveData?.Invoke(dataArray);
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> setCharacterset(int characterset)
         {
             MPosDebug.WriteLine("PrinterImplementation setCharacterset : START", _DebugId);
@@ -561,6 +584,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
         public int setTextEncoding(int textEncoding)
         {
@@ -593,6 +617,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return 0;
         }
 
+#if UNBUILT_VARIANT
         public async Task<int> setInternationalCharacterset(int internationalCharacterset)
         {
             MPosDebug.WriteLine("PrinterImplementation setInternationalCharacterset : START", _DebugId);
@@ -674,7 +699,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> setPagemode(int pageMode)
         {
             MPosDebug.WriteLine("PrinterImplementation setPagemode : START", _DebugId);
@@ -705,6 +732,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
 
         public int setPagemodePrintArea(int x, int y, int width, int height)
         {
@@ -819,6 +847,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return 0;
         }
 
+#if UNBUILT_VARIANT
         public async Task<int> setTransaction(int transactionMode)
         {
             MPosDebug.WriteLine("PrinterImplementation setTransaction : START");
@@ -860,5 +889,6 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnStatus;
         }
+#endif
     }
 }

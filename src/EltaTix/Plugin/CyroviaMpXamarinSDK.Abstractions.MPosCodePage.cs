@@ -2,6 +2,7 @@ using System;
 
 namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 {
+#if UNBUILT_VARIANT
 	/// <summary>
 	/// mPOS Code Page Definition 
 	/// </summary>
@@ -45,6 +46,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 		/// </summary>
 		MPOS_CODEPAGE_FARSI_WINDOWS1256 = 1256
 	}
+#endif
 
 	/// <summary>
 	///  mPOS Printer Configuration Object
@@ -64,7 +66,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 		/// <summary>
 		/// [Default] MPOS_CODEPAGE_437
 		/// </summary>
-		public static MPosCodePage DEF_CODEPAGE = MPosCodePage.MPOS_CODEPAGE_437;
+		public static MPosCodePage DEF_CODEPAGE = MPosCodePage.MPOS_CODEPAGE_CP437;
 
 		///<summary>
 		///	[Default] 576

@@ -81,7 +81,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
     }
 
     /** ---------- Code Page for setCharacterset() ----------*/
-    enum MPosCodePage
+    public enum MPosCodePage
     {          //-----No----Countries---------
         MPOS_CODEPAGE_CP437 = 437,              /**<1 USA, Standard Europe */
         MPOS_CODEPAGE_KATAKANA = 932,           /**<2 Japanese Katakana */
@@ -115,6 +115,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
         MPOS_CODEPAGE_TCVN = 49,                /**<40 VietNam, Eviet Information Technology Center */
         MPOS_CODEPAGE_TCVN_CAPTIAL = 50,        /**<41 VietNam, Eviet Information Technology Center */
         MPOS_CODEPAGE_VISCII = 51,              /**<42 VietNam, Microsoft VietNam */
+        MPOS_CODEPAGE_ABC = 52,                 /**<VietNam TCVN3 (ABC) encoding, printed as TCVN */
         MPOS_CODEPAGE_CP864 = 864,              /**<254 Arabic */
         MPOS_CODEPAGE_FARSI = 27,               /**<255 Farsi */
         MPOS_CODEPAGE_FARSI_II = 28,            /**<256 Farsi 2 */

@@ -25,7 +25,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// </summary>
         /// <param name="timeout">Timeout ms</param>
         /// <returns>Response message</returns>
-        private async Task<int> openService(uint timeout)
+        public async Task<int> openService(uint timeout)
         {
             if(this.IsOpen)
             {
@@ -48,15 +48,17 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// </summary>
         /// <param name="closeTimeout">Timeout ms</param>
         /// <returns>Response message</returns>
-        private async Task<int> closeService(uint closeTimeout)
+        public async Task<int> closeService(uint closeTimeout)
         {
             MPosDebug.WriteLine("PrinterImplementation closeService : START", _DebugId);
 
+#if UNBUILT_VARIANT
             int ret = (await this.getModelName(null));
             if(ret != 0)
             {
                 return 1000;
             }
+#endif
             if(this.CommandMode == MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT) MPosConnectionBuilderImplementation.RemoveDevice(DeviceID);
             this.IsOpen = false;
             this._AsbEnable = false;
@@ -90,7 +92,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// </summary>
         /// <param name="data">Byte array data that do direct IO</param>
         /// <returns>response & data(byte[])</returns>
-        private async Task<int> directIO(byte[] data)
+        public async Task<int> directIO(byte[] data)
         {
             MPosDebug.WriteLine("PrinterImplementation directIO : START", _DebugId);
 
@@ -321,6 +323,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <param name="isDithering">Dithering true or false</param>
         /// <param name="compressType">Compulsion of compress type (0:invalid(S-POS auto), 1:Rastor compress, 2:LZMA compress</param>
         /// <returns>Byte array of print data</returns>
+#if UNBUILT_VARIANT
         private async Task<byte[]> getPrintImageData(BitmapDecoder decoder, int width, int alignment, int threshold, bool isDithering, int compressType)
         {
             MPosDebug.WriteLine("PrinterImplementation getPrintImageData : START");
@@ -385,6 +388,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return returnPrintData;
         }
+#endif
 
         #endregion Printer method
     }

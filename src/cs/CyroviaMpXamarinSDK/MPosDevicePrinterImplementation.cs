@@ -9,7 +9,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 {
 	internal partial class MPosDevicePrinterImplementation: MPosControllerPrinter, MPosControllerDevices
 	{
-		async Task<int> MPosControllerDevices.getModelName(Action<String> modelDelegate)
+		public async Task<int> getModelName(Action<String> modelDelegate)
 		{
 			MPosDebug.WriteLine("PrinterImplementation getModelName : START");
 			if (IsOpen == false || _MPosConnection == null)
@@ -56,7 +56,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			return MPosResult.MPOS_SUCCESS;
 		}
 
-		async Task<int> MPosControllerDevices.getFirmwareVersion(Action<String> versionDelegate)
+		public async Task<int> getFirmwareVersion(Action<String> versionDelegate)
 		{
 			MPosDebug.WriteLine("PrinterImplementation getFirmwareVersion : START");
 			if (IsOpen == false || _MPosConnection == null)
@@ -106,7 +106,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			return MPosResult.MPOS_SUCCESS;
 		}
 
-		async Task<int> MPosControllerDevices.getCodePageName(Action<String> cpNameDelegate)
+		public async Task<int> getCodePageName(Action<String> cpNameDelegate)
 		{
 			MPosDebug.WriteLine("PrinterImplementation getCodePageName : START");
 			if (IsOpen == false || _MPosConnection == null)
@@ -153,7 +153,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			return MPosResult.MPOS_SUCCESS;
 		}
 
-		async Task<int> MPosControllerPrinter.printCompositeSymbology(String data1d, int symbol1d, String data2d, int symbol2d, int moduleSize, int alignment)
+		public async Task<int> printCompositeSymbology(String data1d, int symbol1d, String data2d, int symbol2d, int moduleSize, int alignment)
 		{
 			MPosDebug.WriteLine("PrinterImplementation printCompositeSymbology : START");
 			MPosDebug.WriteLine("PrinterImplementation printCompositeSymbology : data1d = " + data1d + ", symbol1d = " + symbol1d);
@@ -258,6 +258,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			return MPosResult.MPOS_SUCCESS;
 		}
 
+#if UNBUILT_VARIANT
 		async Task<int> MPosControllerPrinter.printPDF417Code(String data, int alignment, int moduleSize)
 		{
 			int result = MPosResult.MPOS_FAIL_NO_RESULT;
@@ -346,5 +347,6 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			result = MPosResult.MPOS_SUCCESS;
 			return result;
 		}
+#endif
 	}
 }

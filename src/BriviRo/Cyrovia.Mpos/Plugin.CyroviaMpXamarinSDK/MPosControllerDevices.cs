@@ -1,3 +1,4 @@
+#if UNBUILT_VARIANT
 namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 {
     interface MPosControllerDevices
@@ -11,3 +12,4 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
         int closeDevice();
     }
 }
+#endif

@@ -60,6 +60,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 case MPosInterfaceType.MPOS_INTERFACE_TEST:
                 case MPosInterfaceType.MPOS_INTERFACE_NOLINK:
                 case MPosInterfaceType.MPOS_INTERFACE_BLUETOOTH:
+                case MPosInterfaceType.MPOS_INTERFACE_WIFI:
+                case MPosInterfaceType.MPOS_INTERFACE_ETHERNET:
                     switch ((MPosCommandMode)commandMode)
                     {
                         case MPosCommandMode.MPOS_COMMAND_MODE_BYPASS:

@@ -1144,7 +1144,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (_DataStored != null)
             {
                 int writtenBytes = await writeAsync(deviceId, _DataStored, true, true);
-                if (writtenBytes == _DataStored.Length) ret = 0x3E8;
+                ret = (writtenBytes == _DataStored.Length) ? 0 : 0x3E8;
 
                 MPosDebug.WriteLine("MPosConnectionImplementation clearBufferStored : _DataStored = " + _DataStored.Length + ", writtenBytes = " + writtenBytes, _DebugId);
             }

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 
 namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
     internal partial class MPosDevicePrinterImplementation : MPosControllerPrinter, MPosControllerDevices {
-        public async Task<int> setPagemode(MPosPageMode pageMode) {
+        public async Task<int> setPagemode(int pageMode) {
             MPosDebug.WriteLine("PrinterImplementation setPagemode : START");
 
             if (!IsOpen || _MPosConnection == null) {
@@ -66,7 +66,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
             }
         }
 
-        public async Task<int> setTransaction(MPosTransactionMode transactionMode) {
+        public async Task<int> setTransaction(int transactionMode) {
             MPosDebug.WriteLine("PrinterImplementation setTransaction : START", _DebugId);
 
             // IsOpen Check

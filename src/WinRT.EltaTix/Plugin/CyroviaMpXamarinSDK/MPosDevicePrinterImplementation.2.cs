@@ -18,7 +18,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         // **********************************************************************
         //  MPOS PRINTER COMMONI FUNCTION
         // **********************************************************************
-        public async Task<int> printBitmap(string filePath, int width, int alignment, int threshold, int ditheringType, int compressType)
+        public async Task<int> printBitmapFile(string filePath, int width, int alignment, int threshold, int ditheringType, int compressType)
         {
             int _returnValue = (int)MPosError.MPOS_FAIL;
             MPosDebug.WriteLine("PrinterImplementation printBitmap : START");
@@ -98,7 +98,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return _returnValue;
         }
 
-        public async Task<int> printBitmapWithBase64(string base64String, int width, int alignment, int brightness, bool isDithering, bool isCompress)
+        public async Task<int> PrintBitmapWithBase64(string base64String, int width, int alignment, int brightness, bool isDithering, bool isCompress)
         {
             int returnValue = (int)MPosError.MPOS_FAIL;
             byte[] bmpPrintCmdBuffer = null;

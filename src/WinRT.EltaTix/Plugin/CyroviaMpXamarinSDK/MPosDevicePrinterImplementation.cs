@@ -260,7 +260,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return retValue;
         }
-        public async Task<int> printPDF417(string data, int symbology, int columnNumber, int rowNumber, int moduleWidth, int moduleHeight, int eccLevel, int alignment)
+        public async Task<int> printPDF417(string data, int symbology, int alignment, int columnNumber, int rowNumber, int moduleWidth, int moduleHeight, int eccLevel)
         {
             int retValue = (int)MposConst.MPOS_SUCCESS;
             int writtenBytes = 0;

@@ -362,6 +362,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return MPosResult.MPOS_SUCCESS;
         }
 
+#if UNBUILT_VARIANT
         public /* BufferReference d37b7002-a3b2-461f-b8c3-b230ba7624b9 */
        async Task<int> printPdfBarcode(String data, int symbology,
                                               int alignment, int columnNumber,
@@ -481,6 +482,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return MPosResult.MPOS_SUCCESS;
         }
+#endif
 
     }
 

@@ -172,6 +172,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return command;
 		}
 
+#if UNBUILT_VARIANT
 		private async Task<byte[]> getPrintImageData(WriteableBitmap wb, int width, int alignment, int threshold, bool isDithering = true, int compressType = 1)
         {
             BitmapDecoder decoder = null;
@@ -194,7 +195,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation getPrintImageData : B END");
             return await getPrintImageData(decoder, width, alignment, threshold, isDithering, compressType);
         }
+#endif
 
+#if UNBUILT_VARIANT
         private async Task<byte[]> getPrintImageData(WriteableBitmap wb, int width, int alignment, int brightness, bool isDithering = true, bool isCompress = true)
         {
 
@@ -219,7 +222,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation getPrintImageData : S END");
             return await getPrintImageData(decoder, width, alignment, brightness, isDithering, isCompress);
         }
+#endif
 
+#if UNBUILT_VARIANT
         private async Task<byte[]> getPrintImageData(BitmapDecoder decoder, int width, int alignment, int threshold, bool isDithering = true, int compressType = 1)
         {
             MPosDebug.WriteLine("PrinterImplementation getPrintImageData : 1 START width = " + width + ", alignment = " + alignment + ", threshold = " + threshold + ", isDithering = " + isDithering + ", compressType = " + compressType);
@@ -278,7 +283,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation getPrintImageData : A END");
             return image;
         }
+#endif
 
+#if UNBUILT_VARIANT
         private async Task<byte[]> getPrintImageData(BitmapDecoder decoder, int width, int alignment, int brightness, bool isDithering = true, bool isCompress = true)
         {
 
@@ -336,6 +343,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation getPrintImageData : A END");
             return image;
         }
+#endif
 
         private uint interpreteStatusData(byte[] statusBufferArray)
         {
@@ -391,6 +399,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         public event Action<uint> statusUpdateEvent;
 
 
+#if UNBUILT_VARIANT
         private async void onStatusUpdateEvent(int deviceId, byte[] data)
         {
             MPosDebug.WriteLine("PrinterImplementation onStatusUpdateEvent : 0");
@@ -401,6 +410,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             });
 
         }
+#endif
 
         private async void onConnectedEvent()
         {
@@ -426,6 +436,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             _DeviceDataProcessor.writeData(data);
         }
 
+#if UNBUILT_VARIANT
         public async Task<int> cutPaper(bool feed, bool fullCut)
         {
             MPosDebug.WriteLine("PrinterImplementation cutPaper : START");
@@ -450,7 +461,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation cutPaper : END");
             return ret;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> asbEnable(bool enable)
         {
             MPosDebug.WriteLine("PrinterImplementation asbEnable : START");
@@ -470,6 +483,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation asbEnable : END");
             return 0;
         }
+#endif
 
         /// <summary>
         /// The firmware of some models send the press cash drawer open button status even if the button is not pressed
@@ -485,6 +499,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
         }
 
+#if UNBUILT_VARIANT
         public async Task<uint> checkPrinterStatus()
         {
             MPosDebug.WriteLine("PrinterImplementation checkPrinterStatus : START");
@@ -519,7 +534,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation checkPrinterStatus : END");
             return retStatus;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> getModelName(Action<string> modelDelegate)
         {
             MPosDebug.WriteLine("PrinterImplementation getModelName : START");
@@ -559,7 +576,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return MPosXlibConstants.MPOS_XLIB_SUCCESS;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> getFirmwareVersion(Action<string> versionDelegate)
         {
             MPosDebug.WriteLine("PrinterImplementation getFirmwareVersion : START");
@@ -599,7 +618,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return MPosXlibConstants.MPOS_XLIB_SUCCESS;
         }
+#endif
 
+#if UNBUILT_VARIANT
 		public async Task<int> getCodePageName( Action<string> cpNameDelegate )
         {
             byte[] cmd2send;
@@ -634,7 +655,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			return MPosXlibConstants.MPOS_XLIB_SUCCESS;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printCompositeSymbology(string data1d, int symbol1d, string data2d, int symbol2d, int moduleSize, int alignment)
         {
             MPosDebug.WriteLine("PrinterImplementation printCompositeSymbology : START");
@@ -669,7 +692,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation printCompositeSymbology : END");
             return ret3;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printDataMatrix(string data, int alignment, int moduleSize)
         {
             MPosDebug.WriteLine("PrinterImplementation printDataMatrix : START");
@@ -696,7 +721,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation printDataMatrix : END");
             return ret3;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printGS1Databar(string data, int symbology, int alignment, int moduleSize)
         {
             MPosDebug.WriteLine("PrinterImplementation printGS1Databar : START");
@@ -723,7 +750,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation printGS1Databar : END");
             return ret3;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printQRCode(string data, int model, int alignment, int moduleSize, int eccLevel)
         {
             MPosDebug.WriteLine("PrinterImplementation printQRCode : START");
@@ -749,7 +778,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation printQRCode : END");
             return ret3;
         }
+#endif
 
+#if UNBUILT_VARIANT
         public async Task<int> printPDF417(string data, int symbology, int alignment, int columnNumber, int rowNumber, int moduleWidth, int moduleHeight, int eccLevel)
         {
             MPosDebug.WriteLine("PrinterImplementation printPDF417 : START");
@@ -776,7 +807,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation printPDF417 : END");
             return ret3;
         }
+#endif
 
+#if UNBUILT_VARIANT
 		public async Task<int> print1DBarcode( string data, int symbology, int width, int height, int alignment, int textPosition )
 		{
             MPosDebug.WriteLine("PrinterImplementation print1DBarcode : START");
@@ -802,7 +835,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation print1DBarcode : END");
             return ret3;
         }
+#endif
 
+#if UNBUILT_VARIANT
 		public async Task<int> printText( string data, MPosFontAttribute attribute )
         {
             MPosDebug.WriteLine("PrinterImplementation printText : START");
@@ -843,5 +878,6 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation printText : END");
             return ret2;
         }
+#endif
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions;
+#if UNBUILT_VARIANT
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.WinRT;
+#endif
 using Windows.Graphics.Imaging;
 using Windows.Storage.Streams;
 using System.Threading.Tasks;
@@ -10,7 +12,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
     internal partial class MPosDevicePrinterImplementation : MPosControllerPrinter, MPosControllerDevices {
 
 
-		public async Task<int> printBitmapWithBase64(string base64String, int width, int alignment, int threshold, int ditheringType, int compressType) {
+		public async Task<int> PrintBitmapWithBase64(string base64String, int width, int alignment, int threshold, int ditheringType, int compressType) {
 
 			int ret = 1000;
 
