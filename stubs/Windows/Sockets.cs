@@ -21,8 +21,8 @@ namespace Windows.Networking.Sockets
         public static async Task<T> Run<T>(Func<Task<T>> op, CancellationToken token)
         {
             try { return await op(); }
-            catch (OperationCanceledException) when (token.IsCancellationRequested) { throw new OperationCanceledException(token); }
-            catch (SocketException ex) when (ex.SocketErrorCode == SocketError.OperationAborted && token.IsCancellationRequested) { throw new OperationCanceledException(token); }
+            catch (OperationCanceledException) when (token.IsCancellationRequested) { throw new TaskCanceledException("The operation was canceled.", null, token); }
+            catch (SocketException ex) when (ex.SocketErrorCode == SocketError.OperationAborted && token.IsCancellationRequested) { throw new TaskCanceledException("The operation was canceled.", ex, token); }
             catch (SocketException ex) { throw new COMException(ex.Message, HResultOf(ex.SocketErrorCode)); }
             catch (ObjectDisposedException ex) { throw new COMException(ex.Message, Closed); }
         }

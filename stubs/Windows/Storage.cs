@@ -101,3 +101,12 @@ namespace Windows.Storage
         public static IAsyncAction WriteBytesAsync(StorageFile file, byte[] buffer) => TaskAsyncAction.Start(ct => File.WriteAllBytesAsync(file.Path, buffer, ct));
     }
 }
+
+namespace System.IO
+{
+    public static class WindowsRuntimeStorageExtensions
+    {
+        public static System.Threading.Tasks.Task<Stream> OpenStreamForWriteAsync(this global::Windows.Storage.StorageFile windowsRuntimeFile)
+            => System.Threading.Tasks.Task.FromResult<Stream>(new FileStream(windowsRuntimeFile.Path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read));
+    }
+}

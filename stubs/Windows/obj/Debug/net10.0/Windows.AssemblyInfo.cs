@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Windows.Stub")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+991aed1cb2cc4e7fc51a18919afe036e8395244b")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+a2981f3742ff0128473d5d0761ce09e73a39848d")]
 [assembly: System.Reflection.AssemblyProductAttribute("Windows.Stub")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Windows.Stub")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
