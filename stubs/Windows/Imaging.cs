@@ -13,14 +13,13 @@ namespace Windows.Graphics.Imaging
     public enum BitmapAlphaMode { Premultiplied = 0, Straight = 1, Ignore = 2 }
     public enum ExifOrientationMode { IgnoreExifOrientation = 0, RespectExifOrientation = 1 }
     public enum ColorManagementMode { DoNotColorManage = 0, ColorManageToSRgb = 1 }
-    public enum BitmapInterpolationMode { NearestNeighbor = 0, Linear = 1, Cubic = 2, Fant = 3 }
 
     /// <summary>Pixel helpers: images are kept as SKBitmaps of straight (unpremultiplied) BGRA8.</summary>
     internal static class Pixels
     {
         public static byte[] ReadAll(IRandomAccessStream stream)
         {
-            var source = System.IO.WindowsRuntimeStreamExtensions.AsStreamForRead(stream);
+            var source = ((IHasStream)stream).Stream;
             source.Position = 0;
             var memory = new MemoryStream();
             source.CopyTo(memory);
@@ -111,7 +110,7 @@ namespace Windows.Graphics.Imaging
         public byte[] DetachPixelData() { var d = data; data = null; return d; }
     }
 
-    public sealed class SoftwareBitmap : IDisposable
+    public sealed class SoftwareBitmap
     {
         internal readonly SKBitmap Image;
         internal SoftwareBitmap(SKBitmap image, BitmapPixelFormat format, BitmapAlphaMode alpha) { Image = image; BitmapPixelFormat = format; BitmapAlphaMode = alpha; }
@@ -121,10 +120,7 @@ namespace Windows.Graphics.Imaging
         public BitmapPixelFormat BitmapPixelFormat { get; }
         public BitmapAlphaMode BitmapAlphaMode { get; }
 
-        public static SoftwareBitmap Convert(SoftwareBitmap source, BitmapPixelFormat format) => Convert(source, format, source.BitmapAlphaMode);
         public static SoftwareBitmap Convert(SoftwareBitmap source, BitmapPixelFormat format, BitmapAlphaMode alpha) => new SoftwareBitmap(source.Image.Copy(), format, alpha);
-
-        public void Dispose() => Image.Dispose();
     }
 
     public sealed class BitmapDecoder

@@ -6,7 +6,7 @@ using Windows.Networking.Connectivity;
 
 namespace Windows.Networking
 {
-    public enum HostNameType { DomainName = 0, Ipv4 = 1, Ipv6 = 2, Bluetooth = 3 }
+    internal enum HostNameType { DomainName = 0, Ipv4 = 1, Ipv6 = 2, Bluetooth = 3 }
 
     public sealed class HostName
     {
@@ -21,10 +21,9 @@ namespace Windows.Networking
 
         internal HostName(string hostName, IPInformation ipInformation) : this(hostName) { IPInformation = ipInformation; }
 
-        public string RawName { get; }
+        internal string RawName { get; }
+        internal HostNameType Type { get; }
         public string DisplayName => RawName;
-        public string CanonicalName => RawName;
-        public HostNameType Type { get; }
         public IPInformation IPInformation { get; }
         public override string ToString() => RawName;
     }

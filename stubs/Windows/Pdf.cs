@@ -27,29 +27,27 @@ namespace Windows.Data.Pdf
     }
 
     /// <summary>A page; Size is in device-independent pixels (1/96 inch), as in Windows.</summary>
-    public sealed class PdfPage : IDisposable
+    public sealed class PdfPage
     {
         readonly byte[] pdf;
+        readonly uint index;
 
         internal PdfPage(byte[] pdf, uint index)
         {
             this.pdf = pdf;
-            Index = index;
+            this.index = index;
             var points = PDFtoImage.Conversion.GetPageSize(pdf, (int)index);
             Size = new Size(points.Width * 96 / 72, points.Height * 96 / 72);
         }
 
-        public uint Index { get; }
         public Size Size { get; }
 
         /// <summary>Renders the page at 96 DPI on white and writes it into the stream as PNG.</summary>
         public IAsyncAction RenderToStreamAsync(IRandomAccessStream outputStream) => TaskAsyncAction.Start(ct =>
         {
-            using (var image = PDFtoImage.Conversion.ToImage(pdf, (int)Index, options: new PDFtoImage.RenderOptions(Dpi: 96, BackgroundColor: SkiaSharp.SKColors.White)))
+            using (var image = PDFtoImage.Conversion.ToImage(pdf, (int)index, options: new PDFtoImage.RenderOptions(Dpi: 96, BackgroundColor: SkiaSharp.SKColors.White)))
                 Pixels.Encode(image, BitmapEncoder.PngEncoderId, System.IO.WindowsRuntimeStreamExtensions.AsStreamForWrite(outputStream));
             return Task.CompletedTask;
         });
-
-        public void Dispose() { }
     }
 }

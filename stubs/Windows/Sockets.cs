@@ -47,7 +47,6 @@ namespace Windows.Networking.Sockets
     {
         internal Socket Socket;
         uint outbound;
-        bool noDelay;
 
         public uint OutboundBufferSizeInBytes
         {
@@ -55,17 +54,12 @@ namespace Windows.Networking.Sockets
             set { outbound = value; if (Socket != null) Socket.SendBufferSize = (int)value; }
         }
 
-        public bool NoDelay
-        {
-            get => noDelay;
-            set { noDelay = value; if (Socket != null) Socket.NoDelay = value; }
-        }
+        public bool NoDelay => Socket?.NoDelay ?? false;
 
         internal void Apply(Socket socket)
         {
             Socket = socket;
             if (outbound > 0) socket.SendBufferSize = (int)outbound;
-            socket.NoDelay = noDelay;
         }
     }
 

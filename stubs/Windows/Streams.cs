@@ -12,8 +12,7 @@ namespace Windows.Storage.Streams
 
     public interface IBuffer
     {
-        uint Capacity { get; }
-        uint Length { get; set; }
+        uint Length { get; }
     }
 
     public interface IInputStream : IDisposable { }
@@ -26,7 +25,6 @@ namespace Windows.Storage.Streams
     public interface IRandomAccessStream : IInputStream, IOutputStream
     {
         ulong Size { get; set; }
-        ulong Position { get; }
         void Seek(ulong position);
         IInputStream GetInputStreamAt(ulong position);
     }
@@ -47,8 +45,7 @@ namespace Windows.Storage.Streams
     {
         public ByteBuffer(byte[] data) { Data = data; Length = (uint)data.Length; }
         public byte[] Data { get; }
-        public uint Capacity => (uint)Data.Length;
-        public uint Length { get; set; }
+        public uint Length { get; }
     }
 
     /// <summary>An IRandomAccessStream over a seekable .NET stream (MemoryStream, FileStream).</summary>
@@ -57,7 +54,6 @@ namespace Windows.Storage.Streams
         public DotNetRandomAccessStream(Stream stream) { Stream = stream; }
         public Stream Stream { get; }
         public ulong Size { get => (ulong)Stream.Length; set => Stream.SetLength((long)value); }
-        public ulong Position => (ulong)Stream.Position;
         public void Seek(ulong position) => Stream.Position = (long)position;
         public IInputStream GetInputStreamAt(ulong position)
         {
@@ -93,7 +89,6 @@ namespace Windows.Storage.Streams
         readonly DotNetRandomAccessStream inner = new DotNetRandomAccessStream(new MemoryStream());
         Stream IHasStream.Stream => inner.Stream;
         public ulong Size { get => inner.Size; set => inner.Size = value; }
-        public ulong Position => inner.Position;
         public void Seek(ulong position) => inner.Seek(position);
         public IInputStream GetInputStreamAt(ulong position) => inner.GetInputStreamAt(position);
         Task<int> IByteSource.ReadAsync(Memory<byte> buffer, CancellationToken token) => inner.ReadAsync(buffer, token);
@@ -184,8 +179,6 @@ namespace Windows.Storage.Streams
 
         public DataWriter(IOutputStream outputStream) { stream = outputStream; }
 
-        public uint UnstoredBufferLength => (uint)pending.Length;
-
         public void WriteBytes(byte[] value) => pending.Write(value, 0, value.Length);
 
         /// <summary>Writes the buffered bytes with one send and returns how many were written.</summary>
@@ -223,8 +216,6 @@ namespace System.IO
     public static class WindowsRuntimeStreamExtensions
     {
         public static Stream AsStreamForWrite(this IOutputStream windowsRuntimeStream) => ((IHasStream)windowsRuntimeStream).Stream;
-
-        public static Stream AsStreamForRead(this IInputStream windowsRuntimeStream) => ((IHasStream)windowsRuntimeStream).Stream;
 
         public static IRandomAccessStream AsRandomAccessStream(this Stream stream) => new DotNetRandomAccessStream(stream);
     }
