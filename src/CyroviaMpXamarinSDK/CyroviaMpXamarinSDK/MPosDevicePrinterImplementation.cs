@@ -29,7 +29,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			bool isCompress
 		)
 		{
-			int result = MPosConst.MPOS_FAIL_PRINT;
+			int result = MPosResult.MPOS_FAIL_PRINT;
 
 			do
 			{
@@ -40,7 +40,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					MPosDebug.WriteLine("PrinterImplementation printPDFfile : MPOS_FAIL_NO_OPEN");
 					MPosDebug.WriteLine("PrinterImplementation printPDFfile : END");
 
-					result = MPosConst.MPOS_FAIL_NO_OPEN;
+					result = MPosResult.MPOS_FAIL_NO_OPEN;
 
 					break;
 				}
@@ -80,7 +80,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 							result = await printBitmap(bitmapImage, width, alignment, brightness, isDithering, isCompress);
 						}
 
-						if (result != MPosConst.MPOS_SUCCESS)
+						if (result != MPosResult.MPOS_SUCCESS)
 						{
 							MPosDebug.WriteLine("PrinterImplementation printPDFfile : printBitmap failed, break the loop");
 							break;
@@ -101,13 +101,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 					if (ex.HResult == unchecked((int)0x80070005))
 					{
-						result = MPosConst.MPOS_FAIL_NO_ACCESSRIGHT;
+						result = MPosResult.MPOS_FAIL_ACCESS;
 						MPosDebug.WriteLine("PrinterImplementation printPDFfile : UnauthorizedAccessException");
 					}
 					if (ex.HResult == unchecked((int)0x80070002))
 					{
 						MPosDebug.WriteLine("PrinterImplementation printPDFfile : FileNotFoundException");
-						result = MPosConst.MPOS_FAIL_NO_FILE;
+						result = MPosResult.MPOS_FAIL_FILE_NOT_FOUND;
 					}
 				}
 			}
@@ -136,7 +136,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					MPosDebug.WriteLine("PrinterImplementation printBitmapFile : MPOS_FAIL_NO_OPEN");
 					MPosDebug.WriteLine("PrinterImplementation printBitmapFile : END");
 
-					result = MPosConst.MPOS_FAIL_NO_OPEN;
+					result = MPosResult.MPOS_FAIL_NO_OPEN;
 
 					break;
 				}
@@ -170,7 +170,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					MPosDebug.WriteLine("PrinterImplementation printBitmapFile : MPOS_FAIL_INVALID_PARAMETER");
 					MPosDebug.WriteLine("PrinterImplementation printBitmapFile : END");
 
-					result = MPosConst.MPOS_FAIL_INVALID_PARAMETER;
+					result = MPosResult.MPOS_FAIL_INVALID_PARAMETER;
 
 					break;
 				}
@@ -203,9 +203,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					file = null;
 
 					MPosDebug.WriteLine("PrinterImplementation printBitmapFile : written bytes = " + writeByte.ToString());
-					result = MPosConst.MPOS_SUCCESS;
+					result = MPosResult.MPOS_SUCCESS;
 					if ((printImageData == null) || (writeByte != printImageData.Length))
-						result = MPosConst.MPOS_FAIL_PRINT;
+						result = MPosResult.MPOS_FAIL_PRINT;
 				}
 				catch (Exception ex)
 				{
@@ -213,16 +213,16 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					MPosDebug.WriteLine("PrinterImplementation printBitmapFile : Exception = " + ex.ToString());
 					MPosDebug.WriteLine("PrinterImplementation printBitmapFile : END");
 
-					result = MPosConst.MPOS_FAIL_PRINT;
+					result = MPosResult.MPOS_FAIL_PRINT;
 					if (ex.HResult == unchecked((int)0x80070005))
 					{
-						result = MPosConst.MPOS_FAIL_NO_ACCESSRIGHT;
+						result = MPosResult.MPOS_FAIL_ACCESS;
 						MPosDebug.WriteLine("PrinterImplementation printBitmapFile : UnauthorizedAccessException");
 					}
 					if (ex.HResult == unchecked((int)0x80070002))
 					{
 						MPosDebug.WriteLine("PrinterImplementation printBitmapFile : FileNotFoundException");
-						result = MPosConst.MPOS_FAIL_NO_FILE;
+						result = MPosResult.MPOS_FAIL_FILE_NOT_FOUND;
 					}
 				}
 

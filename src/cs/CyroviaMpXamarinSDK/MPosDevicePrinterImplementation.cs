@@ -31,7 +31,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				tempCommand = null;
 			}
 
-			int writeResult = await _MPosConnection.writeAsync(this.DeviceID, GET_PRINTER_MODEL_INFORMATION);
+			int writeResult = await _MPosConnection.writeAsync(this.DeviceID, GET_PRINTER_MODEL_INFORMATION, false, false);
 			if (writeResult == GET_PRINTER_MODEL_INFORMATION.Length)
 			{
 				byte[] buffer = await _DeviceDataProcessor.getDataFromMemoryStream(new byte[1], 2000);
@@ -78,7 +78,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				tempCommand = null;
 			}
 
-			int writeResult = await _MPosConnection.writeAsync(this.DeviceID, GET_PRINTER_FIRMWARE_INFORMATION);
+			int writeResult = await _MPosConnection.writeAsync(this.DeviceID, GET_PRINTER_FIRMWARE_INFORMATION, false, false);
 			if (writeResult == GET_PRINTER_FIRMWARE_INFORMATION.Length)
 			{
 				byte[] buffer = await _DeviceDataProcessor.getDataFromMemoryStream(new byte[1], 2000);
@@ -128,7 +128,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				tempCommand = null;
 			}
 
-			int writeResult = await _MPosConnection.writeAsync(this.DeviceID, GET_PRINTER_CONTROL_CODE_INFORMATION);
+			int writeResult = await _MPosConnection.writeAsync(this.DeviceID, GET_PRINTER_CONTROL_CODE_INFORMATION, false, false);
 			if (writeResult == GET_PRINTER_CONTROL_CODE_INFORMATION.Length)
 			{
 				byte[] buffer = await _DeviceDataProcessor.getDataFromMemoryStream(new byte[1], 2000);
@@ -252,7 +252,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			if (writeResult <= 0)
 			{
-				return MPosResult.MPOS_FAIL_WRITE_FAILED;
+				return MPosResult.MPOS_FAIL_WRITE;
 			}
 
 			return MPosResult.MPOS_SUCCESS;
@@ -341,7 +341,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			if (writeResult <= 0)
 			{
-				return result = MPosResult.MPOS_FAIL_WRITE_FAILED;
+				return result = MPosResult.MPOS_FAIL_WRITE;
 			}
 
 			result = MPosResult.MPOS_SUCCESS;

@@ -72,7 +72,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                             }
                             break;
                         case MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT:
-                            if (_bGateConnection == null)
+                            if (_bGateConnection == null || (GetDeviceCount() == 0 && _bGateConnection._ConnectionInfo != connectionInfo))
                             {
                                 if (!string.IsNullOrEmpty(connectionInfo))
                                     _bGateConnection = new MPosConnectionImplementation(connectionType, connectionInfo, commandMode);

@@ -932,7 +932,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                             {
                                 break;
                             }
-                            case MPosDeviceType.MPOS_DEVICE_TTY_USB:
+                            case MPosDeviceType.MPOS_DEVICE_USB_TO_SERIAL:
                             {
                                 break;
                             }

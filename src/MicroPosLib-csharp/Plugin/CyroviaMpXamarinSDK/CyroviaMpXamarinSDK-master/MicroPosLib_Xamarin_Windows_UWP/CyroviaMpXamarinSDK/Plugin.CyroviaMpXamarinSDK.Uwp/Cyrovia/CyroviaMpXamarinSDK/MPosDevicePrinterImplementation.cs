@@ -257,7 +257,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("PrinterImplementation asbEnable : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation asbEnable : END");
 
-                return MPos.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             if (CommandMode == MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT)
@@ -291,7 +291,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             MPosDebug.WriteLine("PrinterImplementation asbEnable : END");
 
-            return MPos.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
         //--------------------------------------------------------------
         async private void resetAsbStatus()
@@ -314,7 +314,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("PrinterImplementation cutPaper : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation cutPaper : END");
 
-                return MPos.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             if (feed)
@@ -339,7 +339,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             else
             {
-                result = MPos.MPOS_SUCCESS;
+                result = MPosResult.MPOS_SUCCESS;
             }
 
             return result;
