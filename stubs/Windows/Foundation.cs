@@ -72,7 +72,9 @@ namespace Windows.Foundation
         public static TaskAsyncAction Start(Func<CancellationToken, Task> run)
         {
             var cts = new CancellationTokenSource();
-            return new TaskAsyncAction(run(cts.Token), cts);
+            Task task;
+            try { task = run(cts.Token); } catch (Exception ex) { task = System.Threading.Tasks.Task.FromException(ex); }
+            return new TaskAsyncAction(task, cts);
         }
         public Task Task { get; }
         public override Task BaseTask => Task;
@@ -91,7 +93,9 @@ namespace Windows.Foundation
         public static TaskAsyncOperation<TResult> Start(Func<CancellationToken, Task<TResult>> run)
         {
             var cts = new CancellationTokenSource();
-            return new TaskAsyncOperation<TResult>(run(cts.Token), cts);
+            Task<TResult> task;
+            try { task = run(cts.Token); } catch (Exception ex) { task = System.Threading.Tasks.Task.FromException<TResult>(ex); }
+            return new TaskAsyncOperation<TResult>(task, cts);
         }
         public static TaskAsyncOperation<TResult> FromResult(TResult result) => new TaskAsyncOperation<TResult>(System.Threading.Tasks.Task.FromResult(result));
         public Task<TResult> Task { get; }
