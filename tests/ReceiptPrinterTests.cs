@@ -37,6 +37,8 @@ public class ReceiptPrinterTests : IDisposable
 
         Assert.Equal(0, await printer.printText("Hello\n", null));
         Assert.True(device.WaitFor(10, Encoding.ASCII.GetBytes("Hello\n"), Wait));
+        Assert.Equal(0, await printer.printText("Name\x1b|bCBold", null));   // UPOS escape: bold on
+        Assert.True(device.WaitFor(10, Encoding.ASCII.GetBytes("Name\u001b\u0045\u0001Bold"), Wait));
 
         var attribute = new WinRT.EltaTix.UwpWrapper.Abstractions.MPosFontAttribute { Bold = true, Width = 0x10, Height = 1, Alignment = 1 };
         Assert.Equal(0, await printer.printText("Big", attribute));

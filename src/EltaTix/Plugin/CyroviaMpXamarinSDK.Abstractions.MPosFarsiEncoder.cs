@@ -1133,8 +1133,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 			string[] tempint = charData.Split(new char[] { '\n' });
 			var sample= tempint.Where(word => word.Contains("\n"));
 			int count = sample.Count();
-			string[] strArr = charData.Split(new char[] { 'n' });
-			string[] tempint1 = new string[count + 1];
+			string[] strArr = charData.Split(new char[] { '\n' });
+			string[] tempint1 = new string[strArr.Length];
 
 			if (strArr.Length == 0)
 			{

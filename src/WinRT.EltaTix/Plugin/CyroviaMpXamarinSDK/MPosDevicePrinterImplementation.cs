@@ -127,7 +127,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                             String encString = (eachTxt.Substring(0, 1).CompareTo("|") == 0) ? eachTxt.Substring(1, eachTxt.Length - 1) : eachTxt;
 
                             //Get Escape Char Command
-                            eachBytes = this.getEscapeCharCmd(ref encString);
+                            eachBytes = (ReferenceEquals(eachTxt, txtList[0]) && data[0] != '\x1B') ? null : this.getEscapeCharCmd(ref encString);
 
                             //Get text data
                             eachData = this.getEncodedTextData(encString, null);

@@ -37,7 +37,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             //debug
             MPosDebug.WriteLine("PrinterImplementation printDataMatrix : _ModelName = " + _ModelName);
 
-            if (_ModelName.Contains("SRP") || _ModelName.Contains("STP") || _ModelName.Contains("BGT"))
+            if ((_ModelName ?? "").Contains("SRP") || (_ModelName ?? "").Contains("STP") || (_ModelName ?? "").Contains("BGT"))
             {
                 commmandFront[5] = 0x3D;
                 commmandEnd[5] = 0x3D;
