@@ -77,6 +77,9 @@ public class ReceiptPrinterJobsTests : IDisposable
         device.ClearReceived();
         Assert.Equal(0, await printer.printBitmap(new Windows.UI.Xaml.Media.Imaging.BitmapImage(new Uri(png)), 16, 0, 50, false, false));
         Assert.True(Got(0x1D, 0x76, 0x30, 0, 2, 0, 8, 0));
+        device.ClearReceived();
+        Assert.Equal(0, await printer.printBitmap(new Windows.UI.Xaml.Media.Imaging.WriteableBitmap(24, 4), 24, 0, 50, false, false));
+        Assert.True(Got(0x1D, 0x76, 0x30, 0, 3, 0, 4, 0));
 
         Assert.NotEqual(0, await printer.printBitmapFile(Path.Combine(folder, "missing.png"), 16, 0, 50, false, false));
         Assert.NotEqual(0, await printer.printBitmapWithBase64("not base64!", 16, 0, 50, false, false));
