@@ -2,6 +2,4 @@
 namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 {
     internal partial class MPosDeviceLabelPrinterImplementation { }
-    internal partial class MPosControllerScannerImplementation { }
-    internal partial class MPosControllerTTYUSBImplementation { }
 }

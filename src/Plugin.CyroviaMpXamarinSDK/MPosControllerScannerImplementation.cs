@@ -85,7 +85,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                         byte[] readMode = null;
                         readMode = MPosBgateCmdBuilder.getReadModeCmd((uint)DeviceID, BgateDeviceReadMode.AUTO_ENABLE);
 
-                        await _MPosConnection.writeAsync(DeviceID, readMode);
+                        await _MPosConnection.writeAsync(DeviceID, readMode, false, false);
 
                         readMode = null;
                     }

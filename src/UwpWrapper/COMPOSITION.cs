@@ -106,8 +106,8 @@ namespace WinRT.EltaTix.UwpWrapper
                 int returnValue = await _usbSerialDev.openService(deviceId, timeout);
                 if (returnValue == 0)
                 {
-                    _usbSerialDev.StatusUpdateEvent += onStatusUpdateEvent;
-                    _usbSerialDev.DataEvent += onDataEvent;
+                    _usbSerialDev.statusUpdateEvent += onStatusUpdateEvent;
+                    _usbSerialDev.dataEvent += onDataEvent;
                 }
 
                 return returnValue;
@@ -117,8 +117,8 @@ namespace WinRT.EltaTix.UwpWrapper
         {
             return Task.Run(async () =>
             {
-                _usbSerialDev.StatusUpdateEvent -= onStatusUpdateEvent;
-                _usbSerialDev.DataEvent -= onDataEvent;
+                _usbSerialDev.statusUpdateEvent -= onStatusUpdateEvent;
+                _usbSerialDev.dataEvent -= onDataEvent;
                 return await _usbSerialDev.closeService(closeTimeout);
             }).AsAsyncOperation();
         }

@@ -138,10 +138,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             else
             {
-                resultCode = MPosErrorCode.MPOS_SUCCESS;
+                resultCode = MPosResult.MPOS_SUCCESS;
             }
 
-            if (CommandMode == MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT && resultCode == MPosErrorCode.MPOS_SUCCESS)
+            if (CommandMode == MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT && resultCode == MPosResult.MPOS_SUCCESS)
                 MPosConnectionBuilderImplementation.AddDevice(DeviceID);
 
             MPosDebug.WriteLine("TTYUSBImplementation openService : END");
@@ -176,7 +176,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
 
             MPosDebug.WriteLine("TTYUSBImplementation closeService : END");
-            return MPosErrorCode.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         /**
@@ -212,7 +212,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
 
             MPosDebug.WriteLine("ScannerImplementation selectCommandMode : END");
-            return MPosErrorCode.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         /**
@@ -239,7 +239,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 MPosDebug.WriteLine("TTYUSBImplementation selectInterface : _ConnectionString = " + _ConnectionString);
                 MPosDebug.WriteLine("TTYUSBImplementation selectInterface : END");
-                return MPosErrorCode.MPOS_SUCCESS;
+                return MPosResult.MPOS_SUCCESS;
             }
             else
             {
@@ -294,7 +294,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 }
 
                 MPosDebug.WriteLine("TTYUSBImplementation directIO : END");
-                return (writtenSize > 0) ? MPosErrorCode.MPOS_SUCCESS : 1000;
+                return (writtenSize > 0) ? MPosResult.MPOS_SUCCESS : 1000;
             }
         }
 

@@ -220,11 +220,11 @@ namespace WinRT.EltaTix.UwpWrapper
             return (Task.Run(async () =>
             {
                 string CustomDevices = null;
-                await _configDev.addCustomDevice(deviceType, vid, pid, (string acd) =>
+                int statusResult = await _configDev.addCustomDevice(deviceType, vid, pid, (string acd) =>
                 {
                     CustomDevices = acd;
                 });
-                return CustomDevices;
+                return CustomDevices ?? statusResult.ToString();
             }).AsAsyncOperation());
         }
 
@@ -233,11 +233,11 @@ namespace WinRT.EltaTix.UwpWrapper
             return (Task.Run(async () =>
             {
                 string CustomDevices = null;
-                await _configDev.delCustomDevice(deviceType, vid, pid, (string dcd) =>
+                int statusResult = await _configDev.delCustomDevice(deviceType, vid, pid, (string dcd) =>
                 {
                     CustomDevices = dcd;
                 });
-                return CustomDevices;
+                return CustomDevices ?? statusResult.ToString();
             }).AsAsyncOperation());
         }
 
@@ -246,11 +246,11 @@ namespace WinRT.EltaTix.UwpWrapper
             return (Task.Run(async () =>
             {
                 string CustomDevices = null;
-                await _configDev.reInitCustomDeviceType(deviceType, (string rcd) =>
+                int statusResult = await _configDev.reInitCustomDeviceType(deviceType, (string rcd) =>
                 {
                     CustomDevices = rcd;
                 });
-                return CustomDevices;
+                return CustomDevices ?? statusResult.ToString();
             }).AsAsyncOperation());
         }
     }

@@ -118,7 +118,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 ret = await connectionTask;
                 if (ret == 0)
                 {
-                    if (await startReadTask(deviceType)) _IsConnected = true;
+                    _IsConnected = await startReadTask(deviceType);
                 } else
                 {
                     MPosDebug.WriteLine("ConnectionImplementation openAsync : connectSocketAsync failed. result = " + ret, _DebugId);
@@ -737,13 +737,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return ret;
         }      
-        static event Action<int[]> _DevListUpdateEvent = null;
+        event Action<int[]> _DevListUpdateEvent = null;
 
-        static event Action<int, byte[]> _StatusUpdateEvent = null;
+        event Action<int, byte[]> _StatusUpdateEvent = null;
 
-        static event Action<int, byte[]> _DataEvent = null;
-        static event Action _DisconnectedEvent = null;
-        static event Action _ConnectedEvent = null;
+        event Action<int, byte[]> _DataEvent = null;
+        event Action _DisconnectedEvent = null;
+        event Action _ConnectedEvent = null;
 
         /// <summary>
         /// 添加一排事件
@@ -932,7 +932,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                             {
                                 break;
                             }
-                            case MPosDeviceType.MPOS_DEVICE_TTY_USB:
+                            case MPosDeviceType.MPOS_DEVICE_USB_TO_SERIAL:
                             {
                                 break;
                             }
@@ -941,6 +941,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 }
             }
 
+            if (pnpCmd == null) pnpCmd = new byte[0]; // scanner, USB-serial: nothing to send, the read task still starts
             int bytesWritten = await writeAsync((int)BgateDeviceId.PNP_COMMAND, pnpCmd, false, false);
 
             if (bytesWritten == pnpCmd.Length)
@@ -958,8 +959,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         }
 
 #region Read/Connectable-State Background Tasks
-        static private Task _StatusEventTask = null;
-        static private CancellationTokenSource _StatusEventCts = null;
+        private Task _StatusEventTask = null;
+        private CancellationTokenSource _StatusEventCts = null;
 
         /// <summary>
         /// 关闭所有任务

@@ -94,7 +94,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         public async Task<int> closeService(uint closeTimeout = 0)
         {
             MPosDebug.WriteLine("ConfigurationImplementation closeService : START");
-            this._MPosConnection.removeDataReadEvent(new Action<int, byte[]>
+            this._MPosConnection?.removeDataReadEvent(new Action<int, byte[]>
                 (this.onDataReadEvent));
             this.IsOpen = false;
             this.statusUpdateEvent = null;
@@ -111,7 +111,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : START");
             MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : commandMode = " + commandMode.ToString());
 
-            if(commandMode == (int)MPosCommandMode.MPOS_COMMAND_MODE_BGATE)
+            if(commandMode == (int)MPosCommandMode.MPOS_COMMAND_MODE_BYPASS)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : END");
@@ -202,7 +202,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getTTYUSBSerialConfigWriteCmd(
                 devID, baudRate, dataBit, stopBit, parityBit);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
@@ -237,7 +237,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getTTYUSBSerialConfigurationWriteCmd(
                 devID, baudRate, dataBit, stopBit, parityBit, flowControl);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
@@ -258,7 +258,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var devIdList = this._MPosConnection.getAllDeviceId();
-            if (true == devIdList.Any(x => x == devID))
+            if (false == devIdList.Any(x => x == devID))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
                 return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
@@ -266,7 +266,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getTTYUSBSerialConfigReadCmd(devID);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 var cmdTimer = new Stopwatch();
@@ -313,7 +313,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var devIdList = this._MPosConnection.getAllDeviceId();
-            if (true == devIdList.Any(x => x == devID))
+            if (false == devIdList.Any(x => x == devID))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
                 return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
@@ -321,7 +321,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getTTYUSBSerialConfigurationReadCmd(devID);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 var cmdTimer = new Stopwatch();
@@ -371,7 +371,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             //2. Get SerialNumber
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getBgateSerialNumberReadCmd();
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 var cmdTimer = new Stopwatch();
@@ -411,14 +411,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var devIdList = this._MPosConnection.getAllDeviceId();
-            if (true == devIdList.Any(x => x == devID))
+            if (false == devIdList.Any(x => x == devID))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : END");
                 return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getUSBDeviceReadCmd(devID);
-            await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
 
             var cmdTimer = new Stopwatch();
             cmdTimer.Start();
@@ -457,7 +457,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getCustomDevicesReadCmd(DevType);
-            await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
 
             var cmdTimer = new Stopwatch();
             cmdTimer.Start();
@@ -498,7 +498,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getaddCustomDeviceWriteCmd(DevType, vid, pid);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation addCustomDevice : END");
@@ -521,7 +521,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getdelCustomDeviceWriteCmd(DevType, vid, pid);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation delCustomDevice : END");
@@ -541,7 +541,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getreInitCustomDeviceTypeWriteCmd(DevType);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation reInitCustomDeviceType : END");
