@@ -72,6 +72,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     await this._MPosConnection.getLowestDeviceId(1000);
                     this.IsOpen = true;
+                    MPosConnectionBuilderImplementation.AddDevice(this.DeviceID);
                 }
             }
             catch (System.Exception ex)
@@ -96,6 +97,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("ConfigurationImplementation closeService : START");
             this._MPosConnection?.removeDataReadEvent(new Action<int, byte[]>
                 (this.onDataReadEvent));
+            MPosConnectionBuilderImplementation.RemoveDevice(this.DeviceID);
+            if (this._MPosConnection != null) await this._MPosConnection.closeAsync(closeTimeout);
             this.IsOpen = false;
             this.statusUpdateEvent = null;
             this.dataEvent = null;
