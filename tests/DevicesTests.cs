@@ -1,6 +1,6 @@
 // Issue 6: barcode scanner, USB-to-serial port and configuration channel over the Bgate hub, through the
 // public wrappers, against the device stand-in started in-process on a free loopback port.
-using System.Collections.Concurrent;
+using System.Threading.Channels;
 using PrinterStandIn;
 using WinRT.EltaTix.UwpWrapper;
 using Xunit;
@@ -12,7 +12,14 @@ namespace Tests;
 public sealed class HubFixture : IDisposable
 {
     public DeviceStandIn Device { get; } = new DeviceStandIn(0, 0, 0);
-    public HubFixture() => Device.Start();
+    public HubFixture()
+    {
+        // The test host blocks pool threads while it runs; on a 2-core machine the library's read loop
+        // (Task.Delay polling) then starves past the 1 s it waits for the hub's device list.
+        ThreadPool.GetMinThreads(out int worker, out int io);
+        ThreadPool.SetMinThreads(Math.Max(worker, 16), Math.Max(io, 16));
+        Device.Start();
+    }
     public string Address => "127.0.0.1:" + Device.Port;
     public void Dispose() => Device.Stop();
 }
@@ -39,14 +46,23 @@ public sealed class DevicesTests
     static string DataJson(int id, string ascii) =>
         "[{\"deviceid\": " + id + ",\"data\": [" + string.Join(",", ascii.Select(c => (int)c)) + "]}]";
 
-    static string Next(BlockingCollection<string> events) =>
-        events.TryTake(out var e, Wait) ? e : throw new TimeoutException("no event");
+    /// <summary>The JSON strings a wrapper event raised, in order.</summary>
+    sealed class Events
+    {
+        readonly Channel<string> _channel = Channel.CreateUnbounded<string>();
+        public void Add(object sender, string json) => _channel.Writer.TryWrite(json);
+        public async Task<string> Next()
+        {
+            using var cts = new CancellationTokenSource(Wait);
+            return await _channel.Reader.ReadAsync(cts.Token);
+        }
+    }
 
     static byte[] Bytes(params int[] b) => b.Select(x => (byte)x).ToArray();
 
-    int ReadMode(int id)
+    async Task<int> ReadMode(int id)
     {
-        for (int i = 0; i < 50 && _device.ReadMode(id) < 0; i++) Thread.Sleep(100);
+        for (int i = 0; i < 50 && _device.ReadMode(id) < 0; i++) await Task.Delay(100);
         return _device.ReadMode(id);
     }
 
@@ -68,19 +84,19 @@ public sealed class DevicesTests
         Assert.Equal(0, await scanner.openService(40, 3));
         Assert.True(scanner.isOpen());
         Assert.Equal(40, scanner.getDeviceId());
-        Assert.Equal(1, ReadMode(40));                    // 42 58 4C 00 00 03 72 28 01: auto-read enabled
-        var data = new BlockingCollection<string>();
-        var status = new BlockingCollection<string>();
-        scanner.dataEvent += (s, json) => data.Add(json);
-        scanner.statusUpdateEvent += (s, json) => status.Add(json);
+        Assert.Equal(1, await ReadMode(40));                    // 42 58 4C 00 00 03 72 28 01: auto-read enabled
+        var data = new Events();
+        var status = new Events();
+        scanner.dataEvent += data.Add;
+        scanner.statusUpdateEvent += status.Add;
 
         Assert.Equal(1, _device.SendScannerData("4901234567894\r"));
-        Assert.Equal(DataJson(40, "4901234567894\r"), Next(data));
+        Assert.Equal(DataJson(40, "4901234567894\r"), await data.Next());
 
         _device.SetAttachedDevices(10, 1, 120);                  // scanner unplugged
-        Assert.Equal("[{\"deviceid\": 40,\"status\": 8}]", Next(status));
+        Assert.Equal("[{\"deviceid\": 40,\"status\": 8}]", await status.Next());
         _device.SetAttachedDevices(10, 1, 40, 120);              // and back
-        Assert.Equal("[{\"deviceid\": 40,\"status\": 0}]", Next(status));
+        Assert.Equal("[{\"deviceid\": 40,\"status\": 0}]", await status.Next());
 
         Assert.Equal(1003, await scanner.directIO(Bytes(0x41)));
         Assert.Equal(1003, await scanner.setTransaction(1));
@@ -95,13 +111,13 @@ public sealed class DevicesTests
         Assert.Equal(0, tty.selectInterface(Ethernet, _address));
         Assert.Equal(0, await tty.openService(0, 3));            // auto id: the lowest USB-serial id
         Assert.Equal(120, tty.getDeviceId());
-        Assert.Equal(1, ReadMode(120));
-        var data = new BlockingCollection<string>();
-        tty.dataEvent += (s, json) => data.Add(json);
+        Assert.Equal(1, await ReadMode(120));
+        var data = new Events();
+        tty.dataEvent += data.Add;
 
         Assert.Equal(0, await tty.directIO(Bytes(0x41, 0x54, 0x0D)));
-        Assert.True(_device.WaitFor(120, Bytes(0x41, 0x54, 0x0D), Wait));
-        Assert.Equal(DataJson(120, "AT\r"), Next(data));        // the port echoes
+        Assert.True(await _device.WaitForAsync(120, Bytes(0x41, 0x54, 0x0D), Wait));
+        Assert.Equal(DataJson(120, "AT\r"), await data.Next());        // the port echoes
         Assert.Equal(1003, await tty.setTransaction(1));
         Assert.Equal(0, await tty.closeService(0));
         Assert.Equal(1002, await tty.directIO(Bytes(0x41)));
@@ -135,13 +151,13 @@ public sealed class DevicesTests
     {
         var config = await OpenConfig();
         Assert.Equal("0", await config.addCustomDevice(40, "1208", "3586"));   // vid 0x04B8, pid 0x0E02
-        Assert.True(_device.WaitFor(0, Bytes(0x41, 40, 0x04, 0xB8, 0x0E, 0x02), Wait));
+        Assert.True(await _device.WaitForAsync(0, Bytes(0x41, 40, 0x04, 0xB8, 0x0E, 0x02), Wait));
         Assert.Equal("1208:3586", await config.getCustomDevices(40));
         Assert.Equal("0", await config.delCustomDevice(40, "1208", "3586"));
-        Assert.True(_device.WaitFor(0, Bytes(0x42, 40, 0x04, 0xB8, 0x0E, 0x02), Wait));
+        Assert.True(await _device.WaitForAsync(0, Bytes(0x42, 40, 0x04, 0xB8, 0x0E, 0x02), Wait));
         Assert.Equal("", await config.getCustomDevices(40));
         Assert.Equal("0", await config.reInitCustomDeviceType(40));
-        Assert.True(_device.WaitFor(0, Bytes(0x43, 40), Wait));
+        Assert.True(await _device.WaitForAsync(0, Bytes(0x43, 40), Wait));
         Assert.Equal(0, await config.closeService(0));
     }
 
@@ -156,19 +172,19 @@ public sealed class DevicesTests
         Assert.Equal(0, scanner.selectInterface(Ethernet, _address));
         Assert.Equal(0, await scanner.openService(0, 3));        // auto id while the printer is open
         Assert.Equal(40, scanner.getDeviceId());
-        var data = new BlockingCollection<string>();
-        scanner.dataEvent += (s, json) => data.Add(json);
+        var data = new Events();
+        scanner.dataEvent += data.Add;
         for (int i = 0; i < 50 && _device.ConnectionCount != 1; i++) await Task.Delay(100);
         Assert.Equal(1, _device.ConnectionCount);                // one socket for both
 
         Assert.Equal(0, await printer.closeService(0));          // closing the printer leaves the scanner working
         _device.SendScannerData("A1\r");
-        Assert.Equal(DataJson(40, "A1\r"), Next(data));
+        Assert.Equal(DataJson(40, "A1\r"), await data.Next());
 
         Assert.Equal(0, await printer.openService(10, 3));
         Assert.Equal(0, await scanner.closeService(0));          // and closing the scanner leaves the printer working
         Assert.Equal(0, await printer.printText("Hello\n", null));
-        Assert.True(_device.WaitFor(10, "Hello\n"u8.ToArray(), Wait));
+        Assert.True(await _device.WaitForAsync(10, "Hello\n"u8.ToArray(), Wait));
         Assert.Equal(0, await printer.closeService(0));
     }
 
