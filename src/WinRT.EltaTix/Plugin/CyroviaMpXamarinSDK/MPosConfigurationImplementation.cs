@@ -72,6 +72,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     await this._MPosConnection.getLowestDeviceId(1000);
                     this.IsOpen = true;
+                    MPosConnectionBuilderImplementation.AddDevice(this.DeviceID);
                 }
             }
             catch (System.Exception ex)
@@ -94,8 +95,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         public async Task<int> closeService(uint closeTimeout = 0)
         {
             MPosDebug.WriteLine("ConfigurationImplementation closeService : START");
-            this._MPosConnection.removeDataReadEvent(new Action<int, byte[]>
+            this._MPosConnection?.removeDataReadEvent(new Action<int, byte[]>
                 (this.onDataReadEvent));
+            MPosConnectionBuilderImplementation.RemoveDevice(this.DeviceID);
+            if (this._MPosConnection != null) await this._MPosConnection.closeAsync(closeTimeout);
             this.IsOpen = false;
             this.statusUpdateEvent = null;
             this.dataEvent = null;
@@ -111,7 +114,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : START");
             MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : commandMode = " + commandMode.ToString());
 
-            if(commandMode == (int)MPosCommandMode.MPOS_COMMAND_MODE_BGATE)
+            if(commandMode == (int)MPosCommandMode.MPOS_COMMAND_MODE_BYPASS)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : END");
@@ -202,7 +205,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getTTYUSBSerialConfigWriteCmd(
                 devID, baudRate, dataBit, stopBit, parityBit);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
@@ -237,7 +240,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getTTYUSBSerialConfigurationWriteCmd(
                 devID, baudRate, dataBit, stopBit, parityBit, flowControl);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
@@ -258,7 +261,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var devIdList = this._MPosConnection.getAllDeviceId();
-            if (true == devIdList.Any(x => x == devID))
+            if (false == devIdList.Any(x => x == devID))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
                 return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
@@ -266,7 +269,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getTTYUSBSerialConfigReadCmd(devID);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 var cmdTimer = new Stopwatch();
@@ -313,7 +316,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var devIdList = this._MPosConnection.getAllDeviceId();
-            if (true == devIdList.Any(x => x == devID))
+            if (false == devIdList.Any(x => x == devID))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
                 return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
@@ -321,7 +324,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getTTYUSBSerialConfigurationReadCmd(devID);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 var cmdTimer = new Stopwatch();
@@ -371,7 +374,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             //2. Get SerialNumber
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getBgateSerialNumberReadCmd();
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 var cmdTimer = new Stopwatch();
@@ -411,14 +414,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var devIdList = this._MPosConnection.getAllDeviceId();
-            if (true == devIdList.Any(x => x == devID))
+            if (false == devIdList.Any(x => x == devID))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : END");
                 return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getUSBDeviceReadCmd(devID);
-            await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
 
             var cmdTimer = new Stopwatch();
             cmdTimer.Start();
@@ -457,7 +460,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getCustomDevicesReadCmd(DevType);
-            await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
 
             var cmdTimer = new Stopwatch();
             cmdTimer.Start();
@@ -498,7 +501,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getaddCustomDeviceWriteCmd(DevType, vid, pid);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation addCustomDevice : END");
@@ -521,7 +524,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getdelCustomDeviceWriteCmd(DevType, vid, pid);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation delCustomDevice : END");
@@ -541,7 +544,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getreInitCustomDeviceTypeWriteCmd(DevType);
-            int ret = await this._MPosConnection.writeAsync(this.DeviceID, cmd);
+            int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation reInitCustomDeviceType : END");
