@@ -45,7 +45,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeAztec : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeAztec : END");
-                return (int)MPosException.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             var flag = Enum.GetValues(typeof(MPosLabelRotation)).Cast<int>().Any(x => x == rotation);
@@ -53,7 +53,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeAztec : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeAztec : END");
-                return (int)MPosException.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if (xPos < 0)
@@ -102,10 +102,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation drawBarcodeAztec : END");
             if (ret <= 0)
             {
-                return (int)MPosException.MPOS_FAIL_WRITE_FUNCTION;
+                return MPosResult.MPOS_FAIL;
             }
 
-            return (int)MPosException.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
 
@@ -136,7 +136,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeCode49 : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeCode49 : END");
-                return (int)MPosException.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var checks = new bool[] { true, true, true };
             checks[0] = Enum.GetValues(typeof(MPosLabelCode49Mode)).Cast<int>().Any(x => x == startingMode);
@@ -147,7 +147,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeCode49 : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeCode49 : END");
-                return (int)MPosException.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if (xPos < 0)
@@ -174,16 +174,20 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             var hriType = (MPosLabelHRI)hri;
             switch (hriType)
             {
-                case MPosLabelHRI.MPOS_BARCODE_TEXTBELOW:
+                case MPosLabelHRI.MPOS_LABEL_HRI_BOTTOM_PRINTING:
+#if UNBUILT_VARIANT
                 case MPosLabelHRI.MPOS_BARCODE_TEXTBELOW_FONTSIZE2:
                 case MPosLabelHRI.MPOS_BARCODE_TEXTBELOW_FONTSIZE3:
                 case MPosLabelHRI.MPOS_BARCODE_TEXTBELOW_FONTSIZE4:
+#endif
                     printCommand += "1" + ",";
                     break;
-                case MPosLabelHRI.MPOS_BARCODE_TEXTABOVE:
+                case MPosLabelHRI.MPOS_LABEL_HRI_TOP_PRINTING:
+#if UNBUILT_VARIANT
                 case MPosLabelHRI.MPOS_BARCODE_TEXTABOVE_FONTSIZE2:
                 case MPosLabelHRI.MPOS_BARCODE_TEXTABOVE_FONTSIZE3:
                 case MPosLabelHRI.MPOS_BARCODE_TEXTABOVE_FONTSIZE4:
+#endif
                     printCommand += "2" + ",";
                     break;
                 default:
@@ -203,10 +207,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation drawBarcodeCode49 : END");
             if (ret <= 0)
             {
-                return (int)MPosException.MPOS_FAIL_WRITE_FUNCTION;
+                return MPosResult.MPOS_FAIL;
             }
 
-            return (int)MPosException.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
 
@@ -239,7 +243,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeCodaBlock : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeCodaBlock : END");
-                return (int)MPosException.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var checks = new bool[] { true, true };
             checks[0] = Enum.GetValues(typeof(MPosLabelCodaBlockMode)).Cast<int>().Any(x => x == mode);
@@ -248,7 +252,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeCodaBlock : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeCodaBlock : END");
-                return (int)MPosException.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if (xPos < 0)
@@ -318,13 +322,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation drawBarcodeCodaBlock : END");
             if (ret <= 0)
             {
-                return (int)MPosException.MPOS_FAIL_WRITE_FUNCTION;
+                return MPosResult.MPOS_FAIL;
             }
 
-            return (int)MPosException.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
 
+#if UNBUILT_VARIANT
         /// <summary>
         /// Draw Barcode PDF417
         /// </summary>
@@ -401,6 +406,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return (int)MPosException.MPOS_SUCCESS;
         }
+#endif
 
     }
 }

@@ -5,7 +5,9 @@ using System.Threading.Tasks;
 
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions;
 using Windows.Storage;
+#if UNBUILT_VARIANT
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Exceptions;
+#endif
 
 using System.Threading.Tasks;
 using Windows.Storage;
@@ -25,7 +27,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>Written data length</returns>
         /// <exception cref="MPosIllegalDeviceStateException">MPosIllegalDeviceStateException</exception>
         /// <exception cref="MPosWriteFailedException">MPosWriteFailedException</exception>
-        internal async Task<int> directIO(byte[] data)
+        public async Task<int> directIO(byte[] data)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation directIO : START");
 
@@ -33,7 +35,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation directIO : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation directIO : END");
-                return (int)(MPosFunctionCode.MPOS_FAIL_NO_OPEN);
+                return (int)(MPosResult.MPOS_FAIL_NO_OPEN);
             }
             int writedLength = 0;
 
@@ -52,15 +54,16 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     byte[] prnData = await _DeviceDataProcessor
                         .getDataFromMemoryStream(0, (byte[] dataArray) =>
                         {
-                            uuidDataReceived?.Invoke(dataArray);
+                            onDataEvent(dataArray);
                         }, 1500);
                 }
             }
             MPosDebug.WriteLine("LabelPrinterImplementation directIO : END");
-            if (writedLength > 0) return (int)MPosFunctionCode.MPOS_RESULT_SUCCESS;
-            else return (int)MPosFunctionCode.MPOS_FAIL;
+            if (writedLength > 0) return (int)MPosResult.MPOS_SUCCESS;
+            else return (int)MPosResult.MPOS_FAIL;
         }
 
+#if UNBUILT_VARIANT
         /// <summary>
         /// Send raw print data to the printer.
         /// </summary>
@@ -73,6 +76,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("LabelPrinterImplementation printRawData : END");
             return rc;
         }
+#endif
         /// <summary>
         /// Print the buffered data.
         /// </summary>
@@ -80,7 +84,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>If the printing function finished successfully, 0 is returned.</returns>
         /// <exception cref="MPosIllegalDeviceStateException">MPosIllegalDeviceStateException</exception>
         /// <exception cref="MPosWriteFailedException">MPosWriteFailedException</exception>
-		internal async Task<int> printBuffer(int numberOfCopies = 1)
+		public async Task<int> printBuffer(int numberOfCopies = 1)
 		{
 			MPosDebug.WriteLine("LabelPrinterImplementation printBuffer : START");
 			MPosDebug.WriteLine($"LabelPrinterImplementation printBuffer : numberOfCopies = {numberOfCopies}");
@@ -89,7 +93,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				MPosDebug.WriteLine("LabelPrinterImplementation printBuffer : MPOS_FAIL_NO_OPEN");
 				MPosDebug.WriteLine("LabelPrinterImplementation printBuffer : END");
-				return (int)(MPosFunctionCode.MPOS_FAIL_NO_OPEN);
+				return (int)(MPosResult.MPOS_FAIL_NO_OPEN);
 			}
 
             if (numberOfCopies < 1) numberOfCopies = 1;
@@ -102,8 +106,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 
 			MPosDebug.WriteLine("PrinterImplementation printBuffer : END");
-			if (writedLength > 0) return (int)MPosFunctionCode.MPOS_RESULT_SUCCESS;
-			else return (int)MPosFunctionCode.MPOS_FAIL;
+			if (writedLength > 0) return (int)MPosResult.MPOS_SUCCESS;
+			else return (int)MPosResult.MPOS_FAIL;
 		}
         /// <summary>
         /// Check the status of the printer.
@@ -112,7 +116,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <exception cref="MPosIllegalDeviceStateException">MPosIllegalDeviceStateException</exception>
         /// <exception cref="MPosWriteFailedException">MPosWriteFailedException</exception>
         /// <exception cref="MPosReadFailedException">MPosReadFailedException</exception>
-        internal async Task<UInt32> checkPrinterStatus()
+        public async Task<UInt32> checkPrinterStatus()
         {
             UInt32 rcStatus;
             byte[] readData = null;
@@ -122,7 +126,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation checkPrinterStatus : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation checkPrinterStatus : END");
-                return (uint)(MPosFunctionCode.MPOS_FAIL_NO_OPEN);
+                return (uint)(MPosResult.MPOS_FAIL_NO_OPEN);
             }
 
             byte[] cmdData = Encoding.ASCII.GetBytes("^cp\r\n");
@@ -141,13 +145,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation checkPrinterStatus : NO DATA READ");
                 MPosDebug.WriteLine("LabelPrinterImplementation checkPrinterStatus : END");
-                return (uint)(MPosFunctionCode.MPOS_FAIL);
+                return (uint)(MPosResult.MPOS_FAIL);
             }
             else if (readData.Length < 2)
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation checkPrinterStatus : NOT EXPECTED DATA");
                 MPosDebug.WriteLine("LabelPrinterImplementation checkPrinterStatus : END");
-                return (uint)(MPosFunctionCode.MPOS_FAIL);
+                return (uint)(MPosResult.MPOS_FAIL);
             }
 
             MPosDebug.WriteLine($"LabelPrinterImplementation checkPrinterStatus : readData[{readData.Length - 2}] = {readData[readData.Length - 2]}");
@@ -164,7 +168,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if ((readData[readData.Length - 1] & 64) != 0) rcStatus = 128;
             if ((readData[readData.Length - 1] & 32) != 0) rcStatus = 256;
 
-			uuidPrinterStatusChanged?.Invoke(rcStatus);
+			statusUpdateEvent?.Invoke(rcStatus);
             MPosDebug.WriteLine($"LabelPrinterImplementation checkPrinterStatus : END");
             return rcStatus;
         }
@@ -176,7 +180,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>If the printing function finished successfully, 0 is returned.</returns>
         /// <exception cref="MPosIllegalDeviceStateException">MPosIllegalDeviceStateException</exception>
         /// <exception cref="MPosWriteFailedException">MPosWriteFailedException</exception>
-        internal async Task<int> getModelName(Action<string> modelDelegate)
+        public async Task<int> getModelName(Action<string> modelDelegate)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation getModelName : START");
 
@@ -184,7 +188,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation getModelName : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation getModelName : END");
-                return (int)(MPosFunctionCode.MPOS_FAIL_NO_OPEN);
+                return (int)(MPosResult.MPOS_FAIL_NO_OPEN);
             }
 
             // Get name at the first only time.
@@ -194,7 +198,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine($"LabelPrinterImplementation getModelName : _ModelName = {_ModelName}");
                 MPosDebug.WriteLine("LabelPrinterImplementation getModelName : END");
                 modelDelegate?.Invoke(_ModelName);
-                return (int)(MPosFunctionCode.MPOS_RESULT_SUCCESS);
+                return (int)(MPosResult.MPOS_SUCCESS);
             }
 
             byte[] cmdData = Encoding.ASCII.GetBytes("CB@" + "^PI0" + "\r\n"
@@ -223,12 +227,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (string.IsNullOrEmpty(_ModelName))
             {
-                return (int)(MPosFunctionCode.MPOS_FAIL);
+                return (int)(MPosResult.MPOS_FAIL);
             }
             else
             {
                 modelDelegate?.Invoke(_ModelName);
-                return (int)MPosFunctionCode.MPOS_RESULT_SUCCESS;
+                return (int)MPosResult.MPOS_SUCCESS;
             }
 
         }
@@ -239,7 +243,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>If the printing function finished successfully, 0 is returned.</returns>
         /// <exception cref="MPosIllegalDeviceStateException">MPosIllegalDeviceStateException</exception>
         /// <exception cref="MPosWriteFailedException">MPosWriteFailedException</exception>
-        internal async Task<int> getFirmwareVersion(Action<string> versionDelegate)
+        public async Task<int> getFirmwareVersion(Action<string> versionDelegate)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation getFirmwareVersion : START");
 
@@ -247,7 +251,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation getFirmwareVersion : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation getFirmwareVersion : END");
-                return (int)(MPosFunctionCode.MPOS_FAIL_NO_OPEN);
+                return (int)(MPosResult.MPOS_FAIL_NO_OPEN);
             }
 
             // Get version at the first only time.
@@ -256,7 +260,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 versionDelegate?.Invoke(_FirmwareVersion);
                 MPosDebug.WriteLine($"LabelPrinterImplementation getFirmwareVersion : _FirmwareVersion = {_FirmwareVersion}");
                 MPosDebug.WriteLine("LabelPrinterImplementation getFirmwareVersion : END");
-                return (int)(MPosFunctionCode.MPOS_RESULT_SUCCESS);
+                return (int)(MPosResult.MPOS_SUCCESS);
             }
 
             byte[] cmdData = Encoding.ASCII.GetBytes("CB@" + "^PI2" + "\r\n"
@@ -285,12 +289,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (string.IsNullOrEmpty(_FirmwareVersion))
             {
-                return (int)(MPosFunctionCode.MPOS_FAIL);
+                return (int)(MPosResult.MPOS_FAIL);
             }
             else
             {
                 versionDelegate?.Invoke(_FirmwareVersion);
-                return (int)MPosFunctionCode.MPOS_RESULT_SUCCESS;
+                return (int)MPosResult.MPOS_SUCCESS;
             }
         }
     }

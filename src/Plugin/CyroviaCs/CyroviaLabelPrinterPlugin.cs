@@ -192,19 +192,24 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             printCommand += rotation.ToString() + ",";
             switch((MPosLabelHRI)hri)
             {
-                case MPosLabelHRI.MPOS_BARCODE_TEXTNONE:
+                case MPosLabelHRI.MPOS_LABEL_HRI_NONE:
+                default: // mended: an unmatched hri (BOTH_PRINTING) no longer drops the field
                     printCommand += "0,";
                     break;
-                case MPosLabelHRI.MPOS_BARCODE_TEXTBELOW:
+                case MPosLabelHRI.MPOS_LABEL_HRI_BOTTOM_PRINTING:
+#if UNBUILT_VARIANT
                 case MPosLabelHRI.MPOS_BARCODE_TEXTBELOW_FONTSIZE2:
                 case MPosLabelHRI.MPOS_BARCODE_TEXTBELOW_FONTSIZE3:
                 case MPosLabelHRI.MPOS_BARCODE_TEXTBELOW_FONTSIZE4:
+#endif
                     printCommand += "1,";
                     break;
-                case MPosLabelHRI.MPOS_BARCODE_TEXTABOVE:
+                case MPosLabelHRI.MPOS_LABEL_HRI_TOP_PRINTING:
+#if UNBUILT_VARIANT
                 case MPosLabelHRI.MPOS_BARCODE_TEXTABOVE_FONTSIZE2:
                 case MPosLabelHRI.MPOS_BARCODE_TEXTABOVE_FONTSIZE3:
                 case MPosLabelHRI.MPOS_BARCODE_TEXTABOVE_FONTSIZE4:
+#endif
                     printCommand += "2,";
                     break;
             }

@@ -10,10 +10,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
     /// <summary>
     /// LabelPrinterImplementation.
     /// </summary>
-    internal class MPosDeviceLabelPrinterImplementation : MPosControllerLabelPrinter, MPosControllerDevices
+    internal partial class MPosDeviceLabelPrinterImplementation : MPosControllerLabelPrinter, MPosControllerDevices
     {
         #region メソッド
 
+#if UNBUILT_VARIANT
         /// <summary>
         /// ラベルプリンタ制御クラスを生成する。独自の初期処理を実装することができる。
         /// <para>戻り値：エラーコード</para>
@@ -37,6 +38,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return result;
         }
+#endif
 
         /// <summary>
         /// MaxiCodeシンボルを印刷する。
@@ -57,7 +59,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMaxiCode : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMaxiCode : END");
-                return MPosConst.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
 
@@ -69,7 +71,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMaxiCode : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMaxiCode : END");
-                return MPosConst.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
 
@@ -94,10 +96,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writelen <= 0)
             {
-                return MPosConst.MPOS_FAIL_WRITE_DATA;
+                return MPosResult.MPOS_FAIL;
             }
 
-            return MPosConst.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         /// <summary>
@@ -133,7 +135,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePDF417 : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePDF417 : END");
-                return MPosConst.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             // パラメータチェック
@@ -155,7 +157,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePDF417 : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePDF417 : END");
-                return MPosConst.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
 
@@ -210,10 +212,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writelen <= 0)
             {
-                return MPosConst.MPOS_FAIL_WRITE_DATA;
+                return MPosResult.MPOS_FAIL;
             }
 
-            return MPosConst.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         /// <summary>
@@ -240,7 +242,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeQRCode : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeQRCode : END");
-                return MPosConst.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             // パラメータチェック
@@ -259,7 +261,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeQRCode : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeQRCode : END");
-                return MPosConst.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
 
@@ -290,10 +292,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writelen <= 0)
             {
-                return MPosConst.MPOS_FAIL_WRITE_DATA;
+                return MPosResult.MPOS_FAIL;
             }
 
-            return MPosConst.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         /// <summary>
@@ -320,7 +322,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeDataMatrix : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeDataMatrix : END");
-                return MPosConst.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
 
@@ -332,7 +334,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeDataMatrix : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeDataMatrix : END");
-                return MPosConst.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
 
@@ -369,13 +371,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writelen <= 0)
             {
-                return MPosConst.MPOS_FAIL_WRITE_DATA;
+                return MPosResult.MPOS_FAIL;
             }
 
-            return MPosConst.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
 
+#if UNBUILT_VARIANT
         #region Not Supported
 
         /// <summary>
@@ -400,6 +403,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 
         #endregion
+#endif
 
         #endregion
     }

@@ -185,7 +185,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
         Task<int> drawBarcodePlessey(String data, int xPos, int yPos, int narrowWidth, int wideWidth, int height, bool printCheckDigit, int hri, int rotation);
         Task<int> drawBarcodeTLC39(String data, int xPos, int yPos, int narrowWidth, int wideWidth, int height, int rowHeightOfMicroPDF417, int narrowWidthOfMicroPDF417, int rotation);
         Task<int> drawBarcodeRSS(String data, int xPos, int yPos, int barcodeType, int magnification, int separatorHeight, int barcodeHeight, int segmentWidth, int rotation);
-        Task<int> drawBlock(int startPosX, int startPosY, int endPosX, int endPosY, char option = 'B', int thickness = 2);
+        Task<int> drawBlock(int startPosX, int startPosY, int endPosX, int endPosY, char option = 'b', int thickness = 2);
         Task<int> drawCircle(int startPosX, int startPosY, int sizeSelection, int multiplier);
         Task<int> drawImageFile(String filePath, int startPosX, int startPosY, int width, int brightness = 50, bool isDithering = true, bool isCompress = true);
         Task<int> drawImage(Object bitmapSrc, int startPosX, int startPosY, int width, int brightness = 50, bool isDithering = true, bool isCompress = true);

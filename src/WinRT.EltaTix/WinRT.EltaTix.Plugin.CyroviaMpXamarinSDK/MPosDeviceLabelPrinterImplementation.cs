@@ -86,6 +86,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return length;
         }
 
+#if UNBUILT_VARIANT
         /// <summary>
         /// /// @brief Label-Längedefinition (vertikale Richtung)( Nur TSPL-Druckern unterstützt)
         /// </summary>
@@ -1271,5 +1272,6 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             });
         }
         #endregion
+#endif
     }
 }

@@ -10,7 +10,7 @@ namespace WinRT.EltaTix.UwpWrapper
     [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)]
     [global::Windows.Foundation.Metadata.VersionAttribute(65541u)]
 
-    sealed class MPosDeviceLabelPrinterImpl : WinRT.EltaTix.UwpWrapper.IMPosDeviceLabelPrinterImplClass
+    public sealed class MPosDeviceLabelPrinterImpl : WinRT.EltaTix.UwpWrapper.IMPosDeviceLabelPrinterImplClass
     {
         // _printerDev must declared to type concrete class MPosDeviceLabelPrinterImplementation instead of interface IMPosDeviceLabelPrinterImplementation;
         //		the runtime can't find the RCW
@@ -101,12 +101,14 @@ namespace WinRT.EltaTix.UwpWrapper
                 if (_printerDev.CommandMode == WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosCommandMode.MPOS_COMMAND_MODE_BYPASS)
                 {
                     int rc = await _printerDev.openService((uint)_uniqueDeviceId, timeout);
+                    if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; } // mended: events wired
 
                     return rc;
                 }
                 else
                 {
                     int rc = await _printerDev.openService(deviceId_main, timeout);
+                    if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; } // mended: events wired
 
                     return rc;
                 }
@@ -119,6 +121,8 @@ namespace WinRT.EltaTix.UwpWrapper
         {
             Task<int> task = Task.Run<int>(async () =>
             {
+                _printerDev.statusUpdateEvent -= onStatusUpdateEvent; // mended: events wired (and unwired) with the device
+                _printerDev.dataEvent -= onDataEvent;
                 return await _printerDev.closeService(closeTimeout);
             });
 

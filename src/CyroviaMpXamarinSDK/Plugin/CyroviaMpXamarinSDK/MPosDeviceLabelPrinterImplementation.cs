@@ -76,7 +76,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 
             printCommand = ">RFS,";
-            printCommand = printCommand + rfidType + "," + numberOfRetries + ",";
+            printCommand = printCommand + (char)rfidType + "," + numberOfRetries + ",";
             printCommand = printCommand + numberOfLabel + "," + radioPower + "\r\n";
 
             MPosDebug.WriteLine("LabelPrinterImplementation setupRFID : printCommand = " + printCommand);
@@ -403,7 +403,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             fieldCount = 0;
             foreach (string s in fieldSizeArray)
             {
-                fieldCount = fieldCount + int.Parse(s);
+                if (!int.TryParse(s, out int fieldSize)) return 1004; fieldCount = fieldCount + fieldSize;
             }
 
             if (totalSize != fieldCount)

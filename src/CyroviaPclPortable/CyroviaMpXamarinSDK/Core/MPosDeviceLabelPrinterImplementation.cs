@@ -1,8 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using Plugin.CyroviaMpXamarinSDK.Abstractions;
+using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions;
 
-namespace Plugin.CyroviaMpXamarinSDK{
+namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK{
     /// <summary>
     /// MPOS_LABEL_PRINTER implementation
     /// </summary>

@@ -7,7 +7,7 @@ using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions;
 
 namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 {
-    class MPosDeviceLabelPrinterImplementation : MPosControllerLabelPrinter, MPosControllerDevices
+    internal partial class MPosDeviceLabelPrinterImplementation : MPosControllerLabelPrinter, MPosControllerDevices
     {
         #region Internal attribute
         private string _DebugId;
@@ -44,6 +44,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         #endregion
 
         #region Open / Close
+#if UNBUILT_VARIANT
         public async Task<int> openService(uint deviceId = 0, uint timeout = 5)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation OpenService : START");
@@ -117,6 +118,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("MPosDeviceLabelPrinterImplementation openService : END");
             return 0;
         }
+#endif
+#if UNBUILT_VARIANT
         public async Task<int> closeService(uint closeTimeout = 0)
         {
             MPosDebug.WriteLine("MPosDeviceLabelPrinterImplementation closeService : END");
@@ -127,6 +130,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("MPosDeviceLabelPrinterImplementation closeService : END");
             return result;
         }
+#endif
         #endregion
 
         #region Method
@@ -139,13 +143,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 CommandMode = (MPosCommandMode)commandMode;
                 MPosDebug.WriteLine("LabelPrinterImplementation selectCommandMode : END");
-                return (int)MPosResultState.MPOS_SUCCESS;
+                return (int)MPosResult.MPOS_SUCCESS;
             }
             else
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation selectCommandMode : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation selectCommandMode : END");
-                return (int)MPosResultState.MPOS_FAIL_INVALID_PARAMETER;
+                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
         }
         public int selectInterface(int interfaceType, string address)
@@ -159,19 +163,20 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 InterfaceType = (MPosInterfaceType)interfaceType;
                 _ConnectionString = address;
                 MPosDebug.WriteLine("LabelPrinterImplementation selectInterface : END");
-                return (int)MPosResultState.MPOS_SUCCESS;
+                return (int)MPosResult.MPOS_SUCCESS;
             }
             else
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation selectInterface : END");
-                return (int)MPosResultState.MPOS_FAIL_INVALID_PARAMETER;
+                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
         }
         public bool isOpen()
         {
             return IsOpen;
         }
+#if UNBUILT_VARIANT
         public async Task<int> directIO(byte[] data)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation directIO : START");
@@ -180,6 +185,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("LabelPrinterImplementation directIO : END");
             return result;
         }
+#endif
         public async Task<int> printRawData(byte[] data)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation printRawData : START");
@@ -215,6 +221,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         #endregion
 
         #region Label Method
+#if UNBUILT_VARIANT
         public async Task<int> printBuffer(int numberOfCopies)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation printBuffer : START");
@@ -233,6 +240,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("LabelPrinterImplementation checkPrinterStatus : END");
             return printerStatus;
         }
+#endif
         private string getCharSetSelectCommand(int internationalCharSet, int codepage)
         {
             string charSelect = "CS" + internationalCharSet.ToString() + ",";
@@ -348,7 +356,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 ////NOT SUPPORTED
                 case MPosLabelCodePage.MPOS_CODEPAGE_CP864:
-                    encodedData = Encoding.GetEncoding(437).GetBytes("NOT SUPPORTED CODEPAGE");
+                    return null;
                     break;
 
                 default:
@@ -365,6 +373,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         #endregion
 
         #region Device Method
+#if UNBUILT_VARIANT
         public async Task<int> getModelName(Action<string> modelDelegate)
         {
             await Task.Delay((int)GlobalAttributes.DefaultDelay);
@@ -394,6 +403,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             return result;
         }
+#endif
         public int setTextEncoding(int textEncoding)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation setTextEncoding : START");
@@ -402,18 +412,18 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setTextEncoding : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setTextEncoding : END");
-                return (int)MPosResultState.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
-            bool isCodePageExist = Enum.GetValues(typeof(MPosLabelCodePage)).Cast<int>().Any(e => e == textEncoding);
+            bool isCodePageExist = Enum.GetValues(typeof(MPosLabelCodePage)).Cast<int>().Any(e => e == textEncoding) && textEncoding != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP928;
             if (!isCodePageExist)
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : END");
-                return (int)MPosResultState.MPOS_FAIL_INVALID_PARAMETER;
+                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             CodePage = (MPosLabelCodePage)textEncoding;
             MPosDebug.WriteLine("LabelPrinterImplementation setTextEncoding : END");
-            return (int)MPosResultState.MPOS_SUCCESS;
+            return (int)MPosResult.MPOS_SUCCESS;
         }
         public async Task<int> setCharacterset(int charset, int internationalCharset)
         {
@@ -426,17 +436,17 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : END");
-                return (int)MPosResultState.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
-            bool isCodePageExist = Enum.GetValues(typeof(MPosLabelCodePage)).Cast<int>().Any(e => e == charset);
+            bool isCodePageExist = Enum.GetValues(typeof(MPosLabelCodePage)).Cast<int>().Any(e => e == charset) && charset != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP928;
             if (!isCodePageExist)
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : END");
-                return (int)MPosResultState.MPOS_FAIL_INVALID_PARAMETER;
+                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             result = await printRawData(getEncodedTextData(getCharSetSelectCommand(internationalCharset, charset)));
-            if (result >= 0)
+            if (result == 0)
             {
                 CodePage = (MPosLabelCodePage)charset;
                 ICS = (MPosICS)internationalCharset;
@@ -446,6 +456,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         }
         #endregion
 
+#if UNBUILT_VARIANT
         #region Label-specific methods
 
         public async Task<int> setPrintingType(char printingType)
@@ -501,5 +512,6 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return (int)MPosResultState.MPOS_SUCCESS;
         }
         #endregion
+#endif
     }
 }

@@ -20,7 +20,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setTransaction : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setTransaction : END");
-                return (int)MPosReturnCode.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             MPosDebug.WriteLine("PrinterImplementation setTransaction : transactionMode = " + transactionMode.ToString());
             boolenResult = Enum.GetValues(typeof(MPosTransactionMode)).Cast<int>().Any(x => x == transactionMode);
@@ -29,7 +29,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setTransaction : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation setTransaction : END");
-                return (int)MPosReturnCode.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
 
@@ -59,6 +59,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return ret;
         }
 
+#if UNBUILT_VARIANT
         public virtual async Task<int> setCharacterSet(int internationalCharset, int charset)
         {
             int ret;
@@ -195,6 +196,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return ret;
         }
+#endif
 
         public virtual async Task<int> setPrintingType(char printingType)
         {
@@ -209,7 +211,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setPrintingType : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setPrintingType : END");
-                return (int)MPosReturnCode.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
 
@@ -219,7 +221,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setPrintingType : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation setPrintingType : END");
-                return (int)MPosReturnCode.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             szData = "ST" + printingType.ToString();
@@ -230,10 +232,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writeResult <= 0)
             {
-                return (int)MPosReturnCode.MPOS_ERROR_FAIL;
+                return MPosResult.MPOS_FAIL;
             }
 
-            ret = (int)MPosReturnCode.MPOS_SUCCESS;
+            ret = MPosResult.MPOS_SUCCESS;
 
             return ret;
         }
@@ -250,7 +252,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setMargin : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setMargin : END");
-                return (int)MPosReturnCode.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             if (horizontalMargin < 0)
@@ -268,10 +270,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writeResult <= 0)
             {
-                return (int)MPosReturnCode.MPOS_ERROR_FAIL;
+                return MPosResult.MPOS_FAIL;
             }
 
-            ret = (int)MPosReturnCode.MPOS_SUCCESS;
+            ret = MPosResult.MPOS_SUCCESS;
 
             return ret;
         }
@@ -289,7 +291,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setBackFeedOption : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setBackFeedOption : END");
-                return (int)MPosReturnCode.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             pszSendCommand = "SF";
@@ -310,14 +312,15 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writeResult <= 0)
             {
-                return (int)MPosReturnCode.MPOS_ERROR_FAIL;
+                return MPosResult.MPOS_FAIL;
             }
 
-            ret = (int)MPosReturnCode.MPOS_SUCCESS;
+            ret = MPosResult.MPOS_SUCCESS;
 
             return ret;
         }
 
+#if UNBUILT_VARIANT
         public virtual async Task<int> setMediaType(char mediaType, int offsetLength, int labelLength, int gapLength)
         {
             int ret;
@@ -385,6 +388,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return ret;
         }
+#endif
     }
 
 

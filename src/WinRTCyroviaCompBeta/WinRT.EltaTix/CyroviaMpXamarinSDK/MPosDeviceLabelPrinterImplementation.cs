@@ -12,7 +12,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
     /// <summary>
     /// Implementation for LabelPrinter
     /// </summary>
-    partial class MPosDeviceLabelPrinterImplementation : MPosControllerLabelPrinter, MPosControllerDevices
+    internal partial class MPosDeviceLabelPrinterImplementation : MPosControllerLabelPrinter, MPosControllerDevices
     {
         /// <summary>
         /// Writes the bitmap image based on a specified file.

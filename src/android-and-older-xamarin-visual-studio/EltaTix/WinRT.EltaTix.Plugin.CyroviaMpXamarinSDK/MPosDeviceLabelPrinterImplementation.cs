@@ -13,7 +13,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
     {
     #region LabelPrinter
 
-        async Task<int> drawBarcodePlessey(string data, int xPos, int yPos, int narrowWidth, int wideWidth, int height, bool printCheckDigit, int hri, int rotation)
+        public async Task<int> drawBarcodePlessey(string data, int xPos, int yPos, int narrowWidth, int wideWidth, int height, bool printCheckDigit, int hri, int rotation)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePlessey : START");
             MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePlessey : data = " + data + ", xPos = " + xPos + ", yPos = " + yPos);
@@ -60,12 +60,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             switch ((MPosLabelHRI)hri)
             {
-                case MPosLabelHRI.MPOS_BARCODE_TEXTBELOW:
+                case MPosLabelHRI.MPOS_LABEL_HRI_BOTTOM_PRINTING:
                     printCommand += "1,";
                     break;
-                case MPosLabelHRI.MPOS_BARCODE_TEXTABOVE:
+                case MPosLabelHRI.MPOS_LABEL_HRI_TOP_PRINTING:
                     printCommand += "2,";
                     break;
+#if UNBUILT_VARIANT
                 case MPosLabelHRI.MPOS_BARCODE_TEXTBELOW_FONTSIZE2:
                     printCommand += "1,";
                     break;
@@ -84,6 +85,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 case MPosLabelHRI.MPOS_BARCODE_TEXTABOVE_FONTSIZE4:
                     printCommand += "2,";
                     break;
+#endif
                 default:
                     printCommand += "0,";
                     break;
@@ -105,7 +107,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return 0;
         }
 
-        async Task<int> drawBarcodeTLC39(string data, int xPos, int yPos, int narrowWidth, int wideWidth, int height, int rowHeightOfMicroPDF417 , int narrowWidthOfMicroPDF417 , int rotation)
+        public async Task<int> drawBarcodeTLC39(string data, int xPos, int yPos, int narrowWidth, int wideWidth, int height, int rowHeightOfMicroPDF417 , int narrowWidthOfMicroPDF417 , int rotation)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeTLC39 : START");
             MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeTLC39 : data = " + data + ", xPos = " + xPos + ", yPos = " + yPos);
@@ -163,7 +165,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return 0;
         }
 
-        async Task<int> drawBarcodeRSS(string data, int xPos, int yPos, int barcodeType , int magnification, int separatorHeight, int barcodeHeight, int segmentWidth, int rotation)
+        public async Task<int> drawBarcodeRSS(string data, int xPos, int yPos, int barcodeType , int magnification, int separatorHeight, int barcodeHeight, int segmentWidth, int rotation)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeRSS : START");
             MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeRSS : data = " + data + ", xPos = " + xPos + ", yPos = " + yPos);
@@ -227,6 +229,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return 0;
         }
 
+#if UNBUILT_VARIANT
         async Task<int> drawTextVectorFont(string data, int xPos, int yPos, char fontSelection , int fontWidth , int fontHeight , int rightSpace , int rotation, bool reverse , bool bold , bool italic , bool rightToLeft , int alignment)
         {
             MPosDebug.WriteLine("LabelPrinterImplementation drawTextVectorFont : START");
@@ -337,6 +340,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return 0;
         }
+#endif
     #endregion
     }
 }

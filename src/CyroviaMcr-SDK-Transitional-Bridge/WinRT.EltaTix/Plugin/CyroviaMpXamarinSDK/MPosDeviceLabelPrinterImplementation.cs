@@ -3,15 +3,18 @@ using System.Linq;
 using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions;
+#if UNBUILT_VARIANT
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Utilities;
+#endif
 
 namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 {
 	/// <summary>
 	/// Implementation for LabelPrinter
 	/// </summary>
-	partial class MPosDeviceLabelPrinterImplementation : MPosControllerLabelPrinter, MPosControllerDevices
+	internal partial class MPosDeviceLabelPrinterImplementation : MPosControllerLabelPrinter, MPosControllerDevices
 	{
+#if UNBUILT_VARIANT
 		#region LabelPrinter SDK API
 		/// <summary>
 		/// This method draws a TLC39 bar code.
@@ -171,6 +174,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			return await sendLabelBytes(Generate_Rewinder_CmdBytes(enable));
 		}
 		#endregion
+#endif
 
 		#region MPosControllerDevices メソッド
 
@@ -197,9 +201,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation openService : MPosConnectionBuilder.Current.Build failed.");
 				WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation openService : END");
-				return (int)MPosErrAPI.MPOS_E_NULLPOINTER;
+				return MPosResult.MPOS_FAIL;
 			}
-			var ret = MPosErr.NONE;
+			int ret = MPosResult.MPOS_SUCCESS;
 			try
 			{
 				_DeviceDataProcessor.initDataStream();
@@ -233,8 +237,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					if (IsOpen)
 					{
 						_ModelName = "";
-						ret = (MPosErr)await getModelName();
-						if (ret == MPosErr.NONE)
+						ret = await getModelName(null);
+						if (ret == MPosResult.MPOS_SUCCESS)
 						{
 							WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation openService : _ModelName = " + _ModelName);
 							if (_ModelName.Contains("SLP") || _ModelName.Contains("SRP") || _ModelName.Contains("SPP") || _ModelName.Contains("XL5-") || _ModelName.Contains("XT5-") ||
@@ -247,6 +251,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 								IsOpen = false;
 							}
 						}
+						else IsOpen = false; // mended: a silent device (no model name) is not taken as opened
 					}
 				}
 			}
@@ -257,23 +262,23 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			}
 			if (!IsOpen)
 			{
-				await _MPosConnection.closeAsync((uint)MPosTimeoutAPI.MPOS_TIMEOUT_CLOSE);
+				await _MPosConnection.closeAsync(MPos.DEFAULT_TIMEOUT);
 
 				_MPosConnection = null;
-				ret = (MPosErr)MPosErrPServ.MPOS_E_OPENFAIL;
+				ret = MPosResult.MPOS_FAIL;
 			}
 			else
 			{
-				ret = MPosErr.NONE;
+				ret = MPosResult.MPOS_SUCCESS;
 			}
-			if (CommandMode == 0 && ret == MPosErr.NONE)
+			if (CommandMode == 0 && ret == MPosResult.MPOS_SUCCESS)
 			{
 				// Save object
 
 				MPosConnectionBuilderImplementation.AddDevice(DeviceID);
 			}
 			WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation openService : END");
-			return (int)ret;
+			return ret;
 		}
 
 		/// <summary>
@@ -281,13 +286,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 		/// </summary>
 		/// <param name="timeout">Timeout time (millisecond). Please specify 1000 or more.</param>
 		/// <returns></returns>
-		public async Task<int> open(uint timeout)
+		public async Task<int> openService(uint timeout)
 		{
 			if (IsOpen)
 			{
 				WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation openService : MPOS_ALREADY_OPEN");
 				WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation openService : END");
-				return (int)MPosErrAPI.MPOS_ALREADY_OPEN;
+				return MPosResult.MPOS_ALREADY_OPEN;
 			}
 			var ret = await openService((uint)DeviceID, timeout);
 			return ret;
@@ -301,8 +306,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 		public async Task<int> closeService(uint closeTimeout)
 		{
 			WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation closeService : START");
+#if UNBUILT_VARIANT
 			var ret = await getModelName();
 			if (ret == 0)
+#endif
 			{
 				if (CommandMode == MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT)
 				{
@@ -324,9 +331,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					_MPosConnection = null;
 				}
 				WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation closeService : END");
-				return (int)MPosErr.NONE;
+				return MPosResult.MPOS_SUCCESS;
 			}
+#if UNBUILT_VARIANT
 			return (int)MPosErr.PRINT_VALID_STATUS_ERROR;
+#endif
 		}
 
 		/// <summary>
@@ -335,7 +344,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 		/// <returns></returns>
 		public async Task<int> close()
 		{
-			var ret = await closeService((uint)MPosTimeoutAPI.MPOS_TIMEOUT_CLOSE);
+			var ret = await closeService(MPos.DEFAULT_TIMEOUT);
 
 			return ret;
 		}

@@ -7,7 +7,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 {
 	internal partial class MPosDeviceLabelPrinterImplementation : Abstractions.MPosControllerLabelPrinter, Abstractions.MPosControllerDevices
 	{
-		async Task<int> Abstractions.MPosControllerLabelPrinter.setLength(int labelLength, int gapLength, char mediaType, int offsetLength)
+		public async Task<int> setLength(int labelLength, int gapLength, char mediaType, int offsetLength)
 		{
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setLength : START");
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setLength : labelLength = " + Convert.ToString(labelLength) + ", gapLength = " + Convert.ToString(gapLength));
@@ -18,7 +18,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setLength : MPOS_FAIL_NO_OPEN");
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setLength : END");
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_NO_OPEN;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 
 			// Check parameter
@@ -27,7 +27,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setLength : MPOS_FAIL_INVALID_PARAMETER");
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setLength : END");
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_INVALID_PARAMETER;
+				return Abstractions.MPosResult.MPOS_FAIL_INVALID_PARAMETER;
 			}
 
 			int max = getMaxLength(_ModelName);
@@ -56,7 +56,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				case "XM7-40":
 					labelLength = ((labelLength > 4000) ? 4000 : labelLength);
 					break;
-				case "XM7-4R":
+				case "XM7-40R":
 					labelLength = ((labelLength > 4000) ? 4000 : labelLength);
 					break;
 				case "XM7-20":
@@ -86,15 +86,15 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			if (countResult <= 0)
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_WRITE;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			else
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_SUCCESS;
+				return Abstractions.MPosResult.MPOS_SUCCESS;
 			}
 		}
 
-		async Task<int> Abstractions.MPosControllerLabelPrinter.setWidth(int labelWidth)
+		public async Task<int> setWidth(int labelWidth)
 		{
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setWidth : START");
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setWidth : labelWidth = " + Convert.ToString(labelWidth));
@@ -104,7 +104,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setWidth : MPOS_FAIL_NO_OPEN");
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setWidth : END");
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_NO_OPEN;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 
 			if (labelWidth < 0) labelWidth = 0;
@@ -121,15 +121,15 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			if (countResult <= 0)
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_WRITE;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			else
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_SUCCESS;
+				return Abstractions.MPosResult.MPOS_SUCCESS;
 			}
 		}
 
-		async Task<int> Abstractions.MPosControllerLabelPrinter.setBufferMode(bool doubleBufferEnable)
+		public async Task<int> setBufferMode(bool doubleBufferEnable)
 		{
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setBufferMode : START");
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setBufferMode : doubleBufferEnable = " + Convert.ToString(doubleBufferEnable));
@@ -139,7 +139,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setBufferMode : MPOS_FAIL_NO_OPEN");
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setBufferMode : END");
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_NO_OPEN;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 
 			// Create command
@@ -161,15 +161,15 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			if (countResult <= 0)
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_WRITE;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			else
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_SUCCESS;
+				return Abstractions.MPosResult.MPOS_SUCCESS;
 			}
 		}
 
-		async Task<int> Abstractions.MPosControllerLabelPrinter.setSpeed(int speed)
+		public async Task<int> setSpeed(int speed)
 		{
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setSpeed : START");
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setSpeed : speed = " + Convert.ToString(speed));
@@ -179,7 +179,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setSpeed : MPOS_FAIL_NO_OPEN");
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setSpeed : END");
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_NO_OPEN;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 
 			if (speed < 0) speed = 0;
@@ -196,15 +196,15 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			if (countResult <= 0)
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_WRITE;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			else
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_SUCCESS;
+				return Abstractions.MPosResult.MPOS_SUCCESS;
 			}
 		}
 
-		async Task<int> Abstractions.MPosControllerLabelPrinter.setDensity(int density)
+		public async Task<int> setDensity(int density)
 		{
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setDensity : START");
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setDensity : density = " + Convert.ToString(density));
@@ -214,7 +214,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setDensity : MPOS_FAIL_NO_OPEN");
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setDensity : END");
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_NO_OPEN;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 
 			if (density < 0) density = 0;
@@ -232,15 +232,15 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			if (countResult <= 0)
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_WRITE;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			else
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_SUCCESS;
+				return Abstractions.MPosResult.MPOS_SUCCESS;
 			}
 		}
 
-		async Task<int> Abstractions.MPosControllerLabelPrinter.setOrientation(char orientation)
+		public async Task<int> setOrientation(char orientation)
 		{
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setOrientation : START");
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setOrientation : orientation = " + Convert.ToString(orientation));
@@ -250,7 +250,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setOrientation : MPOS_FAIL_NO_OPEN");
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setOrientation : END");
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_NO_OPEN;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 
 			// Check parameter
@@ -259,7 +259,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setOrientation : MPOS_FAIL_INVALID_PARAMETER");
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setOrientation : END");
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_INVALID_PARAMETER;
+				return Abstractions.MPosResult.MPOS_FAIL_INVALID_PARAMETER;
 			}
 
 			// Create command
@@ -274,15 +274,15 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			if (countResult <= 0)
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_WRITE;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			else
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_SUCCESS;
+				return Abstractions.MPosResult.MPOS_SUCCESS;
 			}
 		}
 
-		async Task<int> Abstractions.MPosControllerLabelPrinter.setOffset(int offset)
+		public async Task<int> setOffset(int offset)
 		{
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setOffset : START");
 			Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setOffset : offset = " + Convert.ToString(offset));
@@ -292,7 +292,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setOffset : MPOS_FAIL_NO_OPEN");
 				Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation setOffset : END");
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_NO_OPEN;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 
 			if (offset < -100) offset = -100;
@@ -318,11 +318,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			if (countResult <= 0)
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_FAIL_WRITE;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			else
 			{
-				return (int)Abstractions.MPosErrorCode.MPOS_SUCCESS;
+				return Abstractions.MPosResult.MPOS_SUCCESS;
 			}
 		}
 	}

@@ -8,14 +8,16 @@ using Windows.Storage;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Media.Imaging;
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions;
+#if UNBUILT_VARIANT
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.SDK;
+#endif
 
 namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 {
     /// <summary>
     /// ラベルプリンターのデバイス操作クラス
     /// </summary>
-    partial class MPosDeviceLabelPrinterImplementation : MPosControllerLabelPrinter, MPosControllerDevices
+    internal partial class MPosDeviceLabelPrinterImplementation : MPosControllerLabelPrinter, MPosControllerDevices
     {
         /// <summary>
         /// ビットマップデータを印刷する
@@ -308,6 +310,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return resultCode;
         }
 
+#if UNBUILT_VARIANT
         /// <summary>
         /// 画像ファイルを印刷する
         /// </summary>
@@ -442,5 +445,6 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return resultCode;
         }
+#endif
     }
 }

@@ -317,6 +317,7 @@ MPosResult.MPOS_FAIL;
             return ret;
         }
 
+#if UNBUILT_VARIANT
         public async Task<Int32> drawNativeImage(Object bitmapSrc, Int32 startPosX, Int32 startPosY, Int32 width, Int32 threshold, Int32 ditheringType, Int32 compressType)
         {
             Int32 ret = MPosResult.MPOS_FAIL;
@@ -350,5 +351,6 @@ MPosResult.MPOS_FAIL;
 
             return ret;
         }
+#endif
     }
 }

@@ -2,7 +2,9 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions;
+#if UNBUILT_VARIANT
 using EltaTix.PartnerService;
+#endif
 using System.Text;
 
 namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
@@ -74,7 +76,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
       else
         commandStr += "N,";
       commandStr += rotation + ",";
-      if (rightToLeft == false)
+      // mended (was: if (rightToLeft == false)): the alignment field is sent in both directions, else the later fields shift
       {
         MPosLabelAlignment vectorAlignment = (MPosLabelAlignment)alignment;
         switch (vectorAlignment)
@@ -125,7 +127,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
           data_byteArr = getEncodedTextData(data, 1252);
           break;
       }
-      int writeLength = 0;
+      int writeLength = (data_byteArr == null) ? 1004 : 0; // mended: nothing to send is not a success
       if (data_byteArr != null)
       {
         byte[] sendCommand = MPosByteArrayHelper.concat(Encoding.ASCII.GetBytes(commandStr), data_byteArr, Encoding.ASCII.GetBytes("'\r\n"));
@@ -246,7 +248,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
           data_byteArr = getEncodedTextData(data, -1);
           break;
       }
-      int writeLength = 0;
+      int writeLength = (data_byteArr == null) ? 1004 : 0; // mended: nothing to send is not a success
       if (data_byteArr != null)
       {
         // label 명령어 전송
@@ -262,6 +264,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
       return writeLength;
 
     }
+#if UNBUILT_VARIANT
     /// <summary>
     /// RFID 전송 Argument 값 입력
     /// </summary>
@@ -331,5 +334,6 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
       MPosDebug.WriteLine(MPosLogType.Info, "LabelPrinterImplementation RFIDWrite");
       return returnCommandWriteLength; 
     }
+#endif
   }
 }
