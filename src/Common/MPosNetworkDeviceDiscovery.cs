@@ -123,7 +123,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     {
                         int count = networkDeviceCollection.Count;
                         TimeSpan timeSpan = watch.Elapsed;
-                        if (timeSpan.Seconds >= SearchTime)
+                        if (timeSpan.TotalSeconds >= SearchTime)
                         {
                             break;
                         }
@@ -133,7 +133,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                         {
                             if ( count == networkDeviceCollection.Count)
                             {
-                                if (timeSpan.Milliseconds >= 500)
+                                if (timeSpan.TotalMilliseconds >= 500)
                                 {
                                     break;
                                 }

@@ -85,6 +85,7 @@ namespace WinRT.EltaTix
         PTR_BM_RIGHT = -3
     }
 
+#if UNBUILT_VARIANT // the older copy over the missing MPosConnection.Instance; the built one is src/EltaTix/WinRT.EltaTix.cs (partial, over CyroviaReactNativeSDKHelper)
     public sealed class CyroviaPrinterAPIs : IStringable
     {
         public CyroviaPrinterAPIs()
@@ -311,4 +312,5 @@ namespace WinRT.EltaTix
             });
         }
     }
+#endif
 }

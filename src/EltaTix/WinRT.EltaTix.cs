@@ -5,12 +5,14 @@ namespace WinRT.EltaTix
 {
     public sealed partial class CyroviaPrinterAPIs
     {
+        private string DeviceName { get; set; }
+
         public int Open(global::System.String deviceName)
         {
             this.DeviceName = deviceName.Trim();
             return CyroviaReactNativeSDKHelper.Instance.Open(deviceName);
         }
-        public Windows.Foundation.IAsyncOperation<int> Claim(int timeout) => Task.Run(async () => await CyroviaReactNativeSDKHelper.Instance.Claim(DeviceName, (uint)(timeout > 0 ? timeout : 0))).AsAsyncOperation();
+        public Windows.Foundation.IAsyncOperation<int> Claim(int timeout) => Task.Run(async () => await WireEvents().Claim(DeviceName, (uint)(timeout > 0 ? timeout : 0))).AsAsyncOperation();
         public Windows.Foundation.IAsyncOperation<int> Release() => Task.Run(async () => await CyroviaReactNativeSDKHelper.Instance.Release()).AsAsyncOperation();
         public Windows.Foundation.IAsyncOperation<int> Close() => Task.Run(async () => await CyroviaReactNativeSDKHelper.Instance.Close()).AsAsyncOperation();
         public Windows.Foundation.IAsyncOperation<int> AddEntry(string deviceName, string interfaceType, string address) => Task.Run(async () => await CyroviaReactNativeSDKHelper.Instance.AddEntry(deviceName, interfaceType, address)).AsAsyncOperation();
@@ -20,13 +22,13 @@ namespace WinRT.EltaTix
         public Windows.Foundation.IAsyncOperation<int> MarkFeed() => Task.Run(async () => await CyroviaReactNativeSDKHelper.Instance.DirectIO(new byte[]{ 0x0C })).AsAsyncOperation();
         public Windows.Foundation.IAsyncOperation<int> CutPaper(int percentage) => Task.Run(async () => {
             if (percentage >= 100) {
-                return await CyroviaReactNativeSDKHelper.Instance.DirectIO(new byte[]{ 0x08, 0x56, 0x01 });
-            } else {
                 return await CyroviaReactNativeSDKHelper.Instance.DirectIO(new byte[]{ 0x1D, 0x56, 0x00 });
+            } else {
+                return await CyroviaReactNativeSDKHelper.Instance.DirectIO(new byte[]{ 0x1D, 0x56, 0x01 });
             }
         }).AsAsyncOperation();
         public Windows.Foundation.IAsyncOperation<int> TransactionPrint(int mode) => Task.Run(async () => await CyroviaReactNativeSDKHelper.Instance.TransactionPrint(mode)).AsAsyncOperation();
-        public Windows.Foundation.IAsyncOperation<global::System.Collections.Generic.IList<global::WinRT.EltaTix.EntryClass>> GetEntry() => Task.Run(() => CyroviaReactNativeSDKHelper.Instance.GetEntry()).AsAsyncOperation();
+        public Windows.Foundation.IAsyncOperation<global::System.Collections.Generic.IList<global::WinRT.EltaTix.CyroviaDeviceInfoEntryClass>> GetEntry() => Task.Run(() => CyroviaReactNativeSDKHelper.Instance.GetEntry()).AsAsyncOperation();
         public Windows.Foundation.IAsyncOperation<global::System.Boolean> GetDeviceEnable() => Task.Run(() => CyroviaReactNativeSDKHelper.Instance.GetDeviceEnable()).AsAsyncOperation();
         public Windows.Foundation.IAsyncOperation<global::System.String> GetPairedDevice() => Task.Run(async () => await CyroviaReactNativeSDKHelper.Instance.GetPairedDevice()).AsAsyncOperation();
         public Windows.Foundation.IAsyncOperation<global::System.String> GetNetworkDevice(global::System.Boolean wireless, global::System.Int32 searchTime) => Task.Run(async () => await CyroviaReactNativeSDKHelper.Instance.GetNetworkDevice(wireless, searchTime)).AsAsyncOperation();
@@ -56,6 +58,17 @@ namespace WinRT.EltaTix
             {
                 statusUpdateEvent?.Invoke(this, status);
             });
+        }
+
+        /** The printer's events raise this object's: subscribed once per object before Claim opens the printer. */
+        private CyroviaReactNativeSDKHelper WireEvents()
+        {
+            var helper = CyroviaReactNativeSDKHelper.Instance;
+            CyroviaReactNativeSDKHelper.MposDeviceObj.statusUpdateEvent -= FireStatusUpdateEvent;
+            CyroviaReactNativeSDKHelper.MposDeviceObj.statusUpdateEvent += FireStatusUpdateEvent;
+            CyroviaReactNativeSDKHelper.MposDeviceObj.dataEvent -= FireDataEvent;
+            CyroviaReactNativeSDKHelper.MposDeviceObj.dataEvent += FireDataEvent;
+            return helper;
         }
 
         private void FireDataEvent(byte[] data)

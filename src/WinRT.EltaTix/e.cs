@@ -10,10 +10,14 @@ namespace WinRT.EltaTix
     [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)]
     [global::Windows.Foundation.Metadata.VersionAttribute(65541u)]
     [global::Windows.Foundation.Metadata.ActivatableAttribute(65541u)]
-    internal sealed class CyroviaDeviceInfoEntryClass : global::WinRT.EltaTix.ICyroviaDeviceInfoEntryClass
+    public sealed class CyroviaDeviceInfoEntryClass : global::WinRT.EltaTix.ICyroviaDeviceInfoEntryClass
     {
         public CyroviaDeviceInfoEntryClass()
         {
         }
+
+        public string Name { get; set; }
+        public string InterfaceType { get; set; }
+        public string Address { get; set; }
     }
 }

@@ -83,6 +83,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                                             IntefaceType = MPosInterfaceType.MPOS_INTERFACE_BLUETOOTH,
                                             Name = bluetoothDevice.Name,
                                             BluetoohDeviceId = bluetoothDevice.DeviceId,
+                                            Address = macAddress,
                                             MacAddress = macAddress
                                         });
                                     }

@@ -18,6 +18,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         {
             startDeviceWatcher();
             
+            for (int i = 0; i < 50 && _deviceWatcher != null && _deviceWatcher.Status == DeviceWatcherStatus.Started; i++) await Task.Delay(100);   // until EnumerationCompleted, at most 5 s
             await Task.Delay(100);     // Wait 100msec.
             stopDeviceWatcher();
 

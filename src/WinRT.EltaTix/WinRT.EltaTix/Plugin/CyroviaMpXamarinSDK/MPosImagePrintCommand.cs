@@ -117,7 +117,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     {
                         await imgStream.CopyToAsync(fileStream);
                     }
-                    imgFilePath = ApplicationData.Current.TemporaryFolder.Path + "\\" + fileName;
+                    imgFilePath = Path.Combine(ApplicationData.Current.TemporaryFolder.Path, fileName);
                 }
             }
             catch (Exception ex)

@@ -11,6 +11,7 @@ using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK;
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions;
 using System.Threading;
 using System.Linq;
+using DeviceEntry = WinRT.EltaTix.CyroviaDeviceInfoEntryClass;
 
 namespace WinRT.EltaTix
 {
@@ -64,7 +65,7 @@ namespace WinRT.EltaTix
         /// </summary>
         private static void InitDevInfoCollection()
         {
-            if (System.IO.File.Exists(ApplicationData.Current.LocalFolder.Path + "\\" + XmlFileName) == false)
+            if (System.IO.File.Exists(System.IO.Path.Combine(ApplicationData.Current.LocalFolder.Path, XmlFileName)) == false)
             {
                 MPosDebug.WriteLine("InitDevInfoCollection : xml file not found");
                 return;
@@ -74,7 +75,7 @@ namespace WinRT.EltaTix
 
             try
             {
-                using (XmlReader xReader = XmlReader.Create(ApplicationData.Current.LocalFolder.Path + "\\" + XmlFileName))
+                using (XmlReader xReader = XmlReader.Create(System.IO.Path.Combine(ApplicationData.Current.LocalFolder.Path, XmlFileName)))
                 {
                     string[] xmlDataArray = new string[3];
                     xReader.MoveToContent();
@@ -168,9 +169,11 @@ namespace WinRT.EltaTix
                     selectInterface = (int)MPosCommInterface.MPOS_COMM_USB;
                     break;
                 case "1":
+                case "2":
                     selectInterface = (int)MPosCommInterface.MPOS_COMM_TCPIP;
                     break;
                 case "3":
+                case "4":
                     selectInterface = (int)MPosCommInterface.MPOS_COMM_BTRFCOMM;
                     break;
                 default:
@@ -260,7 +263,7 @@ namespace WinRT.EltaTix
                         {
                             MPosDebug.WriteLine("AddEntry : DATA = " + data.Name + " " + data.InterfaceType + " " + data.Address);
 
-                            xWriter.WriteStartElement(data.Name);
+                            xWriter.WriteStartElement("device");
                             xWriter.WriteElementString("deviceName", data.Name);
                             xWriter.WriteElementString("interfaceType", data.InterfaceType);
                             xWriter.WriteElementString("address", data.Address);
@@ -410,7 +413,7 @@ namespace WinRT.EltaTix
                 return (int)MPosResultCode.MPOS_FAIL_DEVICE_DISABLE;
             }
 
-            if (symbology >= (int)UposBarCodeType.PTR_BCS_PDF417)
+            if (symbology >= (int)UposCodeType.PTR_BCS_PDF417)
             {
                 result = await Print2dCode(data, symbology, height, width, alignment, hriPosition);
 
@@ -601,9 +604,9 @@ namespace WinRT.EltaTix
             }
 
             ObservableCollection<MposConnectionInformation> deviceList = mposLU.getDeviceList((int)mposIfType);
-            MPosDebug.WriteLine("GetNetworkDevice : deviceList.Count = " + deviceList.Count.ToString());
+            MPosDebug.WriteLine("GetNetworkDevice : deviceList.Count = " + deviceList?.Count.ToString());
 
-            if (deviceList.Count == 0)
+            if (deviceList == null || deviceList.Count == 0)
             {
                 return returnString;
             }
@@ -664,9 +667,9 @@ namespace WinRT.EltaTix
             }
 
             ObservableCollection<MposConnectionInformation> deviceList = mposLU.getDeviceList((int)mposIfType);
-            MPosDebug.WriteLine("GetPairedDevice : deviceList.Count = " + deviceList.Count.ToString());
+            MPosDebug.WriteLine("GetPairedDevice : deviceList.Count = " + deviceList?.Count.ToString());
 
-            if (deviceList.Count == 0)
+            if (deviceList == null || deviceList.Count == 0)
             {
                 return returnString;
             }
