@@ -192,6 +192,7 @@ namespace WinRT.EltaTix
                 if (result == (int)MPosResultCode.MPOS_SUCCESS)
                 {
                     await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).getCodePageName(SetTextEncoding);
+                    await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).asbEnable(true);   // the printer raises statusUpdateEvent only with ASB on
                     CyroviaReactNativeSDKHelper.MposUwpApiWrapper.DeviceClaimed = true;
                 }
             }
@@ -1064,7 +1065,7 @@ namespace WinRT.EltaTix
             {
                 if (CyroviaReactNativeSDKHelper.MposDeviceObj is MPosControllerPrinter)
                 {
-                    result = await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).setPagemode(mode);
+                    result = await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).setPagemode((mode == 2 || mode == 3) ? 0 : mode);   // UPOS PTR_PM_PRINT_SAVE/NORMAL: print and leave
                 }
             }
 
