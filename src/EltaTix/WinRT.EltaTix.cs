@@ -60,7 +60,7 @@ namespace WinRT.EltaTix
             });
         }
 
-        /** The printer's events raise this object's: subscribed once per object before Claim opens the printer. */
+        /** The printer's events raise this object's: (re)subscribed at every Claim, as closeService drops the printer's subscribers. */
         private CyroviaReactNativeSDKHelper WireEvents()
         {
             var helper = CyroviaReactNativeSDKHelper.Instance;
