@@ -14,10 +14,6 @@ public sealed class HubFixture : IDisposable
     public DeviceStandIn Device { get; } = new DeviceStandIn(0, 0, 0);
     public HubFixture()
     {
-        // The test host blocks pool threads while it runs; on a 2-core machine the library's read loop
-        // (Task.Delay polling) then starves past the 1 s it waits for the hub's device list.
-        ThreadPool.GetMinThreads(out int worker, out int io);
-        ThreadPool.SetMinThreads(Math.Max(worker, 16), Math.Max(io, 16));
         Device.Start();
     }
     public string Address => "127.0.0.1:" + Device.Port;

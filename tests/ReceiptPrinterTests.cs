@@ -5,6 +5,14 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+static class TestSetup
+{
+    /// <summary>The test host blocks pool threads; on a 2-core machine the library's read loop (Task.Delay polling)
+    /// would then starve past the 1 s it waits for the hub's device list.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void MorePoolThreads() => ThreadPool.SetMinThreads(16, 16);
+}
+
 /// <summary>The receipt printer through its public wrapper, against the device stand-in on loopback.</summary>
 public class ReceiptPrinterTests : IDisposable
 {
