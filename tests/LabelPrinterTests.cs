@@ -7,11 +7,6 @@ using Xunit;
 /// <summary>The label printer through its public wrapper, against the device stand-in on loopback (label id 1 in Bgate mode).</summary>
 public class LabelPrinterTests : IDisposable
 {
-    // The code under test waits on timers (e.g. 1 s for the hub's device list); a cold thread pool of 2 threads
-    // can starve them past that, so the test process starts with more threads.
-    [System.Runtime.CompilerServices.ModuleInitializer]
-    internal static void MoreThreads() => ThreadPool.SetMinThreads(Math.Max(16, Environment.ProcessorCount * 4), 16);
-
     // 16 x 8 PNG: left half black, right half white.
     const string Png = "iVBORw0KGgoAAAANSUhEUgAAABAAAAAICAIAAAB/FOjAAAAAFElEQVR42mNgwAH+4wAMoxpooQEAf4+/Qa/MOHUAAAAASUVORK5CYII=";
     const int Id = 1;
