@@ -534,7 +534,7 @@ namespace WinRT.EltaTix
                         transform = new BitmapTransform()
                         {
                             ScaledWidth = (uint)width,
-                            ScaledHeight = Convert.ToUInt32(softwareBitmap.PixelHeight)
+                            ScaledHeight = Convert.ToUInt32(softwareBitmap.PixelHeight * width / softwareBitmap.PixelWidth)   // keep the aspect ratio
                         };
                     }
 
