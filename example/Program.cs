@@ -78,5 +78,5 @@ static string Show(object value) => value switch
 
 static class Events
 {
-    public static Action<object, T> Print<T>(string name) => (sender, args) => Console.WriteLine("event " + name + ": " + args);
+    public static Action<object, T> Print<T>(string name) => (sender, args) => Console.WriteLine("event " + name + ": " + (args is byte[] bytes ? BitConverter.ToString(bytes) : args));
 }

@@ -9,8 +9,14 @@ static class TestSetup
 {
     /// <summary>The test host blocks pool threads; on a 2-core machine the library's read loop (Task.Delay polling)
     /// would then starve past the 1 s it waits for the hub's device list.</summary>
+    /// ApplicationData.Current reads WINRT_LOCAL_FOLDER once, at its first use in the process: a temp dir, set first.
     [System.Runtime.CompilerServices.ModuleInitializer]
-    internal static void MorePoolThreads() => ThreadPool.SetMinThreads(16, 16);
+    internal static void Setup()
+    {
+        ThreadPool.SetMinThreads(16, 16);
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("WINRT_LOCAL_FOLDER")))
+            Environment.SetEnvironmentVariable("WINRT_LOCAL_FOLDER", Directory.CreateTempSubdirectory("eltatix-local").FullName);
+    }
 }
 
 /// <summary>The receipt printer through its public wrapper, against the device stand-in on loopback.</summary>
