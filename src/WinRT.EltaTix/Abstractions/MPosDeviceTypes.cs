@@ -26,7 +26,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
         MPOS_STATUS_COVER_OPEN = 0x01,
         MPOS_STATUS_PAPER_EMPTY = 0x02,
         MPOS_STATUS_PAPER_NEAR_END = 0x04,
-        MPOS_STATUS_PRINTER_ERROR = 0x40,
+        MPOS_STATUS_PRINTER_ERROR = 0x400,   // not produced by the ASB decoding (0x40 there is battery low)
         MPOS_STATUS_DRAWER_LOW = 0x80,
         MPOS_STATUS_DRAWER_HIGH = 0x100,
         MPOS_STATUS_ERROR = 0x200,
