@@ -495,14 +495,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
         }
 
-        private byte[] getCode128SubsetData(String data, byte[] attributeCmd)
+        internal static byte[] getCode128SubsetData(String data, byte[] attributeCmd)
         {
             int value = 0;
             int index = 2;
             byte[] parsedData = null;
             byte[] parsedCodeData = null;
 
-            if (data.Length >= 2 && (data.Substring(0, 2).CompareTo("{C") == 0) && int.TryParse(data.Substring(2, data.Length - (2)), out value) && ((data.Length % 2) == 0))
+            if (data.Length >= 2 && (data.Substring(0, 2).CompareTo("{C") == 0) && data.Skip(2).All(char.IsDigit) && ((data.Length % 2) == 0))
             {
                 parsedData = Encoding.ASCII.GetBytes(data);
                 parsedCodeData = new byte[parsedData.Length / 2 + 1];
@@ -523,7 +523,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return parsedCodeData;
         }
 
-        private byte[] getFontAttributeCommand(MPosFontAttribute attribute)
+        internal static byte[] getFontAttributeCommand(MPosFontAttribute attribute)
         {
             if (attribute == null)
                 return null;

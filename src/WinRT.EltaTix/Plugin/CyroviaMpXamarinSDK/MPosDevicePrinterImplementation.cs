@@ -175,7 +175,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     //Get text data
                     eachData = this.getEncodedTextData(data, attribute);
-                    fontAttributeCommand = this.getFontAttributeCommand(attribute);
+                    fontAttributeCommand = getFontAttributeCommand(attribute);
                     outData = new byte[fontAttributeCommand.Length + eachData.Length];
                     Buffer.BlockCopy(fontAttributeCommand, 0, outData, 0, fontAttributeCommand.Length);
                     Buffer.BlockCopy(eachData, 0, outData, fontAttributeCommand.Length, eachData.Length);
