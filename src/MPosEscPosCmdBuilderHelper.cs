@@ -18,7 +18,6 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions {
         internal byte[] getPrint1DBarcodeCmd(string data, int symbology, int width, int height, int alignment, int textPosition)
         {
             byte[] systems = { 65, 66, 68, 67, 0, 70, 71, 69, 72, 73 };   // UPC-A, UPC-E, EAN8, EAN13, -, ITF, CODABAR, CODE39, CODE93, CODE128
-            if (data == null || symbology < 101 || symbology > 110 || symbology == 105) return null;
             byte[] cmd = { 0x1D, 0x77, (byte)width, 0x1D, 0x68, (byte)height, 0x1D, 0x48, (byte)textPosition, 0x1B, 0x61, (byte)alignment,
                            0x1D, 0x66, 0x00, 0x1D, 0x6B, systems[symbology - 101], (byte)data.Length };
             byte[] barData = symbology == 110 ? MPosDevicePrinterImplementation.getCode128SubsetData(data, cmd) : Encoding.ASCII.GetBytes(data);   // packs "{C" digit pairs, sets cmd[18]

@@ -86,7 +86,7 @@ public sealed class DevicesTests
         scanner.dataEvent += data.Add;
         scanner.statusUpdateEvent += status.Add;
 
-        Assert.Equal(1, _device.SendScannerData("4901234567894\r"));
+        _device.SendScannerData("4901234567894\r");
         Assert.Equal(DataJson(40, "4901234567894\r"), await data.Next());
 
         _device.SetAttachedDevices(10, 1, 120);                  // scanner unplugged

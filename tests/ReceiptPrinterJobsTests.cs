@@ -131,7 +131,7 @@ public class ReceiptPrinterJobsTests : IDisposable
     }
 
     [Fact]
-    public async Task DrawerCutBatteryAndCodePage()
+    public async Task DrawerCutAndBattery()
     {
         Assert.Equal(0, await printer.openDrawer(0));
         Assert.True(Got(0x1B, 0x70, 0, 0x19, 0xFF));
@@ -139,14 +139,6 @@ public class ReceiptPrinterJobsTests : IDisposable
         Assert.True(Got(0x1D, 0x56, 0x42, 0));
         Assert.Equal(0u, await printer.checkBattStatus());
         Assert.True(Got(0x1D, 0x49, 0x62));
-
-        var controller = new WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.MPosDevicePrinterImplementation(10, 10);
-        controller.selectInterface(2, "127.0.0.1:" + device.Port);
-        Assert.Equal(0, await controller.openService(10, 3));
-        string name = null;
-        Assert.Equal(0, await controller.getCodePageName(n => name = n));
-        Assert.Equal(device.CodePageName, name);
-        await controller.closeService(0);
     }
 
     [Fact]

@@ -1,7 +1,10 @@
 // Stand-in for the device hardware (receipt/label printer, scanner, USB-serial, Bgate hub): the console entry.
 //   dotnet run --project stubs/Printer [--port N]
 // Listens on 127.0.0.1:N (default 9100) TCP and answers discovery on UDP 48781 and 3337. Prints every frame it
-// receives; each line typed on standard input goes out as scanner data on id 40 (with a trailing CR, as a scanner sends).
+// receives; each line typed on standard input goes out as scanner data on id 40 (with a trailing CR, as a scanner sends),
+// except two:
+//   !attached 10,1,120   the hub's attached device ids (here the scanner, 40, unplugged), sent to hosts that enabled PnP
+//   !status 10000C0F     a 4-byte ASB status in hex (here paper empty), sent to hosts that enabled ASB on the printer (id 10)
 using PrinterStandIn;
 
 int port = 9100;
@@ -25,8 +28,16 @@ new Thread(() =>
     while ((line = Console.ReadLine()) != null)
     {
         if (line.Length == 0) continue;
-        int n = device.SendScannerData(line + "\r");
-        Console.WriteLine($"scanner data sent to {n} connection(s)");
+        try
+        {
+            if (line.StartsWith("!attached "))
+                Console.WriteLine($"attached ids sent to {device.SetAttachedDevices(line.Substring(10).Split(',').Select(byte.Parse).ToArray())} connection(s)");
+            else if (line.StartsWith("!status "))
+                Console.WriteLine($"status sent to {device.SendStatus(Convert.FromHexString(line.Substring(8).Replace(" ", "")))} connection(s)");
+            else
+                Console.WriteLine($"scanner data sent to {device.SendScannerData(line + "\r")} connection(s)");
+        }
+        catch (Exception e) { Console.WriteLine(e.Message); }
     }
 }) { IsBackground = true }.Start();
 stop.Wait();

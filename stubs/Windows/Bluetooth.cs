@@ -8,8 +8,8 @@ using Windows.Networking;
 
 namespace Windows.Devices.Enumeration
 {
-    public enum DeviceInformationKind { Unknown = 0, DeviceInterface = 1, DeviceContainer = 2, Device = 3, DeviceInterfaceClass = 4, AssociationEndpoint = 5, AssociationEndpointContainer = 6, AssociationEndpointService = 7 }
-    public enum DeviceWatcherStatus { Created = 0, Started = 1, EnumerationCompleted = 2, Stopping = 3, Stopped = 4, Aborted = 5 }
+    public enum DeviceInformationKind { AssociationEndpoint = 5 }
+    public enum DeviceWatcherStatus { Created = 0, Started = 1, EnumerationCompleted = 2, Stopped = 4 }
     public enum DeviceAccessStatus { Unspecified = 0, Allowed = 1, DeniedByUser = 2, DeniedBySystem = 3 }
 
     public sealed class DeviceInformation
@@ -41,7 +41,6 @@ namespace Windows.Devices.Enumeration
 
     public sealed class DeviceInformationUpdate
     {
-        internal DeviceInformationUpdate(string id) { Id = id; }
         public string Id { get; }
     }
 
@@ -88,8 +87,8 @@ namespace Windows.Devices.Enumeration
 
 namespace Windows.Devices.Bluetooth
 {
-    public enum BluetoothCacheMode { Cached = 0, Uncached = 1 }
-    public enum BluetoothConnectionStatus { Disconnected = 0, Connected = 1 }
+    public enum BluetoothCacheMode { Uncached = 1 }
+    public enum BluetoothConnectionStatus { Disconnected = 0 }
 
     public sealed class BluetoothClassOfDevice
     {

@@ -13,28 +13,20 @@ namespace Windows.Foundation
 
     public interface IAsyncInfo
     {
-        uint Id { get; }
         AsyncStatus Status { get; }
         Exception ErrorCode { get; }
         void Cancel();
-        void Close();
     }
 
     public interface IAsyncAction : IAsyncInfo
     {
         AsyncActionCompletedHandler Completed { get; set; }
-        void GetResults();
     }
 
     public interface IAsyncOperation<TResult> : IAsyncInfo
     {
         AsyncOperationCompletedHandler<TResult> Completed { get; set; }
         TResult GetResults();
-    }
-
-    public interface IStringable
-    {
-        string ToString();
     }
 
     public struct Size
@@ -47,11 +39,9 @@ namespace Windows.Foundation
     /// <summary>An IAsyncAction/IAsyncOperation over a .NET Task; Cancel() cancels the token the Task was started with.</summary>
     internal abstract class TaskAsyncInfo : IAsyncInfo
     {
-        static int lastId;
         readonly CancellationTokenSource cts;
-        protected TaskAsyncInfo(CancellationTokenSource cts) { this.cts = cts; Id = (uint)Interlocked.Increment(ref lastId); }
+        protected TaskAsyncInfo(CancellationTokenSource cts) { this.cts = cts; }
         public abstract Task BaseTask { get; }
-        public uint Id { get; }
         public AsyncStatus Status => BaseTask.Status switch
         {
             TaskStatus.RanToCompletion => AsyncStatus.Completed,
@@ -61,7 +51,6 @@ namespace Windows.Foundation
         };
         public Exception ErrorCode => BaseTask.Exception?.InnerException;
         public void Cancel() { try { cts?.Cancel(); } catch (ObjectDisposedException) { } }
-        public void Close() { }
         protected void OnDone(Action raise) => BaseTask.ContinueWith(_ => raise(), TaskContinuationOptions.ExecuteSynchronously);
     }
 
@@ -83,7 +72,6 @@ namespace Windows.Foundation
             get => completed;
             set { completed = value; OnDone(() => value?.Invoke(this, Status)); }
         }
-        public void GetResults() => Task.GetAwaiter().GetResult();
     }
 
     internal sealed class TaskAsyncOperation<TResult> : TaskAsyncInfo, IAsyncOperation<TResult>
@@ -111,8 +99,8 @@ namespace Windows.Foundation
 
 namespace Windows.Foundation.Metadata
 {
-    public enum MarshalingType { InvalidMarshaling = 0, None = 1, Agile = 2, Standard = 3 }
-    public enum ThreadingModel { InvalidThreading = 0, STA = 1, MTA = 2, Both = 3 }
+    public enum MarshalingType { Agile = 2 }
+    public enum ThreadingModel { Both = 3 }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Delegate)]
     public sealed class WebHostHiddenAttribute : Attribute { }
@@ -141,12 +129,6 @@ namespace System.Runtime.InteropServices.WindowsRuntime
 
     [AttributeUsage(AttributeTargets.Parameter)]
     public sealed class ReadOnlyArrayAttribute : Attribute { }
-
-    public static class AsyncInfo
-    {
-        public static IAsyncOperation<TResult> Run<TResult>(Func<CancellationToken, Task<TResult>> taskProvider)
-            => TaskAsyncOperation<TResult>.Start(taskProvider);
-    }
 }
 
 namespace System

@@ -9,10 +9,10 @@ using Windows.Storage.Streams;
 
 namespace Windows.Graphics.Imaging
 {
-    public enum BitmapPixelFormat { Unknown = 0, Rgba16 = 12, Rgba8 = 30, Gray16 = 57, Gray8 = 62, Bgra8 = 87, Nv12 = 103, Yuy2 = 107 }
+    public enum BitmapPixelFormat { Rgba8 = 30, Bgra8 = 87 }
     public enum BitmapAlphaMode { Premultiplied = 0, Straight = 1, Ignore = 2 }
-    public enum ExifOrientationMode { IgnoreExifOrientation = 0, RespectExifOrientation = 1 }
-    public enum ColorManagementMode { DoNotColorManage = 0, ColorManageToSRgb = 1 }
+    public enum ExifOrientationMode { IgnoreExifOrientation = 0 }
+    public enum ColorManagementMode { DoNotColorManage = 0 }
 
     /// <summary>Pixel helpers: images are kept as SKBitmaps of straight (unpremultiplied) BGRA8.</summary>
     internal static class Pixels
@@ -119,8 +119,6 @@ namespace Windows.Graphics.Imaging
         public int PixelHeight => Image.Height;
         public BitmapPixelFormat BitmapPixelFormat { get; }
         public BitmapAlphaMode BitmapAlphaMode { get; }
-
-        public static SoftwareBitmap Convert(SoftwareBitmap source, BitmapPixelFormat format, BitmapAlphaMode alpha) => new SoftwareBitmap(source.Image.Copy(), format, alpha);
     }
 
     public sealed class BitmapDecoder
@@ -175,8 +173,6 @@ namespace Windows.Graphics.Imaging
         public void SetPixelData(BitmapPixelFormat pixelFormat, BitmapAlphaMode alphaMode, uint width, uint height, double dpiX, double dpiY, byte[] pixels)
             => image = Pixels.FromBytes(pixels, (int)width, (int)height, pixelFormat, alphaMode);
 
-        public void SetSoftwareBitmap(SoftwareBitmap bitmap) => image = bitmap.Image.Copy();
-
         /// <summary>Encodes the image into the stream at its current position.</summary>
         public IAsyncAction FlushAsync() => TaskAsyncAction.Start(ct =>
         {
@@ -220,30 +216,11 @@ namespace Windows.UI.Xaml.Media.Imaging
         });
     }
 
-    /// <summary>An image named by UriSource (a file path or file:/// URI), or set from a stream.</summary>
+    /// <summary>An image named by UriSource (a file path or file:/// URI).</summary>
     public sealed class BitmapImage
     {
-        int width, height;
-
-        public BitmapImage() { }
         public BitmapImage(System.Uri uriSource) { UriSource = uriSource; }
 
         public System.Uri UriSource { get; set; }
-
-        public int PixelWidth { get { Measure(); return width; } }
-        public int PixelHeight { get { Measure(); return height; } }
-
-        public IAsyncAction SetSourceAsync(IRandomAccessStream streamSource) => TaskAsyncAction.Start(ct =>
-        {
-            using (var image = Pixels.Decode(Pixels.ReadAll(streamSource))) { width = image.Width; height = image.Height; }
-            return Task.CompletedTask;
-        });
-
-        void Measure()
-        {
-            if (width > 0 || UriSource == null) return;
-            using (var codec = SKCodec.Create(Storage.StorageFile.PathFromUri(UriSource)))
-                if (codec != null) { width = codec.Info.Width; height = codec.Info.Height; }
-        }
     }
 }

@@ -8,12 +8,9 @@ using Windows.Storage.Streams;
 
 namespace Windows.Storage.Streams
 {
-    public enum InputStreamOptions { None = 0, Partial = 1, ReadAhead = 2 }
+    public enum InputStreamOptions { Partial = 1 }
 
-    public interface IBuffer
-    {
-        uint Length { get; }
-    }
+    public interface IBuffer { }
 
     public interface IInputStream : IDisposable { }
 
@@ -22,12 +19,7 @@ namespace Windows.Storage.Streams
         IAsyncOperation<bool> FlushAsync();
     }
 
-    public interface IRandomAccessStream : IInputStream, IOutputStream
-    {
-        ulong Size { get; set; }
-        void Seek(ulong position);
-        IInputStream GetInputStreamAt(ulong position);
-    }
+    public interface IRandomAccessStream : IInputStream, IOutputStream { }
 
     /// <summary>What DataReader reads from: a .NET stream, a connected socket or a received datagram.</summary>
     internal interface IByteSource
@@ -53,13 +45,7 @@ namespace Windows.Storage.Streams
     {
         public DotNetRandomAccessStream(Stream stream) { Stream = stream; }
         public Stream Stream { get; }
-        public ulong Size { get => (ulong)Stream.Length; set => Stream.SetLength((long)value); }
         public void Seek(ulong position) => Stream.Position = (long)position;
-        public IInputStream GetInputStreamAt(ulong position)
-        {
-            Stream.Position = (long)position;
-            return new InputAt(this);
-        }
         public Task<int> ReadAsync(Memory<byte> buffer, CancellationToken token) => Stream.ReadAsync(buffer, token).AsTask();
         public async Task<int> WriteAsync(ReadOnlyMemory<byte> data, CancellationToken token)
         {
@@ -68,15 +54,6 @@ namespace Windows.Storage.Streams
         }
         public IAsyncOperation<bool> FlushAsync() => TaskAsyncOperation<bool>.Start(async ct => { await Stream.FlushAsync(ct); return true; });
         public void Dispose() => Stream.Dispose();
-
-        /// <summary>GetInputStreamAt's result: reads the shared stream; disposing it leaves the stream open.</summary>
-        sealed class InputAt : IInputStream, IByteSource
-        {
-            readonly DotNetRandomAccessStream owner;
-            public InputAt(DotNetRandomAccessStream owner) { this.owner = owner; }
-            public Task<int> ReadAsync(Memory<byte> buffer, CancellationToken token) => owner.ReadAsync(buffer, token);
-            public void Dispose() { }
-        }
     }
 
     internal interface IHasStream
@@ -88,9 +65,7 @@ namespace Windows.Storage.Streams
     {
         readonly DotNetRandomAccessStream inner = new DotNetRandomAccessStream(new MemoryStream());
         Stream IHasStream.Stream => inner.Stream;
-        public ulong Size { get => inner.Size; set => inner.Size = value; }
         public void Seek(ulong position) => inner.Seek(position);
-        public IInputStream GetInputStreamAt(ulong position) => inner.GetInputStreamAt(position);
         Task<int> IByteSource.ReadAsync(Memory<byte> buffer, CancellationToken token) => inner.ReadAsync(buffer, token);
         Task<int> IByteSink.WriteAsync(ReadOnlyMemory<byte> data, CancellationToken token) => inner.WriteAsync(data, token);
         public IAsyncOperation<bool> FlushAsync() => inner.FlushAsync();
@@ -216,8 +191,6 @@ namespace System.IO
     public static class WindowsRuntimeStreamExtensions
     {
         public static Stream AsStreamForWrite(this IOutputStream windowsRuntimeStream) => ((IHasStream)windowsRuntimeStream).Stream;
-
-        public static IRandomAccessStream AsRandomAccessStream(this Stream stream) => new DotNetRandomAccessStream(stream);
     }
 }
 

@@ -341,7 +341,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 			if (writeResult <= 0)
 			{
-				return result = MPosResult.MPOS_FAIL_WRITE;
+				return result = MPosResult.MPOS_FAIL_WRITE_FAILED;
 			}
 
 			result = MPosResult.MPOS_SUCCESS;
