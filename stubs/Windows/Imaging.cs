@@ -221,6 +221,6 @@ namespace Windows.UI.Xaml.Media.Imaging
     {
         public BitmapImage(System.Uri uriSource) { UriSource = uriSource; }
 
-        public System.Uri UriSource { get; set; }
+        public System.Uri UriSource { get; }
     }
 }
