@@ -47,9 +47,9 @@ public class LabelPrinterTests : IDisposable
 
         var status = new TaskCompletionSource<string>();
         label.statusUpdateEvent += (s, json) => status.TrySetResult(json);
-        device.LabelStatus = new byte[] { 0x80, 0x20 };   // b0 0x80 (1), then b1 0x20 (256): the last match wins
-        Assert.Equal(256, await label.checkPrinterStatus());
-        Assert.Equal("[{\"deviceid\": 1,\"status\": 256}]", await status.Task.WaitAsync(Wait));
+        device.LabelStatus = new byte[] { 0x80, 0x20 };   // b0 0x80 (1) and b1 0x20 (256): both bits reported
+        Assert.Equal(257, await label.checkPrinterStatus());
+        Assert.Equal("[{\"deviceid\": 1,\"status\": 257}]", await status.Task.WaitAsync(Wait));
 
         var data = new TaskCompletionSource<string>();
         label.dataEvent += (s, json) => data.TrySetResult(json);

@@ -158,15 +158,15 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine($"LabelPrinterImplementation checkPrinterStatus : readData[{readData.Length - 1}] = {readData[readData.Length - 1]}");
 
             rcStatus = 0;
-            if ((readData[readData.Length - 2] & 4) != 0) rcStatus = 32;
-            if ((readData[readData.Length - 2] & 8) != 0) rcStatus = 16;
-            if ((readData[readData.Length - 2] & 16) != 0) rcStatus = 8;
-            if ((readData[readData.Length - 2] & 32) != 0) rcStatus = 4;
-            if ((readData[readData.Length - 2] & 64) != 0) rcStatus = 2;
-            if ((readData[readData.Length - 2] & 128) != 0) rcStatus = 1;
-            if ((readData[readData.Length - 1] & 128) != 0) rcStatus = 64;
-            if ((readData[readData.Length - 1] & 64) != 0) rcStatus = 128;
-            if ((readData[readData.Length - 1] & 32) != 0) rcStatus = 256;
+            if ((readData[readData.Length - 2] & 4) != 0) rcStatus |= 32;
+            if ((readData[readData.Length - 2] & 8) != 0) rcStatus |= 16;
+            if ((readData[readData.Length - 2] & 16) != 0) rcStatus |= 8;
+            if ((readData[readData.Length - 2] & 32) != 0) rcStatus |= 4;
+            if ((readData[readData.Length - 2] & 64) != 0) rcStatus |= 2;
+            if ((readData[readData.Length - 2] & 128) != 0) rcStatus |= 1;
+            if ((readData[readData.Length - 1] & 128) != 0) rcStatus |= 64;
+            if ((readData[readData.Length - 1] & 64) != 0) rcStatus |= 128;
+            if ((readData[readData.Length - 1] & 32) != 0) rcStatus |= 256;
 
 			statusUpdateEvent?.Invoke(rcStatus);
             MPosDebug.WriteLine($"LabelPrinterImplementation checkPrinterStatus : END");

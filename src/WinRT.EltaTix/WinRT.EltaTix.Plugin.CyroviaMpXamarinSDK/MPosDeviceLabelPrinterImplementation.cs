@@ -119,7 +119,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     string cmd;
 
-                    cmd = "SIZE " + labelLength.ToString() + " mm," + gapLength.ToString() + " mm\r\n";
+                    cmd = "SIZE " + labelLength.ToString() + " mm\r\n";
+                    cmd += (mediaType == 'B' ? "BLINE " : "GAP ") + (mediaType == 'C' ? 0 : gapLength).ToString() + " mm," + offsetLength.ToString() + " mm\r\n";
 
                     await this.SendPrintCommandAsync(System.Text.Encoding.GetEncoding(String_PrintEncoding), cmd);
                 }
@@ -352,7 +353,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 String cmd;
 
-                cmd = "SET TEAR " + "ON,-6" + CRLF;
+                cmd = "SET TEAR " + "ON," + cuttingPosition + CRLF;
 
                 try
                 {
@@ -393,7 +394,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 if (enable == true)
                 {
-                    cmd = "SET CUTTER " + "1" + CRLF;
+                    cmd = "SET CUTTER " + period + CRLF;
                 }
                 else
                 {
@@ -466,6 +467,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 else if (bitmapSrc is System.IO.MemoryStream)
                 {
                     imageData = ((System.IO.MemoryStream)bitmapSrc).ToArray();
+                    return await this.drawImage(DrawingImage.convertBase64ToImage(Convert.ToBase64String(imageData)), startPosX, startPosY, width, brightness, isDithering, isCompress);
                 }
                 else if (bitmapSrc is DrawingImage)
                 {
@@ -527,6 +529,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 else if (bitmapSrc is System.IO.MemoryStream || bitmapSrc is byte[])
                 {
                     imageData = bitmapSrc as byte[] ?? ((System.IO.MemoryStream)bitmapSrc).ToArray();
+                    return await this.drawImage(DrawingImage.convertBase64ToImage(Convert.ToBase64String(imageData)), startPosX, startPosY, width, threshold, ditheringType, compressType);
                 }
                 else if (bitmapSrc is DrawingImage)
                 {
@@ -539,7 +542,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                             bitmap.convertImageToBinary_none(threshold);
                             break;
                         case Compress.DITHERING_FLOYD:
-                            bitmap.convertImageToBinary_none(threshold);
+                            bitmap.convertImageToBinary_Floyd(threshold);
                             break;
                         case Compress.DITHERING_Stucki:
                             bitmap.convertImageToBinary_Stucki(threshold);
@@ -715,7 +718,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                             bitmap.convertImageToBinary_none(threshold);
                             break;
                         case Compress.DITHERING_FLOYD:
-                            bitmap.convertImageToBinary_none(threshold);
+                            bitmap.convertImageToBinary_Floyd(threshold);
                             break;
                         case Compress.DITHERING_Stucki:
                             bitmap.convertImageToBinary_Stucki(threshold);

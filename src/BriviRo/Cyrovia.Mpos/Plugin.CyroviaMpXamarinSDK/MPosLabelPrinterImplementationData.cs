@@ -43,8 +43,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     await dataWriter.StoreAsync();
 
                     MPosDebug.WriteLine($"LabelPrinterImplementation drawImageWithBase64 : CreateAsync");
-                    var ImageDecoder = await BitmapDecoder.CreateAsync(randomAccessStream);
                     randomAccessStream.Seek(0);
+                    var ImageDecoder = await BitmapDecoder.CreateAsync(randomAccessStream);
                     var ImageBitmap = await ImageDecoder.GetSoftwareBitmapAsync();
                     
                     MPosDebug.WriteLine($"LabelPrinterImplementation drawImageWithBase64 : PixelHeight = {ImageBitmap.PixelHeight}, PixelWidth = {ImageBitmap.PixelWidth}");

@@ -414,7 +414,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation setTextEncoding : END");
                 return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
-            bool isCodePageExist = Enum.GetValues(typeof(MPosLabelCodePage)).Cast<int>().Any(e => e == textEncoding) && textEncoding != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP928;
+            bool isCodePageExist = Enum.GetValues(typeof(MPosLabelCodePage)).Cast<int>().Any(e => e == textEncoding) && textEncoding != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP928 && textEncoding != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP864;
             if (!isCodePageExist)
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : MPOS_FAIL_INVALID_PARAMETER");
@@ -438,7 +438,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : END");
                 return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
-            bool isCodePageExist = Enum.GetValues(typeof(MPosLabelCodePage)).Cast<int>().Any(e => e == charset) && charset != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP928;
+            bool isCodePageExist = Enum.GetValues(typeof(MPosLabelCodePage)).Cast<int>().Any(e => e == charset) && charset != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP928 && charset != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP864;
             if (!isCodePageExist)
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : MPOS_FAIL_INVALID_PARAMETER");

@@ -51,11 +51,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             string filePathCopy = filePath.ToUpper();
             Guid bitmapDecoderId;
-            if (filePathCopy.Contains(".JPG")) bitmapDecoderId = BitmapDecoder.JpegDecoderId;
-            else if (filePathCopy.Contains(".JPEG")) bitmapDecoderId = BitmapDecoder.JpegDecoderId;
-            else if (filePathCopy.Contains(".GIF")) bitmapDecoderId = BitmapDecoder.GifDecoderId;
-            else if (filePathCopy.Contains(".PNG")) bitmapDecoderId = BitmapDecoder.PngDecoderId;
-            else if (filePathCopy.Contains(".BMP")) bitmapDecoderId = BitmapDecoder.BmpDecoderId;
+            if (filePathCopy.EndsWith(".JPG")) bitmapDecoderId = BitmapDecoder.JpegDecoderId;
+            else if (filePathCopy.EndsWith(".JPEG")) bitmapDecoderId = BitmapDecoder.JpegDecoderId;
+            else if (filePathCopy.EndsWith(".GIF")) bitmapDecoderId = BitmapDecoder.GifDecoderId;
+            else if (filePathCopy.EndsWith(".PNG")) bitmapDecoderId = BitmapDecoder.PngDecoderId;
+            else if (filePathCopy.EndsWith(".BMP")) bitmapDecoderId = BitmapDecoder.BmpDecoderId;
             else
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : MPOS_FAIL_NOT_SUPPORTED_IMAGE_TYPE");
@@ -195,8 +195,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     await writer.StoreAsync();
 
                     MPosDebug.WriteLine("LabelPrinterImplementation drawImageWithBase64 : CreateAsync");
-                    var decoder = await BitmapDecoder.CreateAsync(stream);
                     stream.Seek(0);
+                    var decoder = await BitmapDecoder.CreateAsync(stream);
 
                     SoftwareBitmap softwareBitmap = await decoder.GetSoftwareBitmapAsync();
 

@@ -214,11 +214,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             Guid decoderId;
             string fileExtUpperCase = filePath.ToUpper();
-            if (fileExtUpperCase.Contains(".JPG") == true) decoderId = BitmapDecoder.JpegDecoderId;
-            else if (fileExtUpperCase.Contains(".JPEG") == true) decoderId = BitmapDecoder.JpegDecoderId;
-            else if (fileExtUpperCase.Contains(".GIF") == true) decoderId = BitmapDecoder.GifDecoderId;
-            else if (fileExtUpperCase.Contains(".PNG") == true) decoderId = BitmapDecoder.PngDecoderId;
-            else if (fileExtUpperCase.Contains(".BMP") == true) decoderId = BitmapDecoder.BmpDecoderId;
+            if (fileExtUpperCase.EndsWith(".JPG") == true) decoderId = BitmapDecoder.JpegDecoderId;
+            else if (fileExtUpperCase.EndsWith(".JPEG") == true) decoderId = BitmapDecoder.JpegDecoderId;
+            else if (fileExtUpperCase.EndsWith(".GIF") == true) decoderId = BitmapDecoder.GifDecoderId;
+            else if (fileExtUpperCase.EndsWith(".PNG") == true) decoderId = BitmapDecoder.PngDecoderId;
+            else if (fileExtUpperCase.EndsWith(".BMP") == true) decoderId = BitmapDecoder.BmpDecoderId;
             else
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : MPOS_FAIL_NOT_SUPPORTED_IMAGE_TYPE");
@@ -337,11 +337,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             Guid decoderId = BitmapDecoder.BmpDecoderId;
             string fileExtUpperCase = filePath.ToUpper();
-            if (fileExtUpperCase.Contains(".JPG") == true) decoderId = BitmapDecoder.JpegDecoderId;
-            else if (fileExtUpperCase.Contains(".JPEG") == true) decoderId = BitmapDecoder.JpegDecoderId;
-            else if (fileExtUpperCase.Contains(".GIF") == true) decoderId = BitmapDecoder.GifDecoderId;
-            else if (fileExtUpperCase.Contains(".PNG") == true) decoderId = BitmapDecoder.PngDecoderId;
-            else if (fileExtUpperCase.Contains(".BMP") == true) decoderId = BitmapDecoder.BmpDecoderId;
+            if (fileExtUpperCase.EndsWith(".JPG") == true) decoderId = BitmapDecoder.JpegDecoderId;
+            else if (fileExtUpperCase.EndsWith(".JPEG") == true) decoderId = BitmapDecoder.JpegDecoderId;
+            else if (fileExtUpperCase.EndsWith(".GIF") == true) decoderId = BitmapDecoder.GifDecoderId;
+            else if (fileExtUpperCase.EndsWith(".PNG") == true) decoderId = BitmapDecoder.PngDecoderId;
+            else if (fileExtUpperCase.EndsWith(".BMP") == true) decoderId = BitmapDecoder.BmpDecoderId;
             else
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : MPOS_FAIL_NOT_SUPPORTED_IMAGE_TYPE");

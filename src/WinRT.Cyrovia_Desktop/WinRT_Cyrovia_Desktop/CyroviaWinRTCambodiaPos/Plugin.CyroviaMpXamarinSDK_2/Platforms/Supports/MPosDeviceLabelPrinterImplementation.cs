@@ -321,6 +321,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
       if (returnCommandWriteLength > 0) {
         receiveTimer.Stop();
                 receiveTimer.Dispose();
+                receiveTimer = new System.Timers.Timer();
                 MPosTimerProc timerObject = new MPosTimerProc(8000, 0);
                 timerObject.InvokeReceiveDataProcAsync = new MPosTimerProc.delegateReceiveDataProc(receiveAsync);
                 timerObject.InvokeStatusMonitoringProcAsync = new MPosTimerProc.delegateStatusMonitoringProc(setStatusChangeProcAsync);
