@@ -317,7 +317,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     break;
             }
 
-            printCommand += "'" + data + "'";
+            printCommand += "'" + data + "'" + "\r\n";
             MPosDebug.WriteLine("LabelPrinterImplementation drawTextVectorFont : printCommand = " + printCommand);
             byte[] writeBytes = Encoding.UTF8.GetBytes(printCommand);
 
