@@ -9,6 +9,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
         {
             switch (CodePage) {
                 case MPosCodePage.MPOS_CODEPAGE_TCVN:
+                case MPosCodePage.MPOS_CODEPAGE_TCVN_CAPTIAL:
                 case MPosCodePage.MPOS_CODEPAGE_ABC:
                     return unicodeToTCVN3(data);
                 case MPosCodePage.MPOS_CODEPAGE_VISCII:

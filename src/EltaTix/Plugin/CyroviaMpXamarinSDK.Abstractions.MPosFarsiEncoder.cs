@@ -465,6 +465,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 				iswriteOrnot = true;
 			else if (character == 0x698)
 				iswriteOrnot = true;
+			else if (character == 0x648)
+				iswriteOrnot = true;
 			else
 				iswriteOrnot = false;
 
@@ -525,6 +527,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 			{
 				case 'ئ':
 				case 'ب':
+				case 'پ':
 				case 'ت':
 				case 'ث':
 				case 'ج':
@@ -563,7 +566,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 		*/
 		public byte[] reverseforUnicodeToIran(byte[] B)
 		{
-			byte[] var = null;
+			int[] var = null;
 			int i, j, k;
 			int No = 0;
 			byte[] temp;
@@ -612,7 +615,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 			}
 			if (No != 0)
 			{
-				var = new byte[No];
+				var = new int[No];
 				int vaj = 0;
 				for (i = 0; i < B.Length; i++)
 				{
@@ -629,13 +632,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 								(B[i - 1] >= 'a' && B[i - 1] <= 'z') || (B[i + 1] >= 'a' && B[i + 1] <= 'z') ||
 								'+' == B[i + 1])
 							{
-								var[vaj] = (byte)i;
+								var[vaj] = i;
 								vaj++;
 							}
 							continue;
 						}
 
-						var[vaj] = (byte)i;
+						var[vaj] = i;
 						vaj++;
 						continue;
 					}
@@ -649,7 +652,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 							(B[i - 1] >= 'A' && B[i - 1] <= 'Z') || (B[i + 1] >= 'A' && B[i + 1] <= 'Z') ||
 							(B[i - 1] >= 'a' && B[i - 1] <= 'z') || (B[i + 1] >= 'a' && B[i + 1] <= 'z'))
 						{
-							var[vaj] = (byte)i;
+							var[vaj] = i;
 							vaj++;
 						}
 						continue;
@@ -662,7 +665,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 
 						if ((B[i + 1] >= '0' && B[i + 1] <= '9'))
 						{
-							var[vaj] = (byte)i;
+							var[vaj] = i;
 							vaj++;
 						}
 						continue;
@@ -683,7 +686,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 				{
 					if (np == (var.Length - 1))
 					{
-						last = var[k] & 0xFF;
+						last = var[k];
 						lp = new byte[last - first + 1];
 						lc = new byte[last - first + 1];
 						j = 0;
@@ -706,9 +709,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 
 					}
 
-					if (((var[np + 1] & 0xFF) - (var[np] & 0xFF)) > 1)
+					if ((var[np + 1] - var[np]) > 1)
 					{
-						last = var[k] & 0xFF;
+						last = var[k];
 						lp = new byte[last - first + 1];
 						lc = new byte[last - first + 1];
 						j = 0;
@@ -727,7 +730,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 							B[n] = lc[j];
 							j++;
 						}
-						first = var[k + 1] & 0xFF;
+						first = var[k + 1];
 						np++;
 					}
 					else
@@ -756,7 +759,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 
 			for (int i = 0; i < charData.Length; i++)
 			{
-				if (temp[i] < '{') // {&<>&}
+				if (temp[i] <= '~') // {&<>&}
 				{
 					arByte[i] = (byte)(temp[i]);
 				}
@@ -1144,8 +1147,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 			else
 			{
 				for (int i = 0; i < strArr.Length; i++)
-					tempint1[strArr.Length - 1 - i] = strArr[i];
-				for (int i = 0; i < tempint1.Length; i++)
+					tempint1[i] = strArr[i];
+				for (int i = 0; i < tempint1.Length - 1; i++)
 					if (tempint1[i].Length == 0)
 						tempint1[i] = "\n";
 			}
@@ -1221,6 +1224,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 					}
 					arByte = null;
 				}
+				if (q < tempint1.Length - 1 && data != "\n")
+					arrbinarystream.Write((byte)'\n');
 			}
 
 			byte[] Data = arrayStream.ToArray();
