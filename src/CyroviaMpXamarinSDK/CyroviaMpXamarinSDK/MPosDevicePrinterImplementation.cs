@@ -99,6 +99,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					MPosDebug.WriteLine("PrinterImplementation printPDFfile : Exception = " + ex.ToString());
 					MPosDebug.WriteLine("PrinterImplementation printPDFfile : END");
 
+					result = MPosResult.MPOS_FAIL_PRINT;
 					if (ex.HResult == unchecked((int)0x80070005))
 					{
 						result = MPosResult.MPOS_FAIL_ACCESS;
@@ -145,7 +146,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				MPosDebug.WriteLine("PrinterImplementation printBitmapFile : width = " + width.ToString() + ", alignment = " + alignment.ToString() + ", brightness = " + brightness.ToString());
 				MPosDebug.WriteLine("PrinterImplementation printBitmapFile : isDithering = " + isDithering.ToString() + ", isCompress = " + isCompress.ToString());
 
-				String filePathEx = filePath.ToUpper();
+				String filePathEx = Path.GetExtension(filePath).ToUpper();
 				Guid bitmapDecoderGuid;
 				if (filePathEx.Contains(".JPG"))
 					bitmapDecoderGuid = BitmapDecoder.JpegDecoderId;
@@ -162,7 +163,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					MPosDebug.WriteLine("PrinterImplementation printBitmapFile : MPOS_FAIL_NOT_SUPPORTED_IMAGE_TYPE");
 					MPosDebug.WriteLine("PrinterImplementation printBitmapFile : END");
 
-					throw new Exception("NOT SUPPORTED IMAGE TYPE");
+					result = MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+
+					break;
 				}
 
 				if (width == 0)

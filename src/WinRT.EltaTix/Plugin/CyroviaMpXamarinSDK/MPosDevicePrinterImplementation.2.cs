@@ -31,7 +31,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine("PrinterImplementation printBitmapFile : filePath = " + filePath);
             MPosDebug.WriteLine("PrinterImplementation printBitmapFile : width = " + width + ", alignment = " + alignment + ", threshold = " + threshold);
             MPosDebug.WriteLine("PrinterImplementation printBitmapFile : ditheringType = " + ditheringType + ", compressType = " + compressType);
-            string pathUpper    = filePath.ToUpper();
+            string pathUpper    = System.IO.Path.GetExtension(filePath).ToUpper();
             Guid   imgDecoderId;
             if      (pathUpper.Contains(".JPG"))  { imgDecoderId = BitmapDecoder.JpegDecoderId; }
             else if (pathUpper.Contains(".JPEG")) { imgDecoderId = BitmapDecoder.JpegDecoderId; }
@@ -42,7 +42,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("PrinterImplementation printBitmapFile : MPOS_FAIL_NOT_SUPPORTED_IMAGE_TYPE");
                 MPosDebug.WriteLine("PrinterImplementation printBitmapFile : END");
-                throw new Exception("NOT SUPPORTED IMAGE TYPE");
+                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             if (width == 0)
             {
@@ -123,8 +123,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     await imgStreamWriter.StoreAsync();
 
                     // Decode the image and get the SoftwareBitmap.
-                    BitmapDecoder bitmapDecoder = await BitmapDecoder.CreateAsync(imgStream);  //  InMemoryRandomAccessStream
                     imgStream.Seek(0);
+                    BitmapDecoder bitmapDecoder = await BitmapDecoder.CreateAsync(imgStream);  //  InMemoryRandomAccessStream
                     SoftwareBitmap orgImgBitPMap = await bitmapDecoder.GetSoftwareBitmapAsync();
                     MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : PixelHeight = " + orgImgBitPMap.PixelHeight + ", PixelWidth = " + orgImgBitPMap.PixelWidth);
 

@@ -97,9 +97,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 using (var httpClient = new HttpClient())
                 {
-                    Stream imgStream = await httpClient.GetStreamAsync(new Uri(uriString));
+                    using Stream imgStream = await httpClient.GetStreamAsync(new Uri(uriString));
 
-                    char[] charArray = uriString.ToCharArray();
+                    char[] charArray = new Uri(uriString).AbsolutePath.ToCharArray();
                     Array.Reverse(charArray);
                     uriString = new string(charArray);
 
@@ -313,7 +313,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                         else
                             pixelImg[4 * (x + 1 + lWidth * y) + i] = (byte)255;
                     }
-                    if ((y + 1) < lHeight && (x - 1) > 0)
+                    if ((y + 1) < lHeight && (x - 1) >= 0)
                     {
                         lTmppx = 0.1875f * lErr;
                         lTmppx += pixelImg[4 * (x - 1 + lWidth * (y + 1)) + i];
@@ -791,9 +791,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     byte printData = 0;
                     byte skiplimit = 0x80;
-                    byte realtrue = 0;
                     for (int count = 0; count < 8; count++)
                     {
+                        byte realtrue = 0;
                         if (4L * (realBitPos + X * (cnt + count)) < 4 * X * Y)
                         {
                             var r = pixelImg[4 * (realBitPos + X * (cnt + count))];

@@ -40,8 +40,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 
 					await BitmapDataWriter.StoreAsync();
 
-					BitmapDecoder BitmapDecoderInstance = await BitmapDecoder.CreateAsync(BitmapStreamIMRAS);
 					BitmapStreamIMRAS.Seek(0);
+					BitmapDecoder BitmapDecoderInstance = await BitmapDecoder.CreateAsync(BitmapStreamIMRAS);
 					SoftwareBitmap BitmapSource = await BitmapDecoderInstance.GetSoftwareBitmapAsync();
 					MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : PixelHeight = " + BitmapSource.PixelHeight + ", PixelWidth = " + BitmapSource.PixelWidth);
 

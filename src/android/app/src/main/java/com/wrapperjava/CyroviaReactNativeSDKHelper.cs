@@ -514,8 +514,8 @@ namespace WinRT.EltaTix
                     writer.WriteBytes(Convert.FromBase64String(base64String));
                     await writer.StoreAsync();
 
-                    bitmapDecoder = await BitmapDecoder.CreateAsync(stream);
                     stream.Seek(0);
+                    bitmapDecoder = await BitmapDecoder.CreateAsync(stream);
                     SoftwareBitmap softwareBitmap = await bitmapDecoder.GetSoftwareBitmapAsync();
                     MPosDebug.WriteLine("printBitmapWithBase64 : softwareBitmap.PixelHeight = " + softwareBitmap.PixelHeight);
                     MPosDebug.WriteLine("printBitmapWithBase64 : softwareBitmap.PixelWidth = " + softwareBitmap.PixelWidth);
