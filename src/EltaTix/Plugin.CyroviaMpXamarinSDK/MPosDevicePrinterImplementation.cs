@@ -564,8 +564,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             else
             {
-                byte[] setCommand = { 27, 82, 0 };
-                setCommand[2] = (byte)(characterset);
+                byte[] setCommand = getCharactersetCmd(characterset);
                 MPosData _MPosData = await _MPosConnection.getBidiResponse(setCommand);
 
                 if (_MPosData == null)

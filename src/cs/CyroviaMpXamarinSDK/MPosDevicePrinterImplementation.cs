@@ -31,6 +31,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				tempCommand = null;
 			}
 
+			_ModelName = null;
 			int writeResult = await _MPosConnection.writeAsync(this.DeviceID, GET_PRINTER_MODEL_INFORMATION, false, false);
 			if (writeResult == GET_PRINTER_MODEL_INFORMATION.Length)
 			{
@@ -78,6 +79,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				tempCommand = null;
 			}
 
+			_FirmwareVersion = null;
 			int writeResult = await _MPosConnection.writeAsync(this.DeviceID, GET_PRINTER_FIRMWARE_INFORMATION, false, false);
 			if (writeResult == GET_PRINTER_FIRMWARE_INFORMATION.Length)
 			{
@@ -128,6 +130,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				tempCommand = null;
 			}
 
+			_CodePageName = null;
 			int writeResult = await _MPosConnection.writeAsync(this.DeviceID, GET_PRINTER_CONTROL_CODE_INFORMATION, false, false);
 			if (writeResult == GET_PRINTER_CONTROL_CODE_INFORMATION.Length)
 			{
@@ -273,24 +276,24 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			switch (moduleSize)
 			{
 				case 2:
-					PDF417_PRINT_PREFIX_LEFT[10] = (byte)0x40;
-					PDF417_PRINT_PREFIX_CENTRE[10] = (byte)0x40;
-					PDF417_PRINT_PREFIX_RIGHT[10] = (byte)0x40;
+					PDF417_PRINT_PREFIX_LEFT[11] = (byte)0x40;
+					PDF417_PRINT_PREFIX_CENTRE[11] = (byte)0x40;
+					PDF417_PRINT_PREFIX_RIGHT[11] = (byte)0x40;
 					break;
 				case 3:
-					PDF417_PRINT_PREFIX_LEFT[10] = (byte)0x60;
-					PDF417_PRINT_PREFIX_CENTRE[10] = (byte)0x60;
-					PDF417_PRINT_PREFIX_RIGHT[10] = (byte)0x60;
+					PDF417_PRINT_PREFIX_LEFT[11] = (byte)0x60;
+					PDF417_PRINT_PREFIX_CENTRE[11] = (byte)0x60;
+					PDF417_PRINT_PREFIX_RIGHT[11] = (byte)0x60;
 					break;
 				case 4:
-					PDF417_PRINT_PREFIX_LEFT[10] = (byte)0x80;
-					PDF417_PRINT_PREFIX_CENTRE[10] = (byte)0x80;
-					PDF417_PRINT_PREFIX_RIGHT[10] = (byte)0x80;
+					PDF417_PRINT_PREFIX_LEFT[11] = (byte)0x80;
+					PDF417_PRINT_PREFIX_CENTRE[11] = (byte)0x80;
+					PDF417_PRINT_PREFIX_RIGHT[11] = (byte)0x80;
 					break;
 				default:
-					PDF417_PRINT_PREFIX_LEFT[10] = (byte)0x20;
-					PDF417_PRINT_PREFIX_CENTRE[10] = (byte)0x20;
-					PDF417_PRINT_PREFIX_RIGHT[10] = (byte)0x20;
+					PDF417_PRINT_PREFIX_LEFT[11] = (byte)0x20;
+					PDF417_PRINT_PREFIX_CENTRE[11] = (byte)0x20;
+					PDF417_PRINT_PREFIX_RIGHT[11] = (byte)0x20;
 					break;
 			}
 

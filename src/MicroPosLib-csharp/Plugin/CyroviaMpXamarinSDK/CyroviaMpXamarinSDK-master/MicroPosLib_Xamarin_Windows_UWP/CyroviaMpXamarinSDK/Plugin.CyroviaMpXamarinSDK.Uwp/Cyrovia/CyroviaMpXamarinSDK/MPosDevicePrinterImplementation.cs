@@ -305,7 +305,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         {
             int result = 1000;
             int dataLength = 0;
-            byte[] printData = { 0x08, (byte)'V', 0x00, 0x00 };
+            byte[] printData = { 0x1D, (byte)'V', 0x00, 0x00 };
 
             MPosDebug.WriteLine("PrinterImplementation cutPaper : START");
 
@@ -319,13 +319,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (feed)
             {
-                if (fullCut == true) printData[2] = 0x42;
-                else if (fullCut == false) printData[2] = 0x41;
+                if (fullCut == true) printData[2] = 0x41;
+                else if (fullCut == false) printData[2] = 0x42;
             }
             else
             {
-                if (fullCut == true) printData[2] = 0x01;
-                else if (fullCut == false) printData[2] = 0x00;
+                if (fullCut == true) printData[2] = 0x00;
+                else if (fullCut == false) printData[2] = 0x01;
             }
 
             dataLength = await _MPosConnection.writeAsync(DeviceID, printData, true, true, MPos.DEFAULT_TIMEOUT);
