@@ -83,6 +83,10 @@ public class ReceiptPrinterJobsTests : IDisposable
 
         Assert.NotEqual(0, await printer.printBitmapFile(Path.Combine(folder, "missing.png"), 16, 0, 50, false, false));
         Assert.NotEqual(0, await printer.printBitmapWithBase64("not base64!", 16, 0, 50, false, false));
+
+        // ESC * bands are 8 dots high: rows below a 1-dot image stay white
+        Assert.Equal(B(0x1B, 0x61, 0, 0x1B, 0x72, 0, 0x1B, 0x2A, 1, 1, 0, 0x80, 0x1B, 0x4A, 8),
+            WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.MPosImagePrintCommand.getEscStarCmd(B(0, 0, 0, 255), 1, 1, 50, 0, false));
     }
 
     [Fact]
@@ -162,6 +166,16 @@ public class ReceiptPrinterJobsTests : IDisposable
         Assert.Equal(0, printer.setTextEncoding(28));
         Assert.Equal(0, await printer.printText("سلام", null));
         Assert.Contains(device.Received(10), b => b >= 0x80);
+        Assert.Equal(0, await printer.printText("a\nb", null));
+        Assert.True(Got('a', '\n', 'b'));
+        Assert.Equal(0, printer.setTextEncoding(27));
+        Assert.Equal(0, await printer.printText(new string('ب', 256) + "ab", null));
+        Assert.True(Got('a', 'b', 0x93));
+        Assert.Equal(0, printer.setTextEncoding(34));   // Thai
+        Assert.Equal(0, await printer.printText("ขก", null));
+        Assert.True(Got(0xA2, 0xA1));
+        foreach (var page in Enum.GetValues<WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosCodePage>())
+            Assert.Equal((page, 0), (page, printer.setTextEncoding((int)page) == 0 ? await printer.printText("A", null) : 0));
         Assert.Equal(1012, printer.setTextEncoding(12345));
     }
 }
