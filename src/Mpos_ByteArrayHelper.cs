@@ -7,7 +7,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions {
     internal class MPosByteArrayHelper {
         internal static string hexaString(byte[] array)
         {
-            var hex = array.Select(d => d.ToString("X2")).Aggregate((current, next) => current + " " + next);
+            var hex = array.Select(d => d.ToString("X2")).DefaultIfEmpty("").Aggregate((current, next) => current + " " + next);
             hex = hex + " (" + array.Length + ")";
             if (hex.IndexOf("42 58 4C") >= 0)
                 hex = hex.Replace("42 58 4C", "B X L");

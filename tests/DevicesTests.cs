@@ -88,6 +88,8 @@ public sealed class DevicesTests
 
         _device.SendScannerData("4901234567894\r");
         Assert.Equal(DataJson(40, "4901234567894\r"), await data.Next());
+        _device.SendScannerData("BXL-7\r");                     // data holding the bytes of a frame header
+        Assert.Equal(DataJson(40, "BXL-7\r"), await data.Next());
 
         _device.SetAttachedDevices(10, 1, 120);                  // scanner unplugged
         Assert.Equal("[{\"deviceid\": 40,\"status\": 8}]", await status.Next());

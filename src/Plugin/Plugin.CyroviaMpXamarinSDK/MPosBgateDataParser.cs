@@ -42,6 +42,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             _MemStream.Dispose();
             _MemStream = new MemoryStream();
 
+            for (int i = 0; i < positions.Count; i++)   // a header pattern inside a frame (its header or payload) starts no frame
+            {
+                int start = positions[i];
+                int end = (start + 5 < tmpReadArray.Length) ? start + tmpReadArray[start + 4] * 256 + tmpReadArray[start + 5] + 6 : tmpReadArray.Length;
+                positions.RemoveAll(x => x > start && x < end);
+            }
+
             for (int i = 0; i < positions.Count; i++)
             {
                 byte[] subArray = null;
@@ -64,8 +71,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     {
                         MPosDebug.WriteLine("MPosBgateDataParser dataEnqueue : subArray.Length = " + subArray.Length +
                                             ", size needed = " + (subArray[4] * 256 + 
-                                            subArray[5]) + 
-                                            (6).ToString());
+                                            subArray[5] + 
+                                            6));
                         MPosDebug.WriteLine("MPosBgateDataParser dataEnqueue : NEED MORE DATA-2");
                         _MemStream.Write(subArray, 0, subArray.Length);
                         break;

@@ -379,6 +379,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                         ret = readBuff.Length;
                         readBuff = null;
                     }
+                    else fireDisconnectedEvent(); // nothing loaded: the remote end closed the connection
                 }
                 catch (Exception ex)
                 {
@@ -548,6 +549,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                         writer.DetachStream();
                         MPosDebug.WriteLine("ConnectionImplementation writeSocketAsync : ex = " + ex.Message + ", ex.HResult = " + ex.HResult.ToString("X2"));
                         nRestCount = 0;
+                        writtenBytes = 0;
                     }
                     finally
                     {
@@ -872,8 +874,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 case (int)BgateDeviceId.PNP_COMMAND:
                     MPosDebug.WriteLine("ConnectionImplementation onNormalDataQueueUpdateEvent : BgateDeviceId.PNP_COMMAND");
-                    _DeviceIdList.Clear();
-                    foreach (var i in buffer.OrderBy(x => x).ToArray()) _DeviceIdList.Add(i);
+                    var deviceIdList = new List<int>();
+                    foreach (var i in buffer.OrderBy(x => x).ToArray()) deviceIdList.Add(i);
+                    _DeviceIdList = deviceIdList;
                     _DevListUpdateEvent?.Invoke(getAllDeviceId());
                     break;
 
@@ -1010,7 +1013,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					if (!_IsConnected)
 					{  //SOCKET CLOSED
 						await closeSocket();
-						int result = await connectSocketAsync(_HostAddress, _ServiceName,3000);
+						int result = await connectSocketAsync(_HostAddress, _ServiceName,3);
 						if (result == 0)
 						{
 							await Task.Delay(100);

@@ -269,6 +269,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getTTYUSBSerialConfigReadCmd(devID);
+            this._CmdDictionary.Remove((byte)0x03);
             int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
@@ -324,6 +325,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getTTYUSBSerialConfigurationReadCmd(devID);
+            this._CmdDictionary.Remove((byte)0x0D);
             int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
@@ -374,6 +376,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             //2. Get SerialNumber
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getBgateSerialNumberReadCmd();
+            this._CmdDictionary.Remove((byte)0x18);
             int ret = await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
             if (ret > 0)
             {
@@ -421,6 +424,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getUSBDeviceReadCmd(devID);
+            this._CmdDictionary.Remove((byte)0x45);
             await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
 
             var cmdTimer = new Stopwatch();
@@ -460,6 +464,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getCustomDevicesReadCmd(DevType);
+            this._CmdDictionary.Remove((byte)0x40);
             await this._MPosConnection.writeAsync((int)BgateDeviceId.COMMAND, cmd, false, false);
 
             var cmdTimer = new Stopwatch();
