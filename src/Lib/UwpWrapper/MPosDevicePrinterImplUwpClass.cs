@@ -96,7 +96,7 @@ namespace WinRT.EltaTix.UwpWrapper
             {
                 int result = 0;
                 if (_printerDev.CommandMode == Plugin.CyroviaMpXamarinSDK.Abstractions.MPosCommandMode.MPOS_COMMAND_MODE_BYPASS)
-                    result = await _printerDev.openService((uint)_uniqueDeviceId, timeout);
+                    result = await _printerDev.openService((uint)_printerDev.DeviceID, timeout);
                 else
                     result = await _printerDev.openService(deviceId, timeout);
 

@@ -100,7 +100,7 @@ namespace WinRT.EltaTix.UwpWrapper
 
                 if (_printerDev.CommandMode == WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosCommandMode.MPOS_COMMAND_MODE_BYPASS)
                 {
-                    int rc = await _printerDev.openService((uint)_uniqueDeviceId, timeout);
+                    int rc = await _printerDev.openService((uint)_printerDev.DeviceID, timeout);
                     if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; } // mended: events wired
 
                     return rc;

@@ -65,6 +65,11 @@ namespace WinRT.EltaTix.UwpWrapper
             return (Task.Run(async () =>
             {
                 int openStatus = await _configDev.openService(deviceId, timeout);
+                if (openStatus == 0)
+                {
+                    _configDev.statusUpdateEvent += onStatusUpdateEvent;
+                    _configDev.dataEvent += onDataEvent;
+                }
                 return openStatus;
             }).AsAsyncOperation());
         }

@@ -230,6 +230,11 @@ namespace WinRT.EltaTix
 
         public async Task<int> AddEntry(string deviceName, string interfaceType, string address)
         {
+            if (_deviceEntryCollection.Count <= 0)
+            {
+                InitDevInfoCollection();
+            }
+
             if (_deviceEntryCollection.Any(x => x.Name == deviceName))
                 _deviceEntryCollection.Remove(_deviceEntryCollection.Where(x => x.Name == deviceName).Single());
 
