@@ -81,7 +81,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             DatagramSocket listenerSocket = null;
             uint writtenBytes = 0;
             MPosDebug.WriteLine("sendMessage : START");
-            _SocketSemaphore.Wait();
+            await _SocketSemaphore.WaitAsync();
             listenerSocket = new DatagramSocket();
             listenerSocket.MessageReceived += SocketOnMessageReceived;
             try
@@ -200,13 +200,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     connectionInfo.MacAddress = connectionInfo.MacAddress.Remove(connectionInfo.MacAddress.Length - 1, 1);
                     connectionInfo.PortNumber = ((ethernetInfo.Port[0] * 256) + ethernetInfo.Port[1]).ToString();
                     connectionInfo.Name = "Ethernet (" + connectionInfo.MacAddress + ")";
-                    if (!networkDeviceCollection.Any(x => x.MacAddress == connectionInfo.MacAddress))
-                    {
-                        await Windows.ApplicationModel.Core.CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, () => {
+                    await Windows.ApplicationModel.Core.CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, () => {
+                        if (!networkDeviceCollection.Any(x => x.MacAddress == connectionInfo.MacAddress))
+                        {
                             MPosDebug.WriteLine("networkInfoReceived : Ethernet Name = " + connectionInfo.Name + ", Address = " + connectionInfo.Address);
                             networkDeviceCollection.Add(connectionInfo);
-                        });
-                    }
+                        }
+                    });
                     connectionInfo = null;
                     ethernetInfo = null;
                 }
@@ -257,14 +257,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                         tempByteName = null;
                     }
-                    if (!networkDeviceCollection.Any(x => x.MacAddress == connectionInfo.MacAddress))
-                    {
-                        
-                        MPosDebug.WriteLine("networkInfoReceived : Wi-Fi Name = " + connectionInfo.Name + ", Address = " + connectionInfo.Address);
-                        await Windows.ApplicationModel.Core.CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, () => {
+                    MPosDebug.WriteLine("networkInfoReceived : Wi-Fi Name = " + connectionInfo.Name + ", Address = " + connectionInfo.Address);
+                    await Windows.ApplicationModel.Core.CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, () => {
+                        if (!networkDeviceCollection.Any(x => x.MacAddress == connectionInfo.MacAddress))
+                        {
                             networkDeviceCollection.Add(connectionInfo);
-                        });
-                    }
+                        }
+                    });
                     connectionInfo = null;
                     wifiInfo = null;
                 }

@@ -9,7 +9,7 @@ using Windows.Networking;
 namespace Windows.Devices.Enumeration
 {
     public enum DeviceInformationKind { AssociationEndpoint = 5 }
-    public enum DeviceWatcherStatus { Created = 0, Started = 1, EnumerationCompleted = 2, Stopped = 4 }
+    public enum DeviceWatcherStatus { Created = 0, Started = 1, EnumerationCompleted = 2, Stopping = 3, Stopped = 4 }
     public enum DeviceAccessStatus { Unspecified = 0, Allowed = 1, DeniedByUser = 2, DeniedBySystem = 3 }
 
     public sealed class DeviceInformation

@@ -16,6 +16,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
         public static async Task<ObservableCollection<MPosRfcommDevice>> getRfcommDeviceCollection()
         {
+            for (int i = 0; i < 50 && _deviceWatcher != null && _deviceWatcher.Status == DeviceWatcherStatus.Stopping; i++) await Task.Delay(100);   // a stopping watcher cannot start again
             startDeviceWatcher();
             
             for (int i = 0; i < 50 && _deviceWatcher != null && _deviceWatcher.Status == DeviceWatcherStatus.Started; i++) await Task.Delay(100);   // until EnumerationCompleted, at most 5 s
@@ -89,7 +90,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                         {
                             // Make sure device name isn't blank before adding
                             MPosDebug.WriteLine("startDeviceWatcher : Added");
-                            _resultCollection.Add(new MPosRfcommDevice(deviceInfo));
+                            lock (_resultCollection) _resultCollection.Add(new MPosRfcommDevice(deviceInfo));
 
                             MPosDebug.WriteLine("startDeviceWatcher : Added, id = " + deviceInfo.Id);
                         }
@@ -111,6 +112,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     await Task.Factory.StartNew(() =>
                     {
+                        lock (_resultCollection)
                         foreach (MPosRfcommDevice rfcommInfoDisp in _resultCollection)
                         {
                             MPosDebug.WriteLine("startDeviceWatcher : deviceWatcher.Removed, rfcommInfoDisp.Id = " + rfcommInfoDisp.Id);

@@ -44,7 +44,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 					}
 				);
 
-				isConnected = (bool)device.Properties.FirstOrDefault(p => p.Key == "System.Devices.Aep.IsConnected").Value;
+				isConnected = (bool?)device.Properties.FirstOrDefault(p => p.Key == "System.Devices.Aep.IsConnected").Value ?? isConnected;
 			}
 
 			MPosDebug.WriteLine("checkRfcommConnection : isConnected = " + isConnected.ToString());
