@@ -1,0 +1,32 @@
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+
+namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
+{
+    /** Finding printers: implemented by MposLookupImplementation. */
+    interface MposLookup
+    {
+        Task<int> refreshDeivcesList(int interfaceType, int timeout = 3);
+
+        ObservableCollection<MposConnectionInformation> getDeviceList(int interfaceType);
+    }
+
+    /** A printer found by the lookup. */
+    class MposConnectionInformation
+    {
+        public MPosInterfaceType IntefaceType { get; set; }
+        public string Name { get; set; }
+        public string Address { get; set; }
+        public string IpAddress { get; set; }
+        public string PortNumber { get; set; }
+        public string MacAddress { get; set; }
+        public string BluetoohDeviceId { get; set; }
+    }
+
+    /** IANA ifType of the adapters discovery runs on. */
+    enum MPosIanInterfaceType : uint
+    {
+        IF_TYPE_ETHERNET_CSMACD = 6,
+        IF_TYPE_IEEE80211 = 71,
+    }
+}
