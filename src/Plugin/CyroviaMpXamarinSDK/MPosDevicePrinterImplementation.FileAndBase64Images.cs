@@ -20,13 +20,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         // **********************************************************************
         public async Task<int> printBitmapFile(string filePath, int width, int alignment, int threshold, int ditheringType, int compressType)
         {
-            int _returnValue = (int)MPosResult.MPOS_FAIL;
+            int _returnValue = MPosResult.MPOS_FAIL;
             MPosDebug.WriteLine("PrinterImplementation printBitmap : START");
             if ((!IsOpen) || (_MPosConnection == null))
             {
                 MPosDebug.WriteLine("PrinterImplementation printBitmapFile : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation printBitmapFile : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             MPosDebug.WriteLine("PrinterImplementation printBitmapFile : filePath = " + filePath);
             MPosDebug.WriteLine("PrinterImplementation printBitmapFile : width = " + width + ", alignment = " + alignment + ", threshold = " + threshold);
@@ -42,14 +42,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("PrinterImplementation printBitmapFile : MPOS_FAIL_NOT_SUPPORTED_IMAGE_TYPE");
                 MPosDebug.WriteLine("PrinterImplementation printBitmapFile : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             if (width == 0)
             {
                 // "width" must not be "0".
                 MPosDebug.WriteLine("PrinterImplementation printBitmapFile : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("PrinterImplementation printBitmapFile : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             int           iWrittenByte = 0;
             byte[]        bmpPrintCmdBuffer = null;
@@ -74,8 +74,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     imgDecoder = null;
                 }
                 MPosDebug.WriteLine("PrinterImplementation printBitmapFile : written bytes = " + iWrittenByte);
-                _returnValue = (int)MPosResult.MPOS_SUCCESS;
-                if ((bmpPrintCmdBuffer == null) || (!(iWrittenByte == bmpPrintCmdBuffer.Length))) _returnValue = (int)MPosResult.MPOS_FAIL;
+                _returnValue = MPosResult.MPOS_SUCCESS;
+                if ((bmpPrintCmdBuffer == null) || (!(iWrittenByte == bmpPrintCmdBuffer.Length))) _returnValue = MPosResult.MPOS_FAIL;
                 imgFile = null;
             }
             catch (Exception e)
@@ -85,13 +85,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("PrinterImplementation printBitmapFile : END");
                 if (e.HResult == -2147024891)
                 {
-                    _returnValue = (int)MPosResult.MPOS_FAIL_ACCESS;
+                    _returnValue = MPosResult.MPOS_FAIL_ACCESS;
                     MPosDebug.WriteLine("PrinterImplementation printBitmapFile : UnauthorizedAccessException");
                 }
                 if (e.HResult == -2147024894)
                 {
                     MPosDebug.WriteLine("PrinterImplementation printBitmapFile : FileNotFoundException");
-                    _returnValue = (int)MPosResult.MPOS_FAIL_FILE_NOT_FOUND;
+                    _returnValue = MPosResult.MPOS_FAIL_FILE_NOT_FOUND;
                 }
             }
             MPosDebug.WriteLine("PrinterImplementation printBitmapFile : END");
@@ -100,14 +100,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
         public async Task<int> PrintBitmapWithBase64(string base64String, int width, int alignment, int brightness, bool isDithering, bool isCompress)
         {
-            int returnValue = (int)MPosResult.MPOS_FAIL;
+            int returnValue = MPosResult.MPOS_FAIL;
             byte[] bmpPrintCmdBuffer = null;
             MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : START");
             if ((!IsOpen) || (_MPosConnection == null))
             {
                 MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : width = " + width + ", alignment = " + alignment + ", brightness = " + brightness);
             MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : isDithering = " + isDithering + ", isCompress = " + isCompress);
@@ -151,7 +151,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                         else            bmpPrintCmdBuffer = MPosImagePrintCommand.getGSv0Cmd(pixelData.DetachPixelData(), transform.ScaledWidth, transform.ScaledHeight, (uint)brightness, alignment, isDithering, 128);
                         int iWrittenByte = await this._MPosConnection.writeAsync(this.DeviceID, bmpPrintCmdBuffer, true, true, 3000);
                         MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : written bytes = " + iWrittenByte + ", imgPrintCmd = " + bmpPrintCmdBuffer.Length);
-                        if (iWrittenByte == bmpPrintCmdBuffer.Length) returnValue = (int)MPosResult.MPOS_SUCCESS;
+                        if (iWrittenByte == bmpPrintCmdBuffer.Length) returnValue = MPosResult.MPOS_SUCCESS;
                     }
                     bitmapDecoder = null;
                     orgImgBitPMap = null;
@@ -163,7 +163,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             catch (Exception ex)
             {
                 MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : ex = " + ex.Message);
-                returnValue = (int)MPosResult.MPOS_FAIL_WRITE;
+                returnValue = MPosResult.MPOS_FAIL_WRITE;
             }
             MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : END");
             return returnValue;

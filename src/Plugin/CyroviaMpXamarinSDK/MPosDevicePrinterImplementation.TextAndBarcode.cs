@@ -17,7 +17,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
     {
         public async Task<int> print1DBarcode(string data, int symbology, int width, int height, int alignment, int textPosition)
         {
-            int retValue = (int)MPosResult.MPOS_SUCCESS;
+            int retValue = MPosResult.MPOS_SUCCESS;
             int writtenBytes = 0;
             Exception error = null;
 
@@ -29,7 +29,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     MPosDebug.WriteLine("PrinterImplementation print1DBarcode : MPOS_FAIL_NO_OPEN");
                     MPosDebug.WriteLine("PrinterImplementation print1DBarcode : END");
-                    retValue = (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                    retValue = MPosResult.MPOS_FAIL_NO_OPEN;
                     break;
                 }
 
@@ -42,7 +42,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 if (((codeValue < 101) || (codeValue > 104)) && ((codeValue < 106) || (codeValue > 110)))
                 {
                     MPosDebug.WriteLine("PrinterImplementation print1DBarcode : END");
-                    retValue = (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                    retValue = MPosResult.MPOS_FAIL_INVALID_PARAMETER;
                     break;
                 }
 
@@ -68,11 +68,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 if (writtenBytes <= 0)
                 {
-                    retValue = (int)MPosResult.MPOS_FAIL_WRITE;
+                    retValue = MPosResult.MPOS_FAIL_WRITE;
                     break;
                 }
 
-                retValue = (int)MPosResult.MPOS_SUCCESS;
+                retValue = MPosResult.MPOS_SUCCESS;
                 
             }
             while (false);
@@ -82,7 +82,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
         public async Task<int> printText(string data, MPosFontAttribute attribute)
         {
-            int retValue = (int)MPosResult.MPOS_SUCCESS;
+            int retValue = MPosResult.MPOS_SUCCESS;
             int writtenBytes = 0;
             Exception error = null;
 
@@ -95,7 +95,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     MPosDebug.WriteLine("PrinterImplementation printText : MPOS_FAIL_NO_OPEN", this._DebugId);
                     MPosDebug.WriteLine("PrinterImplementation printText : END", this._DebugId);
-                    retValue = (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                    retValue = MPosResult.MPOS_FAIL_NO_OPEN;
                     break;
                 }
 
@@ -200,11 +200,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writtenBytes <= 0)
             {
-                retValue = (int)MPosResult.MPOS_FAIL_WRITE;
+                retValue = MPosResult.MPOS_FAIL_WRITE;
                 break;
             }
 
-            retValue = (int)MPosResult.MPOS_SUCCESS;
+            retValue = MPosResult.MPOS_SUCCESS;
 
             } while (false);
 
@@ -212,7 +212,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         }
         public async Task<int> printText(byte[] data, MPosFontAttribute attribute)
         {
-            int retValue = (int)MPosResult.MPOS_SUCCESS;
+            int retValue = MPosResult.MPOS_SUCCESS;
             int writtenBytes = 0;
             Exception error = null;
 
@@ -224,7 +224,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     MPosDebug.WriteLine("PrinterImplementation printText : MPOS_FAIL_NO_OPEN", this._DebugId);
                     MPosDebug.WriteLine("PrinterImplementation printText : END");
-                    retValue = (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                    retValue = MPosResult.MPOS_FAIL_NO_OPEN;
                     break;
                 }
 
@@ -249,11 +249,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 if (writtenBytes <= 0)
                 {
-                    retValue = (int)MPosResult.MPOS_FAIL_WRITE;
+                    retValue = MPosResult.MPOS_FAIL_WRITE;
                     break;
                 }
 
-                retValue = (int)MPosResult.MPOS_SUCCESS;
+                retValue = MPosResult.MPOS_SUCCESS;
 
             }
             while (false);
@@ -262,7 +262,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         }
         public async Task<int> printPDF417(string data, int symbology, int alignment, int columnNumber, int rowNumber, int moduleWidth, int moduleHeight, int eccLevel)
         {
-            int retValue = (int)MPosResult.MPOS_SUCCESS;
+            int retValue = MPosResult.MPOS_SUCCESS;
             int writtenBytes = 0;
             Exception error = null;
 
@@ -278,7 +278,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     MPosDebug.WriteLine("PrinterImplementation printPDF417 : MPOS_FAIL_NO_OPEN");
                     MPosDebug.WriteLine("PrinterImplementation printPDF417 : END");
-                    retValue = (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                    retValue = MPosResult.MPOS_FAIL_NO_OPEN;
                     break;
                 }
 
@@ -304,7 +304,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     default:
                         MPosDebug.WriteLine("PrinterImplementation printPDF417 : MPOS_FAIL_INVALID_PARAMETER");
                         MPosDebug.WriteLine("PrinterImplementation printPDF417 : END");
-                        retValue = (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                        retValue = MPosResult.MPOS_FAIL_INVALID_PARAMETER;
                         return retValue;
                 }
 
@@ -436,11 +436,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 if (writtenBytes <= 0)
                 {
-                    retValue = (int)MPosResult.MPOS_FAIL_WRITE;
+                    retValue = MPosResult.MPOS_FAIL_WRITE;
                     break;
                 }
 
-                retValue = (int)MPosResult.MPOS_SUCCESS;
+                retValue = MPosResult.MPOS_SUCCESS;
             }
             while (false);
 
