@@ -52,7 +52,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
                 _MPosConnection.setBufferStored(lBufferStored, true);
 
                 MPosDebug.WriteLine("PrinterImplementation setPagemode : END");
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
             }
             else {
                 byte[] lBufferStored = new byte[] { 0x0C };
@@ -110,7 +110,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 
             if (_MPosConnection._TransactionModeInOut) {
                 MPosDebug.WriteLine("PrinterImplementation setTransaction : END", _DebugId);
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
             }
             else {
                 int lResult = await _MPosConnection.clearBufferStored(DeviceID);

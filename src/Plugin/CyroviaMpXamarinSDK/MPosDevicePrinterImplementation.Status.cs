@@ -166,7 +166,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             MPosDebug.WriteLine("PrinterImplementation checkBattStatus : START");
 
-            if ((_lastStatus & 0x40u) != 0)
+            if ((_lastStatus & MPos.MPOS_STATUS_BATT_LOW) != 0)
             {
                 MPosDebug.WriteLine("PrinterImplementation checkBattStatus : MPOS_STATUS_BATT_LOW");
                 MPosDebug.WriteLine("PrinterImplementation checkBattStatus : END");
@@ -283,7 +283,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     MPosDebug.WriteLine("PrinterImplementation asbEnable : failed to write ASB-Enable data");
                     MPosDebug.WriteLine("PrinterImplementation asbEnable : END");
 
-                    return 1000;
+                    return MPosResult.MPOS_FAIL;
                 }
 
                 fireStatusUpdateEvent(_lastStatus, true);
@@ -303,7 +303,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         //--------------------------------------------------------------
         async public Task<int> cutPaper(bool feed, bool fullCut)
         {
-            int result = 1000;
+            int result = MPosResult.MPOS_FAIL;
             int dataLength = 0;
             byte[] printData = { 0x1D, (byte)'V', 0x00, 0x00 };
 
@@ -335,7 +335,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (dataLength != printData.Length)
             {
-                result = 1000;
+                result = MPosResult.MPOS_FAIL;
             }
             else
             {
