@@ -589,11 +589,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         {
             MPosDebug.WriteLine("PrinterImplementation setTextEncoding : START", _DebugId);
 
-            bool b = ((System.Collections.IEnumerable)Enum.GetValues(typeof(MPosCodePage))).Cast<int>().Any(x => x == textEncoding);
-            b |= ((System.Collections.IEnumerable)Enum.GetValues(typeof(MPosEastAsiaCodePage))).Cast<int>().Any(x => x == textEncoding);
-            b |= ((System.Collections.IEnumerable)Enum.GetValues(typeof(MPosUnicodeCodePage))).Cast<int>().Any(x => x == textEncoding);
+            bool isValid = Enum.GetValues(typeof(MPosCodePage)).Cast<int>().Any(x => x == textEncoding);
+            isValid |= Enum.GetValues(typeof(MPosEastAsiaCodePage)).Cast<int>().Any(x => x == textEncoding);
+            isValid |= Enum.GetValues(typeof(MPosUnicodeCodePage)).Cast<int>().Any(x => x == textEncoding);
 
-            if (b == false)
+            if (isValid == false)
             {
                 MPosDebug.WriteLine("PrinterImplementation setTextEncoding : END", _DebugId);
                 return 1012;
