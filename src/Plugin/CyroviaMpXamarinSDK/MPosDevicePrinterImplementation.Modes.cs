@@ -17,7 +17,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
             
             MPosDebug.WriteLine("PrinterImplementation setPagemode : setPagemode = " + pageMode.ToString());
 
-            var lFound = Enum.GetValues(typeof(MPosPageMode)).Cast<int>().Any(x => (x == (int)pageMode));
+            var lFound = Enum.GetValues(typeof(MPosPageMode)).Cast<int>().Any(x => (x == pageMode));
 
             if (!lFound) { // MPosPageModeが有効な値で無い場合
                 MPosDebug.WriteLine("PrinterImplementation setPagemode : MPOS_FAIL_INVALID_PARAMETER");
@@ -78,7 +78,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 
             MPosDebug.WriteLine("PrinterImplementation setTransaction : transactionMode = " + transactionMode.ToString(), _DebugId);
 
-            var lFound = Enum.GetValues(typeof(MPosTransactionMode)).Cast<int>().Any(x => (x == (int)transactionMode));
+            var lFound = Enum.GetValues(typeof(MPosTransactionMode)).Cast<int>().Any(x => (x == transactionMode));
 
             if (!lFound) { // MPosTransactionModeが有効な値で無い場合
                 MPosDebug.WriteLine("PrinterImplementation setTransaction : MPOS_FAIL_INVALID_PARAMETER", _DebugId);
