@@ -89,7 +89,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 						else
 							imgPrintCmd = MPosImagePrintCommand.getGSv0Cmd(pixelDataProvider.DetachPixelData(), transform.ScaledWidth, transform.ScaledHeight, 50, alignment, isDithering, threshold);
 
-						int writtenBytes = await _MPosConnection.writeAsync(DeviceID, imgPrintCmd, true, true, (uint)3000);
+						int writtenBytes = await _MPosConnection.writeAsync(DeviceID, imgPrintCmd, true, true, 3000);
 
 						MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : written bytes = " + writtenBytes + ", imgPrintCmd = " + imgPrintCmd.Length);
 
@@ -163,7 +163,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			}
 
 			if (imgDataCmd != null) {
-				writtenBytes = await _MPosConnection.writeAsync(DeviceID, imgDataCmd, true, true, (uint)3000);
+				writtenBytes = await _MPosConnection.writeAsync(DeviceID, imgDataCmd, true, true, 3000);
 			}
 
 			MPosDebug.WriteLine("PrinterImplementation printBitmap : written bytes = " + writtenBytes);
