@@ -246,8 +246,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			}
 			catch (Exception x)
 			{
-				Exception _Exception = x;
-				MPosDebug.WriteLine("PrinterImplementation printCompositeSymbology : Exception = " + _Exception.Message);
+				MPosDebug.WriteLine("PrinterImplementation printCompositeSymbology : Exception = " + x.Message);
 			}
 
 			MPosDebug.WriteLine("PrinterImplementation printCompositeSymbology : written bytes = " + writeResult);
