@@ -244,8 +244,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             double gammaValue = 15;
 
             //ガンマ補正
-            long lWidth = (long)width;
-            long lHeight = (long)height;
+            long lWidth = width;
+            long lHeight = height;
             for (int y = 0; y < lHeight; y++)
             {
                 for (int x = 0; x < lWidth; x++)
@@ -253,9 +253,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     int r = pixelImg[4 * (x + lWidth * y)];
                     int gb = pixelImg[4 * (x + lWidth * y) + 1];
                     int lb = pixelImg[4 * (x + lWidth * y) + 2];
-                    r = (int)(pixelImg[4 * (x + lWidth * y)] + (double)(255 * gammaValue / 100));
-                    gb = (int)(pixelImg[4 * (x + lWidth * y) + 1] + (double)(255 * gammaValue / 100));
-                    lb = (int)(pixelImg[4 * (x + lWidth * y) + 2] + (double)(255 * gammaValue / 100));
+                    r = (int)(pixelImg[4 * (x + lWidth * y)] + (255 * gammaValue / 100));
+                    gb = (int)(pixelImg[4 * (x + lWidth * y) + 1] + (255 * gammaValue / 100));
+                    lb = (int)(pixelImg[4 * (x + lWidth * y) + 2] + (255 * gammaValue / 100));
                     pixelImg[4 * (x + lWidth * y)] = (byte)(r > 255 ? 255 : r);
                     pixelImg[4 * (x + lWidth * y) + 1] = (byte)(gb > 255 ? 255 : gb);
                     pixelImg[4 * (x + lWidth * y) + 2] = (byte)(lb > 255 ? 255 : lb);
@@ -272,9 +272,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     var gb = pixelImg[4 * (x + lWidth * y) + 1];
                     var lb = pixelImg[4 * (x + lWidth * y) + 2];
                     lWk = (float)((r + gb + lb) / 3);
-                    pixelImg[4 * (x + lWidth * y)] = (byte)(Round((double)lWk));
-                    pixelImg[4 * (x + lWidth * y) + 1] = (byte)(Round((double)lWk));
-                    pixelImg[4 * (x + lWidth * y) + 2] = (byte)(Round((double)lWk));
+                    pixelImg[4 * (x + lWidth * y)] = (byte)(Round(lWk));
+                    pixelImg[4 * (x + lWidth * y) + 1] = (byte)(Round(lWk));
+                    pixelImg[4 * (x + lWidth * y) + 2] = (byte)(Round(lWk));
                 }
             }
 
@@ -626,7 +626,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             outBuffer[index++] = (byte)((uint)copmBuffer.Length / 256);
             outBuffer[index++] = (byte)((uint)copmBuffer.Length / (256 * 256));
 
-            Buffer.BlockCopy(copmBuffer, 0, outBuffer, (int)index, (int)copmBuffer.Length);
+            Buffer.BlockCopy(copmBuffer, 0, outBuffer, (int)index, copmBuffer.Length);
             index = index + (uint)copmBuffer.Length;
 
             byte[] forSizeoutBuffer = new byte[index];
@@ -661,7 +661,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             convWidth = X / 8 + ((X % 8 == 0) ? 0u : 1u);
             /* PRT image size      = RLEヘッダサイズ + 画像サイズ */
-            PRTImgSize = (uint)((HeaderSize + FooterSize) * drawHeight + convWidth * Y);
+            PRTImgSize = (HeaderSize + FooterSize) * drawHeight + convWidth * Y;
             uint PrintHeight = Y;
             outBuffer = new byte[PRTImgSize];
 
@@ -684,7 +684,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 outBuffer[wIndx++] = (byte)(RasHeight % 256);
                 outBuffer[wIndx++] = (byte)(RasHeight / 256);
 
-                uint imageStandbyBuff = (uint)(convWidth * (moveLine + RasHeight));
+                uint imageStandbyBuff = convWidth * (moveLine + RasHeight);
                 for (uint cntwkRle = (moveLine * convWidth); cntwkRle < imageStandbyBuff; cntwkRle++)
                 {
                     /* 指定位置のデータを１つずつ取得 */
@@ -877,7 +877,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             convWidth = X / 8 + ((X % 8 == 0) ? 0u : 1u);
             convHeight = 100;
             drawHeight = Y / convHeight + (uint)((Y % convHeight == 0) ? 0 : 1);
-            PRTImgSize = (uint)(12 * drawHeight + (convWidth * Y));
+            PRTImgSize = 12 * drawHeight + (convWidth * Y);
             uint PrintHeight = Y;
             uint PrintY = 0;
             outBuffer = new byte[PRTImgSize];
@@ -959,7 +959,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             convWidth = X / 8 + ((X % 8 == 0) ? 0u : 1u);
             convHeight = 100;
             drawHeight = Y / convHeight + (uint)((Y % convHeight == 0) ? 0 : 1);
-            PRTImgSize = (uint)((24 * drawHeight) + (convWidth * Y));
+            PRTImgSize = (24 * drawHeight) + (convWidth * Y);
             uint PrintHeight = Y;
             uint PrintY = 0;
             outBuffer = new byte[PRTImgSize];
