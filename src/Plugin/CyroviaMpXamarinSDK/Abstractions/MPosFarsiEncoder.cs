@@ -566,7 +566,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 		*/
 		public byte[] reverseforUnicodeToIran(byte[] B)
 		{
-			int[] var = null;
+			int[] ltrIndexes = null;
 			int i, j, k;
 			int No = 0;
 			byte[] temp;
@@ -615,7 +615,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 			}
 			if (No != 0)
 			{
-				var = new int[No];
+				ltrIndexes = new int[No];
 				int vaj = 0;
 				for (i = 0; i < B.Length; i++)
 				{
@@ -632,13 +632,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 								(B[i - 1] >= 'a' && B[i - 1] <= 'z') || (B[i + 1] >= 'a' && B[i + 1] <= 'z') ||
 								'+' == B[i + 1])
 							{
-								var[vaj] = i;
+								ltrIndexes[vaj] = i;
 								vaj++;
 							}
 							continue;
 						}
 
-						var[vaj] = i;
+						ltrIndexes[vaj] = i;
 						vaj++;
 						continue;
 					}
@@ -652,7 +652,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 							(B[i - 1] >= 'A' && B[i - 1] <= 'Z') || (B[i + 1] >= 'A' && B[i + 1] <= 'Z') ||
 							(B[i - 1] >= 'a' && B[i - 1] <= 'z') || (B[i + 1] >= 'a' && B[i + 1] <= 'z'))
 						{
-							var[vaj] = i;
+							ltrIndexes[vaj] = i;
 							vaj++;
 						}
 						continue;
@@ -665,7 +665,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 
 						if ((B[i + 1] >= '0' && B[i + 1] <= '9'))
 						{
-							var[vaj] = i;
+							ltrIndexes[vaj] = i;
 							vaj++;
 						}
 						continue;
@@ -675,7 +675,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 				int first;
 				int last;
 				int beg;
-				first = var[0];
+				first = ltrIndexes[0];
 				last = 0;
 
 				byte[] lp = null;
@@ -684,9 +684,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 
 				for (k = 0; k < No; k++)
 				{
-					if (np == (var.Length - 1))
+					if (np == (ltrIndexes.Length - 1))
 					{
-						last = var[k];
+						last = ltrIndexes[k];
 						lp = new byte[last - first + 1];
 						lc = new byte[last - first + 1];
 						j = 0;
@@ -709,9 +709,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 
 					}
 
-					if ((var[np + 1] - var[np]) > 1)
+					if ((ltrIndexes[np + 1] - ltrIndexes[np]) > 1)
 					{
-						last = var[k];
+						last = ltrIndexes[k];
 						lp = new byte[last - first + 1];
 						lc = new byte[last - first + 1];
 						j = 0;
@@ -730,7 +730,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 							B[n] = lc[j];
 							j++;
 						}
-						first = var[k + 1];
+						first = ltrIndexes[k + 1];
 						np++;
 					}
 					else
