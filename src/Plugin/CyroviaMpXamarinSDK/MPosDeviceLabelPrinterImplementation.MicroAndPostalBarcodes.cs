@@ -193,7 +193,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             switch((MPosLabelHRI)hri)
             {
                 case MPosLabelHRI.MPOS_LABEL_HRI_NONE:
-                default: // mended: an unmatched hri (BOTH_PRINTING) no longer drops the field
+                default: // an unmatched hri (BOTH_PRINTING) is sent as none, so the field is not dropped
                     printCommand += "0,";
                     break;
                 case MPosLabelHRI.MPOS_LABEL_HRI_BOTTOM_PRINTING:

@@ -251,7 +251,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 								IsOpen = false;
 							}
 						}
-						else IsOpen = false; // mended: a silent device (no model name) is not taken as opened
+						else IsOpen = false; // a silent device (no model name) is not taken as opened
 					}
 				}
 			}

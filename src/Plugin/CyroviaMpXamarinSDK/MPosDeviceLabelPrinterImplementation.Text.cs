@@ -76,7 +76,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
       else
         commandStr += "N,";
       commandStr += rotation + ",";
-      // mended (was: if (rightToLeft == false)): the alignment field is sent in both directions, else the later fields shift
+      // the alignment field is sent in both directions, else the later fields shift
       {
         MPosLabelAlignment vectorAlignment = (MPosLabelAlignment)alignment;
         switch (vectorAlignment)
@@ -127,7 +127,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
           data_byteArr = getEncodedTextData(data, 1252);
           break;
       }
-      int writeLength = (data_byteArr == null) ? 1004 : 0; // mended: nothing to send is not a success
+      int writeLength = (data_byteArr == null) ? 1004 : 0; // nothing to send is not a success
       if (data_byteArr != null)
       {
         byte[] sendCommand = MPosByteArrayHelper.concat(Encoding.ASCII.GetBytes(commandStr), data_byteArr, Encoding.ASCII.GetBytes("'\r\n"));
@@ -248,7 +248,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
           data_byteArr = getEncodedTextData(data, -1);
           break;
       }
-      int writeLength = (data_byteArr == null) ? 1004 : 0; // mended: nothing to send is not a success
+      int writeLength = (data_byteArr == null) ? 1004 : 0; // nothing to send is not a success
       if (data_byteArr != null)
       {
         // label 명령어 전송

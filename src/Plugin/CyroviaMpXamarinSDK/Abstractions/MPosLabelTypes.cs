@@ -2,8 +2,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 {
     // The label printer's enums (MPosDeviceLabelPrinterImplementation). The code checks each parameter with
     // Enum.GetValues(...).Any(x => x == p); "char" enums hold character codes because the parameter is a char
-    // that is sent as is. Values: shared/gaps/label.md section 2 where the code gives them; where it gives none,
-    // the note on the enum says what was assumed.
+    // that is sent as is. Where a value is assumed, the note on the enum says so.
 
     /** Windows code page numbers (getEncodedTextData calls Encoding.GetEncoding((int)CodePage)); the CS index sent is in getCharSetSelectCommand. */
     enum MPosLabelCodePage
@@ -41,7 +40,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
     }
 
     /** Device (bitmap) fonts of drawTextDeviceFont (char). ASCII fonts A-C as the bridge documents; the letters of the
-     * Korean/Chinese/Japanese fonts are not in the repo (assumed). */
+     * Korean/Chinese/Japanese fonts are assumed. */
     enum MPosLabelBitmapFont
     {
         MPOS_LABEL_DEVICE_FONT_A = 'A',
@@ -58,7 +57,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
         MPOS_LABEL_DEVICE_FONT_BIG5 = 'n',
     }
 
-    /** Vector fonts of drawTextVectorFont (char; letters not in the repo, assumed). */
+    /** Vector fonts of drawTextVectorFont (char; letters assumed). */
     enum MPosLabelVectorFont
     {
         MPOS_LABEL_VECTOR_FONT_ASCII = 'U',
