@@ -35,7 +35,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation directIO : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation directIO : END");
-                return (int)(MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             int writedLength = 0;
 
@@ -59,8 +59,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 }
             }
             MPosDebug.WriteLine("LabelPrinterImplementation directIO : END");
-            if (writedLength > 0) return (int)MPosResult.MPOS_SUCCESS;
-            else return (int)MPosResult.MPOS_FAIL;
+            if (writedLength > 0) return MPosResult.MPOS_SUCCESS;
+            else return MPosResult.MPOS_FAIL;
         }
 
 #if UNBUILT_VARIANT
@@ -93,7 +93,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				MPosDebug.WriteLine("LabelPrinterImplementation printBuffer : MPOS_FAIL_NO_OPEN");
 				MPosDebug.WriteLine("LabelPrinterImplementation printBuffer : END");
-				return (int)(MPosResult.MPOS_FAIL_NO_OPEN);
+				return MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 
             if (numberOfCopies < 1) numberOfCopies = 1;
@@ -106,8 +106,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
 
 			MPosDebug.WriteLine("PrinterImplementation printBuffer : END");
-			if (writedLength > 0) return (int)MPosResult.MPOS_SUCCESS;
-			else return (int)MPosResult.MPOS_FAIL;
+			if (writedLength > 0) return MPosResult.MPOS_SUCCESS;
+			else return MPosResult.MPOS_FAIL;
 		}
         /// <summary>
         /// Check the status of the printer.
@@ -188,7 +188,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation getModelName : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation getModelName : END");
-                return (int)(MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             // Get name at the first only time.
@@ -198,7 +198,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine($"LabelPrinterImplementation getModelName : _ModelName = {_ModelName}");
                 MPosDebug.WriteLine("LabelPrinterImplementation getModelName : END");
                 modelDelegate?.Invoke(_ModelName);
-                return (int)(MPosResult.MPOS_SUCCESS);
+                return MPosResult.MPOS_SUCCESS;
             }
 
             byte[] cmdData = Encoding.ASCII.GetBytes("CB@" + "^PI0" + "\r\n"
@@ -227,12 +227,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (string.IsNullOrEmpty(_ModelName))
             {
-                return (int)(MPosResult.MPOS_FAIL);
+                return MPosResult.MPOS_FAIL;
             }
             else
             {
                 modelDelegate?.Invoke(_ModelName);
-                return (int)MPosResult.MPOS_SUCCESS;
+                return MPosResult.MPOS_SUCCESS;
             }
 
         }
@@ -251,7 +251,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation getFirmwareVersion : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation getFirmwareVersion : END");
-                return (int)(MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             // Get version at the first only time.
@@ -260,7 +260,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 versionDelegate?.Invoke(_FirmwareVersion);
                 MPosDebug.WriteLine($"LabelPrinterImplementation getFirmwareVersion : _FirmwareVersion = {_FirmwareVersion}");
                 MPosDebug.WriteLine("LabelPrinterImplementation getFirmwareVersion : END");
-                return (int)(MPosResult.MPOS_SUCCESS);
+                return MPosResult.MPOS_SUCCESS;
             }
 
             byte[] cmdData = Encoding.ASCII.GetBytes("CB@" + "^PI2" + "\r\n"
@@ -289,12 +289,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (string.IsNullOrEmpty(_FirmwareVersion))
             {
-                return (int)(MPosResult.MPOS_FAIL);
+                return MPosResult.MPOS_FAIL;
             }
             else
             {
                 versionDelegate?.Invoke(_FirmwareVersion);
-                return (int)MPosResult.MPOS_SUCCESS;
+                return MPosResult.MPOS_SUCCESS;
             }
         }
     }

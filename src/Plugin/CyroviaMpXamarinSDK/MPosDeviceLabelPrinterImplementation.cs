@@ -143,13 +143,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 CommandMode = (MPosCommandMode)commandMode;
                 MPosDebug.WriteLine("LabelPrinterImplementation selectCommandMode : END");
-                return (int)MPosResult.MPOS_SUCCESS;
+                return MPosResult.MPOS_SUCCESS;
             }
             else
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation selectCommandMode : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation selectCommandMode : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
         }
         public int selectInterface(int interfaceType, string address)
@@ -163,13 +163,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 InterfaceType = (MPosInterfaceType)interfaceType;
                 _ConnectionString = address;
                 MPosDebug.WriteLine("LabelPrinterImplementation selectInterface : END");
-                return (int)MPosResult.MPOS_SUCCESS;
+                return MPosResult.MPOS_SUCCESS;
             }
             else
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation selectInterface : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
         }
         public bool isOpen()
@@ -412,18 +412,18 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setTextEncoding : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setTextEncoding : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             bool isCodePageExist = Enum.GetValues(typeof(MPosLabelCodePage)).Cast<int>().Any(e => e == textEncoding) && textEncoding != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP928 && textEncoding != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP864;
             if (!isCodePageExist)
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             CodePage = (MPosLabelCodePage)textEncoding;
             MPosDebug.WriteLine("LabelPrinterImplementation setTextEncoding : END");
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
         public async Task<int> setCharacterset(int charset, int internationalCharset)
         {
@@ -436,14 +436,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             bool isCodePageExist = Enum.GetValues(typeof(MPosLabelCodePage)).Cast<int>().Any(e => e == charset) && charset != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP928 && charset != (int)MPosLabelCodePage.MPOS_CODEPAGE_CP864;
             if (!isCodePageExist)
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation setCharacterset : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             result = await printRawData(getEncodedTextData(getCharSetSelectCommand(internationalCharset, charset)));
             if (result == 0)
