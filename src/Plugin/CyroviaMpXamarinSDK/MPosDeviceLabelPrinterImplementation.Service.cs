@@ -271,7 +271,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				ret = MPosResult.MPOS_SUCCESS;
 			}
-			if (CommandMode == 0 && ret == MPosResult.MPOS_SUCCESS)
+			if (CommandMode == MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT && ret == MPosResult.MPOS_SUCCESS)
 			{
 				// Save object
 
