@@ -27,8 +27,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>result code</returns>
         public virtual async Task<int> drawImageFile(string filePath, int startPosX, int startPosY, int width, int threshold, int ditheringType, int compressType)
         {
-            const int ERROR_FILE_NOT_FOUND = -2147024891;   // 0x80070005
-            const int ERROR_FILE_OPEN_FAILED = -2147024894;     // 0x80070002
+            const int E_ACCESSDENIED = -2147024891;   // 0x80070005
+            const int E_FILENOTFOUND = -2147024894;     // 0x80070002
 
             // Please refer here to deal with specific return code from StorageFile.GetFileFromApplicationUriAsync API.
             // https://docs.microsoft.com/en-us/uwp/api/windows.storage.storagefile.getfilefromapplicationuriasync?view=winrt-22621
@@ -137,12 +137,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : END");
 
-                if (resultCode == ERROR_FILE_NOT_FOUND)
+                if (resultCode == E_ACCESSDENIED)
                 {
                     throw ex;
                 }
 
-                if (resultCode == ERROR_FILE_OPEN_FAILED)
+                if (resultCode == E_FILENOTFOUND)
                 {
                     throw ex;
                 }
