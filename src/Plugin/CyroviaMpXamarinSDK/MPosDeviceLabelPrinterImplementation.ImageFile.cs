@@ -79,13 +79,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 if (filePath.Contains("ms-appx:///") || filePath.Contains("ms-appdata:///") || filePath.Contains("ms-appx-web:///"))
                 {
-                    StorageFile tempfile = await StorageFile.GetFileFromApplicationUriAsync(new Uri(filePath));
-                    file = tempfile;
+                    file = await StorageFile.GetFileFromApplicationUriAsync(new Uri(filePath));
                 }
                 else
                 {
-                    StorageFile tempfile = await StorageFile.GetFileFromPathAsync(filePath);
-                    file = tempfile;
+                    file = await StorageFile.GetFileFromPathAsync(filePath);
                 }
 
                 // Get resized image pixel data
