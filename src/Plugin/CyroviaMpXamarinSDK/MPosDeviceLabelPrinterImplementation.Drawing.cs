@@ -81,21 +81,21 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     
                     if (image != null)
                     {
-                        bool isError = true;
+                        bool isDithering = true;
 
-                        if (ditheringType == 0) isError = false;
+                        if (ditheringType == 0) isDithering = false;
                         
                         if (compressType == 1)
                         {
-                            dataToPrinter = MPosImagePrintCommand.getLabelRleCmd(image.DetachPixelData(), (UInt32)xPos, (UInt32)yPos, transform.ScaledWidth, transform.ScaledHeight, 50, isError, threshold);
+                            dataToPrinter = MPosImagePrintCommand.getLabelRleCmd(image.DetachPixelData(), (UInt32)xPos, (UInt32)yPos, transform.ScaledWidth, transform.ScaledHeight, 50, isDithering, threshold);
                         }
                         else if (compressType == 2)
                         {
-                            dataToPrinter = MPosImagePrintCommand.getLabelLZMACmd(image.DetachPixelData(), (UInt32)xPos, (UInt32)yPos, transform.ScaledWidth, transform.ScaledHeight, 50, isError, threshold);
+                            dataToPrinter = MPosImagePrintCommand.getLabelLZMACmd(image.DetachPixelData(), (UInt32)xPos, (UInt32)yPos, transform.ScaledWidth, transform.ScaledHeight, 50, isDithering, threshold);
                         }
                         else
                         {
-                            dataToPrinter = MPosImagePrintCommand.getLabelLDCmd(image.DetachPixelData(), (UInt32)xPos, (UInt32)yPos, transform.ScaledWidth, transform.ScaledHeight, 50, isError, threshold);
+                            dataToPrinter = MPosImagePrintCommand.getLabelLDCmd(image.DetachPixelData(), (UInt32)xPos, (UInt32)yPos, transform.ScaledWidth, transform.ScaledHeight, 50, isDithering, threshold);
                         }
 
                         if (dataToPrinter != null)
