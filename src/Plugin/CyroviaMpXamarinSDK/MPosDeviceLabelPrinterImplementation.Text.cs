@@ -127,7 +127,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
           data_byteArr = getEncodedTextData(data, 1252);
           break;
       }
-      int writeLength = (data_byteArr == null) ? 1004 : 0; // nothing to send is not a success
+      int resultCode = (data_byteArr == null) ? 1004 : 0; // nothing to send is not a success
       if (data_byteArr != null)
       {
         byte[] sendCommand = MPosByteArrayHelper.concat(Encoding.ASCII.GetBytes(commandStr), data_byteArr, Encoding.ASCII.GetBytes("'\r\n"));
@@ -135,12 +135,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
         MPosDebug.WriteLine("PrinterImplementation drawTextVectorFont : written bytes = " + returnWriteLength);
         if (returnWriteLength <= 0)
-          writeLength = 1000;
+          resultCode = 1000;
         
         sendCommand = null;
       }
       MPosDebug.WriteLine("PrinterImplementation drawTextVectorFont : END");
-      return writeLength;
+      return resultCode;
     }
     public async Task<int> drawTextDeviceFont(string data, int xPos, int yPos, char fontSelection, int fontWidth, int fontHeight, int rightSpace, int rotation, bool reverse,
       bool bold, bool rightToLeft, int alignment)
@@ -248,7 +248,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
           data_byteArr = getEncodedTextData(data, -1);
           break;
       }
-      int writeLength = (data_byteArr == null) ? 1004 : 0; // nothing to send is not a success
+      int resultCode = (data_byteArr == null) ? 1004 : 0; // nothing to send is not a success
       if (data_byteArr != null)
       {
         // label 명령어 전송
@@ -256,12 +256,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         int returnWriteLength = await _MPosConnection.writeAsync(DeviceID, sendCommand, true, true, 3000);
         MPosDebug.WriteLine("PrinterImplementation drawTextDeviceFont : written bytes = " + returnWriteLength);
         if (returnWriteLength <= 0)
-          writeLength = 1000;
+          resultCode = 1000;
 
         sendCommand = null;
       }
       MPosDebug.WriteLine("PrinterImplementation drawTextDeviceFont : END");
-      return writeLength;
+      return resultCode;
 
     }
 #if UNBUILT_VARIANT
