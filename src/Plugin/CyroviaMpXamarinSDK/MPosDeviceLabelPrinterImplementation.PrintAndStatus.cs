@@ -215,8 +215,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             int writedLength = await _MPosConnection.writeAsync(DeviceID, cmdData, false, false, 3000);
             if (writedLength == cmdData.Length)
             {
-                byte[] deliver = new byte[] { 13, 10 };
-                byte[] data = await _DeviceDataProcessor.getDataFromMemoryStream(deliver, 2000);
+                byte[] delimiter = new byte[] { 13, 10 };
+                byte[] data = await _DeviceDataProcessor.getDataFromMemoryStream(delimiter, 2000);
                 if (data != null)
                 {
                     _ModelName = Encoding.ASCII.GetString(data);
@@ -277,8 +277,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             int writedLength = await _MPosConnection.writeAsync(DeviceID, cmdData, false, false, 3000);
             if (writedLength == cmdData.Length)
             {
-                byte[] deliver = new byte[] { 13, 10 };
-                byte[] data = await _DeviceDataProcessor.getDataFromMemoryStream(deliver, 2000);
+                byte[] delimiter = new byte[] { 13, 10 };
+                byte[] data = await _DeviceDataProcessor.getDataFromMemoryStream(delimiter, 2000);
                 if (data != null)
                 {
                     _FirmwareVersion = Encoding.ASCII.GetString(data);
