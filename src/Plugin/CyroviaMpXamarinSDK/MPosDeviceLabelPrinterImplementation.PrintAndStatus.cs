@@ -140,7 +140,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
 
             int writedLength = await _MPosConnection.writeAsync(DeviceID, cmdData, false, false, 3000);
-            readData = await _DeviceDataProcessor.getDataFromMemoryStream(2, (Action<byte[]>)null, 1500);
+            readData = await _DeviceDataProcessor.getDataFromMemoryStream(2, null, 1500);
             if (readData == null)
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation checkPrinterStatus : NO DATA READ");
