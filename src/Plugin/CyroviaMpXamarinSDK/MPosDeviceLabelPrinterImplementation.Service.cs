@@ -294,8 +294,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation openService : END");
 				return MPosResult.MPOS_ALREADY_OPEN;
 			}
-			var ret = await openService((uint)DeviceID, timeout);
-			return ret;
+			return await openService((uint)DeviceID, timeout);
 		}
 
 		/// <summary>
@@ -344,9 +343,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 		/// <returns></returns>
 		public async Task<int> close()
 		{
-			var ret = await closeService(MPos.DEFAULT_TIMEOUT);
-
-			return ret;
+			return await closeService(MPos.DEFAULT_TIMEOUT);
 		}
 		#endregion
 
