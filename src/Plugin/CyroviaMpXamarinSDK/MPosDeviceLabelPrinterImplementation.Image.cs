@@ -69,9 +69,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 for (int tryCount = 0; tryCount < 6; tryCount++)
                 {
-                    int tryDataType = tryCount;
-
-                    switch (tryDataType)
+                    switch (tryCount)
                     {
                         case 0:
                             encoderId = BitmapEncoder.BmpEncoderId;
