@@ -148,11 +148,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                         int writeSize = await _MPosConnection.writeAsync(DeviceID, printData, true, true, 3000);
 
-                        int nLength = writeSize;
                         MPosDebug.WriteLine("PrinterImplementation drawImage : written bytes = " + writeSize);
                         MPosDebug.WriteLine("PrinterImplementation drawImage : END");
 
-                        if (nLength > 0)
+                        if (writeSize > 0)
                             resultCode = 0;
                         else
                             resultCode = 1000;
@@ -274,11 +273,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                     int writeSize = await _MPosConnection.writeAsync(DeviceID, printData, true, true, 3000);
 
-                    int nLength = writeSize;
                     MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : written bytes = " + writeSize);
                     MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : END");
 
-                    if (nLength > 0)
+                    if (writeSize > 0)
                         resultCode = 0;
                     else
                         resultCode = 1000;
