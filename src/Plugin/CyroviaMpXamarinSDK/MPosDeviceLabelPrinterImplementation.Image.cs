@@ -69,9 +69,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 for (int tryCount = 0; tryCount < 6; tryCount++)
                 {
-                    int tryDataType = tryCount;
-
-                    switch (tryDataType)
+                    switch (tryCount)
                     {
                         case 0:
                             encoderId = BitmapEncoder.BmpEncoderId;
@@ -150,11 +148,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                         int writeSize = await _MPosConnection.writeAsync(DeviceID, printData, true, true, 3000);
 
-                        int nLength = writeSize;
                         MPosDebug.WriteLine("PrinterImplementation drawImage : written bytes = " + writeSize);
                         MPosDebug.WriteLine("PrinterImplementation drawImage : END");
 
-                        if (nLength > 0)
+                        if (writeSize > 0)
                             resultCode = 0;
                         else
                             resultCode = 1000;
@@ -276,11 +273,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                     int writeSize = await _MPosConnection.writeAsync(DeviceID, printData, true, true, 3000);
 
-                    int nLength = writeSize;
                     MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : written bytes = " + writeSize);
                     MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : END");
 
-                    if (nLength > 0)
+                    if (writeSize > 0)
                         resultCode = 0;
                     else
                         resultCode = 1000;

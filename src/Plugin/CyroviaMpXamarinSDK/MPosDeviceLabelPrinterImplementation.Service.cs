@@ -251,7 +251,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 								IsOpen = false;
 							}
 						}
-						else IsOpen = false; // mended: a silent device (no model name) is not taken as opened
+						else IsOpen = false; // a silent device (no model name) is not taken as opened
 					}
 				}
 			}
@@ -271,7 +271,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 			{
 				ret = MPosResult.MPOS_SUCCESS;
 			}
-			if (CommandMode == 0 && ret == MPosResult.MPOS_SUCCESS)
+			if (CommandMode == MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT && ret == MPosResult.MPOS_SUCCESS)
 			{
 				// Save object
 
@@ -294,8 +294,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosDebug.WriteLine("LabelPrinterImplementation openService : END");
 				return MPosResult.MPOS_ALREADY_OPEN;
 			}
-			var ret = await openService((uint)DeviceID, timeout);
-			return ret;
+			return await openService((uint)DeviceID, timeout);
 		}
 
 		/// <summary>
@@ -344,9 +343,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 		/// <returns></returns>
 		public async Task<int> close()
 		{
-			var ret = await closeService(MPos.DEFAULT_TIMEOUT);
-
-			return ret;
+			return await closeService(MPos.DEFAULT_TIMEOUT);
 		}
 		#endregion
 
