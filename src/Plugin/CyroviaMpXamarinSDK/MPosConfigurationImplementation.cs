@@ -148,11 +148,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         }
         public async Task<int> setTransaction(int transactionMode)
         {
-            return 1003;
+            return MPosResult.MPOS_FAIL_NOTSUPPORTED_COMMAND;
         }
         public async Task<int> directIO(byte[] data)
         {
-            return 1003;
+            return MPosResult.MPOS_FAIL_NOTSUPPORTED_COMMAND;
         }
         public async Task<int> searchDevices(Action<int[]> devIdListDelegate)
         {

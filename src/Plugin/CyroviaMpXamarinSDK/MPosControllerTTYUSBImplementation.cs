@@ -54,7 +54,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("TTYUSBImplementation openService : MPOS_ALREADY_OPEN");
                 MPosDebug.WriteLine("TTYUSBImplementation openService : END");
-                return 1;
+                return MPosResult.MPOS_ALREADY_OPEN;
             }
 			else
             {
@@ -78,7 +78,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if(CommandMode == MPosCommandMode.MPOS_COMMAND_MODE_BYPASS)
             {
             	MPosDebug.WriteLine("TTYUSBImplementation openService : END");
-				return 1004;
+				return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
 			}
 			else
 			{
@@ -87,7 +87,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 				{
 					MPosDebug.WriteLine("TTYUSBImplementation openService : MPosConnectionBuilder.Current.Build failed.");
 					MPosDebug.WriteLine("TTYUSBImplementation openService : END");
-        	    	return 1006;
+        	    	return MPosResult.MPOS_FAIL_OPEN;
 				}
 			}
 
@@ -134,7 +134,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 await _MPosConnection.closeAsync(3);
                 _MPosConnection = null;
 
-                resultCode = 1006;
+                resultCode = MPosResult.MPOS_FAIL_OPEN;
             }
             else
             {
@@ -208,7 +208,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ScannerImplementation selectCommandMode : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("ScannerImplementation selectCommandMode : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             MPosDebug.WriteLine("ScannerImplementation selectCommandMode : END");
@@ -245,7 +245,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("TTYUSBImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("TTYUSBImplementation selectInterface : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
         }
 
@@ -256,7 +256,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>The result code</returns>
         public async Task<int> setTransaction(int transactionMode)
         {
-            return 1003;
+            return MPosResult.MPOS_FAIL_NOTSUPPORTED_COMMAND;
         }
 
         /**
@@ -279,7 +279,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("TTYUSBImplementation directIO : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("TTYUSBImplementation directIO : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             else
             {
@@ -294,7 +294,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 }
 
                 MPosDebug.WriteLine("TTYUSBImplementation directIO : END");
-                return (writtenSize > 0) ? MPosResult.MPOS_SUCCESS : 1000;
+                return (writtenSize > 0) ? MPosResult.MPOS_SUCCESS : MPosResult.MPOS_FAIL;
             }
         }
 

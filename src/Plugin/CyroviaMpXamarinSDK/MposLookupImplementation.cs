@@ -150,7 +150,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("MposLookupImplementation refreshDeivcesList : MPOS_FAIL_INVALID_INTERFACE");
                 MPosDebug.WriteLine("MposLookupImplementation refreshDeivcesList : END");
-                return 1001;
+                return MPosResult.MPOS_FAIL_INVALID_INTERFACE;
             }
 
             if (timeout < 0)
