@@ -309,7 +309,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (statusUpdateEvent == null) MPosDebug.WriteLine("TTYUSBImplementation onConnectedEvent : statusUpdateEvent is null");
 
             MPosDebug.WriteLine("TTYUSBImplementation onConnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke(0);
+            statusUpdateEvent?.Invoke((uint)MPosStatus.MPOS_STATUS_CONNECT);
         }
 
         //! It will be invoked on device is disconnected.
@@ -319,7 +319,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (statusUpdateEvent == null) MPosDebug.WriteLine("TTYUSBImplementation onDisconnectedEvent : statusUpdateEvent is null");
 
             MPosDebug.WriteLine("TTYUSBImplementation onDisconnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke(8);
+            statusUpdateEvent?.Invoke((uint)MPosStatus.MPOS_STATUS_DISCONNECT);
         }
 
         //! It will calls the callback of data-read event.
@@ -344,11 +344,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             bool isArrivedDevice = devList.Any(x => x == DeviceID);
             if (isArrivedDevice == false)
             {
-                statusUpdateEvent?.Invoke(8);
+                statusUpdateEvent?.Invoke((uint)MPosStatus.MPOS_STATUS_DISCONNECT);
             }
             else
             {
-                statusUpdateEvent?.Invoke(0);
+                statusUpdateEvent?.Invoke((uint)MPosStatus.MPOS_STATUS_CONNECT);
             }
         }
     }

@@ -7,7 +7,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 
     interface MposConfig : MPosControllerDevices { }
 
-    /** Device status raised by statusUpdateEvent (the TTY class sends the same literals 0 / 8). */
+    /** Device status raised by statusUpdateEvent. */
     enum MPosStatus : uint
     {
         MPOS_STATUS_CONNECT = 0,
