@@ -1,6 +1,6 @@
 namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 {
-    /** Result codes returned by every public API (int). Values from the literals the code returns in the same places. */
+    /** Result codes returned by every public API (int). */
     static class MPosResult
     {
         public const int MPOS_SUCCESS = 0;
@@ -12,7 +12,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
         public const int MPOS_FAIL_INVALID_PARAMETER = 1004;
         public const int MPOS_FAIL_OPEN = 1006;
         public const int MPOS_FAIL_WRITE = 5003;
-        /** No numeric evidence in the code: the generic failure. */
+        /** These share the generic failure code. */
         public const int MPOS_FAIL_PRINT = MPOS_FAIL;
         public const int MPOS_FAIL_ACCESS = MPOS_FAIL;
         public const int MPOS_FAIL_FILE_NOT_FOUND = MPOS_FAIL;
