@@ -1107,7 +1107,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 #endregion
 
 #region Transaction Mode 
-        public void setBufferStored(byte[] data, bool addHeaer = true)
+        public void setBufferStored(byte[] data, bool addHeader = true)
         {
             if (_DataStored != null)
             {

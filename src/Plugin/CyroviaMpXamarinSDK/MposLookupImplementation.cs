@@ -82,7 +82,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                                         {
                                             IntefaceType = MPosInterfaceType.MPOS_INTERFACE_BLUETOOTH,
                                             Name = bluetoothDevice.Name,
-                                            BluetoohDeviceId = bluetoothDevice.DeviceId,
+                                            BluetoothDeviceId = bluetoothDevice.DeviceId,
                                             Address = macAddress,
                                             MacAddress = macAddress
                                         });

@@ -46,7 +46,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
         void removeDeviceListUpdateEvent(Action<int[]> devListDelegate);
         Task<bool> isAvailableDeviceId(Object deviceType, UInt32 deviceId, UInt32 timeout = 1000u);
         Task<int> getLowestDeviceId(UInt32 timeout = 1000u, Object deviceType = null);
-        void setBufferStored(byte[] data, bool addHeaer= true);
+        void setBufferStored(byte[] data, bool addHeader= true);
         byte[] getBufferStored();
         int[] getAllDeviceId();
         Task<int> clearBufferStored(int deviceId);

@@ -20,7 +20,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
         public string IpAddress { get; set; }
         public string PortNumber { get; set; }
         public string MacAddress { get; set; }
-        public string BluetoohDeviceId { get; set; }
+        public string BluetoothDeviceId { get; set; }
     }
 
     /** IANA ifType of the adapters discovery runs on. */
