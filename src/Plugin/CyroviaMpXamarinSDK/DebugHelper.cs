@@ -5,16 +5,16 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
     internal static class DebugHelper {
         public static string GetId(this object o) {
             UInt32 id = 0;
-            if (d.ContainsKey(o)) id = d[o];
+            if (ids.ContainsKey(o)) id = ids[o];
             else {
-                id = gid;
-                gid++;
-                d[o] = id;
+                id = nextId;
+                nextId++;
+                ids[o] = id;
             }
            return ("" + id);
         }
 
-        static Dictionary<object, UInt32> d = new Dictionary<object, UInt32>();
-        static UInt32 gid = 0;
+        static Dictionary<object, UInt32> ids = new Dictionary<object, UInt32>();
+        static UInt32 nextId = 0;
     }
 }
