@@ -437,10 +437,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             if (this._CmdDictionary.ContainsKey((byte)0x45))
             {
-                var DeviceType = System.Text.Encoding.ASCII.GetString(
+                var usbDevice = System.Text.Encoding.ASCII.GetString(
                     this._CmdDictionary[(byte)0x45].ToArray());
-                MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : sn = " + DeviceType);
-                USBDevice?.Invoke(DeviceType);
+                MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : sn = " + usbDevice);
+                USBDevice?.Invoke(usbDevice);
 
                 // Received value deletion
                 this._CmdDictionary.Remove((byte)0x45);
