@@ -573,7 +573,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (null == data || MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT != CommandMode)
                 return;
 
-            if (0 != (int)deviceId) // non Bgate
+            if (0 != deviceId) // non Bgate
                 return;
 
             foreach (var x in data)
