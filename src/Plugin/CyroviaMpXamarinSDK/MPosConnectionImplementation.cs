@@ -70,7 +70,6 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         public async Task<bool> openAsync(MPosDeviceType deviceType, uint timeout = 3)
         {
             int ret = 1000;
-            Task<int> connectionTask = default(Task<int>);
 
             MPosDebug.WriteLine("ConnectionImplementation openAsync : START");
             MPosDebug.WriteLine("ConnectionImplementation openAsync : _IsConnected = " + _IsConnected);
@@ -114,8 +113,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 await _SocketSemaphore.WaitAsync();
 
-                connectionTask = connectSocketAsync(_HostAddress, _ServiceName, timeout);
-                ret = await connectionTask;
+                ret = await connectSocketAsync(_HostAddress, _ServiceName, timeout);
                 if (ret == 0)
                 {
                     _IsConnected = await startReadTask(deviceType);

@@ -288,8 +288,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 {
                     MPosDebug.WriteLine("TTYUSBImplementation directIO : data.Length = " + data.Length.ToString());
 
-                    int len = await _MPosConnection.writeAsync(DeviceID, data, false, true, 3000);
-                    writtenSize = len;
+                    writtenSize = await _MPosConnection.writeAsync(DeviceID, data, false, true, 3000);
                     MPosDebug.WriteLine("TTYUSBImplementation directIO : written bytes = " + writtenSize.ToString());
                 }
 

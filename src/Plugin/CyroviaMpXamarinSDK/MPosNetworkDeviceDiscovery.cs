@@ -109,8 +109,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 using (var dataWriter = new DataWriter(outputStream))
                 {
                     dataWriter.WriteBytes(Encoding.UTF8.GetBytes(message));
-                    uint size = await dataWriter.StoreAsync();
-                    writtenBytes = size;
+                    writtenBytes = await dataWriter.StoreAsync();
                     MPosDebug.WriteLine("SendMessage : writtenBytes = " + writtenBytes);
                     await dataWriter.FlushAsync();
                     dataWriter.DetachStream();
