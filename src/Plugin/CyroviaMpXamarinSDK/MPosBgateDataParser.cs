@@ -86,16 +86,16 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("MPosBgateDataParser dataEnqueue : deviceId = " + deviceId.ToString() + ", dataLength = " + dataLength.ToString());
                 switch (deviceId)
                 {
-                    case 0:
+                    case (int)BgateDeviceId.COMMAND:
                         MPosDebug.WriteLine("MPosBgateDataParser dataEnqueue : Command");
                         base.dataEnqueue(subArray.Skip(6).Take(dataLength).ToArray(), true);
                         break;
-                    case 255:
+                    case (int)BgateDeviceId.PNP_COMMAND:
                         MPosDebug.WriteLine("MPosBgateDataParser dataEnqueue : PnP");
                         base.dataEnqueue(subArray.Skip(6).Take(dataLength).ToArray(), true);
                         break;
                     default:
-                        base.dataEnqueue(subArray.Skip(6).Take(dataLength).ToArray(), (deviceId < 10 || deviceId >= 20) ? true : false);
+                        base.dataEnqueue(subArray.Skip(6).Take(dataLength).ToArray(), deviceId < 10 || deviceId >= 20);
                         break;
                 }
             }
