@@ -148,11 +148,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         }
         public async Task<int> setTransaction(int transactionMode)
         {
-            return 1003;
+            return MPosResult.MPOS_FAIL_NOTSUPPORTED_COMMAND;
         }
         public async Task<int> directIO(byte[] data)
         {
-            return 1003;
+            return MPosResult.MPOS_FAIL_NOTSUPPORTED_COMMAND;
         }
         public async Task<int> searchDevices(Action<int[]> devIdListDelegate)
         {
@@ -437,10 +437,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             if (this._CmdDictionary.ContainsKey((byte)0x45))
             {
-                var DeviceType = System.Text.Encoding.ASCII.GetString(
+                var usbDevice = System.Text.Encoding.ASCII.GetString(
                     this._CmdDictionary[(byte)0x45].ToArray());
-                MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : sn = " + DeviceType);
-                USBDevice?.Invoke(DeviceType);
+                MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : sn = " + usbDevice);
+                USBDevice?.Invoke(usbDevice);
 
                 // Received value deletion
                 this._CmdDictionary.Remove((byte)0x45);
@@ -573,7 +573,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (null == data || MPosCommandMode.MPOS_COMMAND_MODE_DEFAULT != CommandMode)
                 return;
 
-            if (0 != (int)deviceId) // non Bgate
+            if (0 != deviceId) // non Bgate
                 return;
 
             foreach (var x in data)
