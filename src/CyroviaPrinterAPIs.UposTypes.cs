@@ -85,7 +85,7 @@ namespace WinRT.EltaTix
         PTR_BM_RIGHT = -3
     }
 
-#if UNBUILT_VARIANT // an older copy over MPosConnection.Instance; the built class is in CyroviaPrinterAPIs.cs (over CyroviaReactNativeSDKHelper)
+#if UNBUILT_VARIANT
     public sealed class CyroviaPrinterAPIs : IStringable
     {
         public CyroviaPrinterAPIs()

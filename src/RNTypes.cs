@@ -3,7 +3,7 @@ using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions;
 // Types of the React Native API (CyroviaPrinterAPIs, CyroviaReactNativeSDKHelper).
 namespace WinRT.EltaTix
 {
-    /** The saved device entry (GetEntry); the helper calls it DeviceEntry, the API EntryClass: both are CyroviaDeviceInfoEntryClass. */
+    /** The saved device entry (GetEntry); the helper calls it DeviceEntry. */
     public interface ICyroviaDeviceInfoEntryClass
     {
     }
@@ -20,8 +20,8 @@ namespace WinRT.EltaTix
         MPOS_FAIL_NOT_CLAIMED = (int)cordovaResult.MPOS_FAIL_NOT_CLAIMED,            // 6001
         MPOS_FAIL_BITMAP_ERROR = (int)cordovaResult.MPOS_FAIL_IMAGE_DECODE,          // 6002
         MPOS_FAIL_URL_ERROR = (int)cordovaResult.MPOS_FAIL_IMAGE_CREATION,           // 6003
-        MPOS_FAIL_INVALID_DEVICE_NAME = 6004,                                   // no literal: next of the API's own codes
-        MPOS_ERROR = 6005,                                                      // no literal: next of the API's own codes
+        MPOS_FAIL_INVALID_DEVICE_NAME = 6004,
+        MPOS_ERROR = 6005,
     }
 
     /** An entry's interface, fed to selectInterface: the MPosInterfaceType values. USB has none there (selectInterface refuses it). */
@@ -84,7 +84,7 @@ namespace WinRT.EltaTix
     }
 
     /** Text encodings handed to setTextEncoding: values it accepts (MPosCodePage, MPosEastAsiaCodePage).
-     *  84xx are the Thai pages THAIxx (H:1011-1020); 7065 is what FARSI maps to (H:1007). */
+     *  84xx are the Thai pages THAIxx; 7065 is what FARSI maps to. */
     enum MPosCharacterSetCode
     {
         CHARSET_437_USA = (int)MPosCodePage.MPOS_CODEPAGE_CP437,

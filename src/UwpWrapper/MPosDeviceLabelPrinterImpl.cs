@@ -101,14 +101,14 @@ namespace WinRT.EltaTix.UwpWrapper
                 if (_printerDev.CommandMode == WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosCommandMode.MPOS_COMMAND_MODE_BYPASS)
                 {
                     int rc = await _printerDev.openService((uint)_printerDev.DeviceID, timeout);
-                    if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; } // mended: events wired
+                    if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; }
 
                     return rc;
                 }
                 else
                 {
                     int rc = await _printerDev.openService(deviceId_main, timeout);
-                    if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; } // mended: events wired
+                    if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; }
 
                     return rc;
                 }
@@ -121,7 +121,7 @@ namespace WinRT.EltaTix.UwpWrapper
         {
             Task<int> task = Task.Run<int>(async () =>
             {
-                _printerDev.statusUpdateEvent -= onStatusUpdateEvent; // mended: events wired (and unwired) with the device
+                _printerDev.statusUpdateEvent -= onStatusUpdateEvent;
                 _printerDev.dataEvent -= onDataEvent;
                 return await _printerDev.closeService(closeTimeout);
             });

@@ -1,7 +1,6 @@
 // Stand-in for the device hardware. It plays, on loopback TCP and UDP, what a real receipt printer,
 // label printer, barcode scanner, USB-to-serial port and Bgate multi-device hub would do, written
-// from what the code in src/ sends and parses (shared/gaps/core.md 5, printer.md 4, label.md 3,
-// devices.md 2). It is not part of the product.
+// from what the code in src/ sends and parses. It is not part of the product.
 //
 // Recording (for tests): every payload byte a device receives is kept per device id, page frames,
 // read-mode frames and PnP frames stripped. Bgate data frames record under their frame id, config
