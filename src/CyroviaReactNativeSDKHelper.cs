@@ -486,11 +486,11 @@ namespace WinRT.EltaTix
                 {
                     if (width > 0)
                     {
-                        result = await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).printBitmapFile(fullPath, width, (alignment * -1) - 1, (int)50, true, true);
+                        result = await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).printBitmapFile(fullPath, width, (alignment * -1) - 1, MPos.IMAGE_BRIGHTNESS_50, true, true);
                     }
                     else
                     {
-                        result = await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).printBitmapFile(fullPath, (int)PrintBitmapWidth.MPOS_BITMAP_STANDARD, (alignment * -1) - 1, (int)50, true, true);
+                        result = await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).printBitmapFile(fullPath, (int)PrintBitmapWidth.MPOS_BITMAP_STANDARD, (alignment * -1) - 1, MPos.IMAGE_BRIGHTNESS_50, true, true);
                     }
                 }
             }
@@ -740,22 +740,22 @@ namespace WinRT.EltaTix
                     {
                         MPosDebug.WriteLine("GetPrinterStatus : MPOS_STATUS_PRINTER_ERROR");
 
-                        status = (uint)(status & ~(uint)MPosStatusCode.MPOS_STATUS_PRINTER_ERROR);
-                        status = (uint)(status | (uint)MPosStatusCode.MPOS_STATUS_ERROR);
+                        status = status & ~(uint)MPosStatusCode.MPOS_STATUS_PRINTER_ERROR;
+                        status = status | (uint)MPosStatusCode.MPOS_STATUS_ERROR;
                     }
 
                     if ((status & (uint)MPosStatusCode.MPOS_STATUS_DRAWER_LOW) != 0)
                     {
                         MPosDebug.WriteLine("GetPrinterStatus : MPOS_STATUS_DRAWER_LOW");
 
-                        status = (uint)(status & ~(uint)MPosStatusCode.MPOS_STATUS_DRAWER_LOW);
+                        status = status & ~(uint)MPosStatusCode.MPOS_STATUS_DRAWER_LOW;
                     }
 
                     if ((status & (uint)MPosStatusCode.MPOS_STATUS_DRAWER_HIGH) != 0)
                     {
                         MPosDebug.WriteLine("GetPrinterStatus : MPOS_STATUS_DRAWER_HIGH");
 
-                        status = (uint)(status & ~(uint)MPosStatusCode.MPOS_STATUS_DRAWER_HIGH);
+                        status = status & ~(uint)MPosStatusCode.MPOS_STATUS_DRAWER_HIGH;
                     }
 
                     result = (int)status;

@@ -665,7 +665,7 @@ namespace WinRT.EltaTix.UwpWrapper
             Task<int> task = Task.Run<int>(async () =>
             {
                 return await _printerDev.drawImageFile(filePath, startPosX, startPosY, width, threshold,
-                    ditheringType, 2);
+                    ditheringType, WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPos.COMPRESS_LZMA);
             });
 
             return task.AsAsyncOperation();
@@ -678,7 +678,7 @@ namespace WinRT.EltaTix.UwpWrapper
             Task<int> task = Task.Run<int>(async () =>
             {
                 return await _printerDev.drawImageWithBase64(base64String, startPosX, startPosY, width, threshold,
-                    ditheringType, 2);
+                    ditheringType, WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPos.COMPRESS_LZMA);
             });
 
             return task.AsAsyncOperation();

@@ -304,13 +304,13 @@ namespace WinRT.EltaTix.UwpWrapper
         public IAsyncOperation<int> printBitmapFileLZMA(string filePath, int width, int alignment, int threshold, int ditheringType)
         {
             return Task.Run(() => _printerDev.printBitmapFile(filePath, width, alignment, threshold, ditheringType, 
-            2)).AsAsyncOperation();
+            Plugin.CyroviaMpXamarinSDK.Abstractions.MPos.COMPRESS_LZMA)).AsAsyncOperation();
         }
 
         public IAsyncOperation<int> printBitmapWithBase64LZMA(string base64String, int width, int alignment, int threshold, int ditheringType)
         {
             return Task.Run(() => _printerDev.PrintBitmapWithBase64(base64String, width, alignment,
-            threshold, ditheringType, 2)).AsAsyncOperation();
+            threshold, ditheringType, Plugin.CyroviaMpXamarinSDK.Abstractions.MPos.COMPRESS_LZMA)).AsAsyncOperation();
         }
 
         public IAsyncOperation<int> printBox(int left, int top, int right, int bottom, int thickness)
