@@ -148,7 +148,6 @@ namespace WinRT.EltaTix
             int result = (int)MPosResultCode.MPOS_FAIL;
             DeviceEntry deviceInfo;
             int selectInterface;
-            string InterfaceType;
 
             MPosDebug.WriteLine("Claim : deviceName = " + deviceName + ", timeout =" + timeout);
 
@@ -163,7 +162,7 @@ namespace WinRT.EltaTix
 
             selectInterface = (int)MPosCommInterface.MPOS_COMM_USB;
 
-            switch (InterfaceType = deviceInfo.InterfaceType.Trim())
+            switch (deviceInfo.InterfaceType.Trim())
             {
                 case "0":
                     selectInterface = (int)MPosCommInterface.MPOS_COMM_USB;
@@ -223,9 +222,7 @@ namespace WinRT.EltaTix
 
         public async Task<int> Close()
         {
-            int result = await Release();
-
-            return result;
+            return await Release();
         }
 
         public async Task<int> AddEntry(string deviceName, string interfaceType, string address)

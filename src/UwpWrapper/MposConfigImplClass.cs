@@ -78,21 +78,18 @@ namespace WinRT.EltaTix.UwpWrapper
         {
             return (Task.Run(async () =>
             {
-                int closeStatus = await _configDev.closeService(closeTimeout);
-                return closeStatus;
+                return await _configDev.closeService(closeTimeout);
             }).AsAsyncOperation());
         }
 
         public int selectInterface(int interfaceType, String address)
         {
-            int selectStatus = _configDev.selectInterface(interfaceType, address);
-            return (selectStatus);
+            return _configDev.selectInterface(interfaceType, address);
         }
 
         public int selectCommandMode(int commandMode)
         {
-            int selectStatus = _configDev.selectCommandMode(commandMode);
-            return (selectStatus);
+            return _configDev.selectCommandMode(commandMode);
         }
 
         public bool isOpen()
@@ -143,8 +140,7 @@ namespace WinRT.EltaTix.UwpWrapper
         {
             return (Task.Run(async () =>
             {
-                int statusResult = await _configDev.setSerialConfig(devID, baudRate, dataBit, stopBit, parityBit);
-                return statusResult;
+                return await _configDev.setSerialConfig(devID, baudRate, dataBit, stopBit, parityBit);
             }).AsAsyncOperation());
         }
 
@@ -152,8 +148,7 @@ namespace WinRT.EltaTix.UwpWrapper
         {
             return (Task.Run(async () =>
             {
-                int statusResult = await _configDev.setSerialConfiguration(devID, baudRate, dataBit, stopBit, parityBit, flowControl);
-                return statusResult;
+                return await _configDev.setSerialConfiguration(devID, baudRate, dataBit, stopBit, parityBit, flowControl);
             }).AsAsyncOperation());
         }
 
@@ -172,16 +167,14 @@ namespace WinRT.EltaTix.UwpWrapper
 
         public int getDeviceId()
         {
-            int devId = _configDev.DeviceID;
-            return (devId);
+            return _configDev.DeviceID;
         }
 
         public IAsyncOperation<int> directIO([ReadOnlyArray()] byte[] data)
         {
             return (Task.Run(async () =>
             {
-                int statusResult = await _configDev.directIO(data);
-                return statusResult;
+                return await _configDev.directIO(data);
             }).AsAsyncOperation());
         }
 
@@ -189,8 +182,7 @@ namespace WinRT.EltaTix.UwpWrapper
         {
             return (Task.Run(async () =>
             {
-                int statusResult = await _configDev.setTransaction(transactionMode);
-                return statusResult;
+                return await _configDev.setTransaction(transactionMode);
             }).AsAsyncOperation());
         }
 
