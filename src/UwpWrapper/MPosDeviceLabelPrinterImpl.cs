@@ -687,12 +687,12 @@ namespace WinRT.EltaTix.UwpWrapper
 
         public IAsyncOperation<string> getModelName()
         {
-            string modeNameTemp = "";
+            string modelName = "";
 			Task<string> task = Task.Run<string>(async () =>
 			{
 				await _printerDev.getModelName(
-					data => { modeNameTemp = data; });
-				return modeNameTemp;
+					data => { modelName = data; });
+				return modelName;
 			});
 
 			return task.AsAsyncOperation();
@@ -700,12 +700,12 @@ namespace WinRT.EltaTix.UwpWrapper
 
 		public IAsyncOperation<string> getFirmwareVersion()
 		{
-			string fwTemp = "";
+			string fwVersion = "";
 			Task<string> task = Task.Run<string>(async () =>
 			{
 				await _printerDev.getFirmwareVersion(
-					data => { fwTemp = data; });
-				return fwTemp;
+					data => { fwVersion = data; });
+				return fwVersion;
 			});
 
 			return task.AsAsyncOperation();

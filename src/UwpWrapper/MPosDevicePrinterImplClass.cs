@@ -326,11 +326,11 @@ namespace WinRT.EltaTix.UwpWrapper
         // Additional capability
         public IAsyncOperation<String> getModelName()
         {
-            string modeName = "";
+            string modelName = "";
             return Task.Run(async () => 
             {
-                await _printerDev.getModelName((string n) => modeName = n);
-                return modeName;
+                await _printerDev.getModelName((string n) => modelName = n);
+                return modelName;
             }).AsAsyncOperation();
         }
 
