@@ -148,7 +148,6 @@ namespace WinRT.EltaTix
             int result = (int)MPosResultCode.MPOS_FAIL;
             DeviceEntry deviceInfo;
             int selectInterface;
-            string InterfaceType;
 
             MPosDebug.WriteLine("Claim : deviceName = " + deviceName + ", timeout =" + timeout);
 
@@ -163,7 +162,7 @@ namespace WinRT.EltaTix
 
             selectInterface = (int)MPosCommInterface.MPOS_COMM_USB;
 
-            switch (InterfaceType = deviceInfo.InterfaceType.Trim())
+            switch (deviceInfo.InterfaceType.Trim())
             {
                 case "0":
                     selectInterface = (int)MPosCommInterface.MPOS_COMM_USB;
@@ -223,9 +222,7 @@ namespace WinRT.EltaTix
 
         public async Task<int> Close()
         {
-            int result = await Release();
-
-            return result;
+            return await Release();
         }
 
         public async Task<int> AddEntry(string deviceName, string interfaceType, string address)
@@ -486,11 +483,11 @@ namespace WinRT.EltaTix
                 {
                     if (width > 0)
                     {
-                        result = await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).printBitmapFile(fullPath, width, (alignment * -1) - 1, (int)50, true, true);
+                        result = await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).printBitmapFile(fullPath, width, (alignment * -1) - 1, MPos.IMAGE_BRIGHTNESS_50, true, true);
                     }
                     else
                     {
-                        result = await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).printBitmapFile(fullPath, (int)PrintBitmapWidth.MPOS_BITMAP_STANDARD, (alignment * -1) - 1, (int)50, true, true);
+                        result = await ((MPosControllerPrinter)CyroviaReactNativeSDKHelper.MposDeviceObj).printBitmapFile(fullPath, (int)PrintBitmapWidth.MPOS_BITMAP_STANDARD, (alignment * -1) - 1, MPos.IMAGE_BRIGHTNESS_50, true, true);
                     }
                 }
             }
@@ -740,22 +737,22 @@ namespace WinRT.EltaTix
                     {
                         MPosDebug.WriteLine("GetPrinterStatus : MPOS_STATUS_PRINTER_ERROR");
 
-                        status = (uint)(status & ~(uint)MPosStatusCode.MPOS_STATUS_PRINTER_ERROR);
-                        status = (uint)(status | (uint)MPosStatusCode.MPOS_STATUS_ERROR);
+                        status = status & ~(uint)MPosStatusCode.MPOS_STATUS_PRINTER_ERROR;
+                        status = status | (uint)MPosStatusCode.MPOS_STATUS_ERROR;
                     }
 
                     if ((status & (uint)MPosStatusCode.MPOS_STATUS_DRAWER_LOW) != 0)
                     {
                         MPosDebug.WriteLine("GetPrinterStatus : MPOS_STATUS_DRAWER_LOW");
 
-                        status = (uint)(status & ~(uint)MPosStatusCode.MPOS_STATUS_DRAWER_LOW);
+                        status = status & ~(uint)MPosStatusCode.MPOS_STATUS_DRAWER_LOW;
                     }
 
                     if ((status & (uint)MPosStatusCode.MPOS_STATUS_DRAWER_HIGH) != 0)
                     {
                         MPosDebug.WriteLine("GetPrinterStatus : MPOS_STATUS_DRAWER_HIGH");
 
-                        status = (uint)(status & ~(uint)MPosStatusCode.MPOS_STATUS_DRAWER_HIGH);
+                        status = status & ~(uint)MPosStatusCode.MPOS_STATUS_DRAWER_HIGH;
                     }
 
                     result = (int)status;

@@ -101,14 +101,14 @@ namespace WinRT.EltaTix.UwpWrapper
                 if (_printerDev.CommandMode == WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPosCommandMode.MPOS_COMMAND_MODE_BYPASS)
                 {
                     int rc = await _printerDev.openService((uint)_printerDev.DeviceID, timeout);
-                    if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; } // mended: events wired
+                    if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; }
 
                     return rc;
                 }
                 else
                 {
                     int rc = await _printerDev.openService(deviceId_main, timeout);
-                    if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; } // mended: events wired
+                    if (rc == 0) { _printerDev.statusUpdateEvent += onStatusUpdateEvent; _printerDev.dataEvent += onDataEvent; }
 
                     return rc;
                 }
@@ -121,7 +121,7 @@ namespace WinRT.EltaTix.UwpWrapper
         {
             Task<int> task = Task.Run<int>(async () =>
             {
-                _printerDev.statusUpdateEvent -= onStatusUpdateEvent; // mended: events wired (and unwired) with the device
+                _printerDev.statusUpdateEvent -= onStatusUpdateEvent;
                 _printerDev.dataEvent -= onDataEvent;
                 return await _printerDev.closeService(closeTimeout);
             });
@@ -665,7 +665,7 @@ namespace WinRT.EltaTix.UwpWrapper
             Task<int> task = Task.Run<int>(async () =>
             {
                 return await _printerDev.drawImageFile(filePath, startPosX, startPosY, width, threshold,
-                    ditheringType, 2);
+                    ditheringType, WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPos.COMPRESS_LZMA);
             });
 
             return task.AsAsyncOperation();
@@ -678,7 +678,7 @@ namespace WinRT.EltaTix.UwpWrapper
             Task<int> task = Task.Run<int>(async () =>
             {
                 return await _printerDev.drawImageWithBase64(base64String, startPosX, startPosY, width, threshold,
-                    ditheringType, 2);
+                    ditheringType, WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions.MPos.COMPRESS_LZMA);
             });
 
             return task.AsAsyncOperation();
@@ -687,12 +687,12 @@ namespace WinRT.EltaTix.UwpWrapper
 
         public IAsyncOperation<string> getModelName()
         {
-            string modeNameTemp = "";
+            string modelName = "";
 			Task<string> task = Task.Run<string>(async () =>
 			{
 				await _printerDev.getModelName(
-					data => { modeNameTemp = data; });
-				return modeNameTemp;
+					data => { modelName = data; });
+				return modelName;
 			});
 
 			return task.AsAsyncOperation();
@@ -700,12 +700,12 @@ namespace WinRT.EltaTix.UwpWrapper
 
 		public IAsyncOperation<string> getFirmwareVersion()
 		{
-			string fwTemp = "";
+			string fwVersion = "";
 			Task<string> task = Task.Run<string>(async () =>
 			{
 				await _printerDev.getFirmwareVersion(
-					data => { fwTemp = data; });
-				return fwTemp;
+					data => { fwVersion = data; });
+				return fwVersion;
 			});
 
 			return task.AsAsyncOperation();
