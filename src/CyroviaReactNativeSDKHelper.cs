@@ -27,12 +27,12 @@ namespace WinRT.EltaTix
             {
                 lock (_locker)
                 {
-                    if (!_intialized)
+                    if (!_initialized)
                     {
                         InitDevInfoCollection();
                         MposDeviceObj = new MPosDeviceFactoryImplementation().createDevice(MposDeviceType);
                         MposUwpApiWrapper = new CyroviaReactNativeSDKHelper();
-                        _intialized = true;
+                        _initialized = true;
                     }
                 }
 
@@ -58,7 +58,7 @@ namespace WinRT.EltaTix
 
         private static ObservableCollection<DeviceEntry> _deviceEntryCollection = new ObservableCollection<DeviceEntry>();
         private static readonly object _locker = new object();
-        private static bool _intialized = false;
+        private static bool _initialized = false;
 
         /// <summary>
         /// Initialize device information collection
@@ -600,7 +600,7 @@ namespace WinRT.EltaTix
             if (wireless == false)
                 mposIfType = MPosInterfaceType.MPOS_INTERFACE_ETHERNET;
 
-            int result = await mposLU.refreshDeivcesList((int)mposIfType, searchTime);
+            int result = await mposLU.refreshDevicesList((int)mposIfType, searchTime);
             if (result != (int)MPosResultCode.MPOS_SUCCESS)
             {
                 return returnString;
@@ -621,11 +621,11 @@ namespace WinRT.EltaTix
                 MPosDebug.WriteLine("GetNetworkDevice : networkDevInfo.Name = " + networkDevInfo.Name);
 
                 jsonData += "{\"interfacetype\": ";
-                if (networkDevInfo.IntefaceType == MPosInterfaceType.MPOS_INTERFACE_WIFI)
+                if (networkDevInfo.InterfaceType == MPosInterfaceType.MPOS_INTERFACE_WIFI)
                     jsonData += "\"1\"";
-                else if (networkDevInfo.IntefaceType == MPosInterfaceType.MPOS_INTERFACE_ETHERNET)
+                else if (networkDevInfo.InterfaceType == MPosInterfaceType.MPOS_INTERFACE_ETHERNET)
                     jsonData += "\"2\"";
-                else if (networkDevInfo.IntefaceType == MPosInterfaceType.MPOS_INTERFACE_BLUETOOTH)
+                else if (networkDevInfo.InterfaceType == MPosInterfaceType.MPOS_INTERFACE_BLUETOOTH)
                     jsonData += "\"4\"";
                 jsonData += ",";
 
@@ -663,7 +663,7 @@ namespace WinRT.EltaTix
             MposLookup mposLU = MPosLookupUtil.Current;
             MPosInterfaceType mposIfType = MPosInterfaceType.MPOS_INTERFACE_BLUETOOTH;
 
-            int result = await mposLU.refreshDeivcesList((int)mposIfType, 1);
+            int result = await mposLU.refreshDevicesList((int)mposIfType, 1);
             if (result != (int)MPosResultCode.MPOS_SUCCESS)
             {
                 return returnString;

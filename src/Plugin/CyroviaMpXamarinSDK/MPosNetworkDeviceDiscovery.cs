@@ -51,8 +51,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                         MPosDebug.WriteLine("StartDiscover : IanaInterfaceType = " + hostname.IPInformation.NetworkAdapter.IanaInterfaceType);
                         uint type = hostname.IPInformation.NetworkAdapter.IanaInterfaceType;
                         switch (type) {
-                            case (uint)MPosIanInterfaceType.IF_TYPE_ETHERNET_CSMACD:
-                            case (uint)MPosIanInterfaceType.IF_TYPE_IEEE80211:
+                            case (uint)MPosIanaInterfaceType.IF_TYPE_ETHERNET_CSMACD:
+                            case (uint)MPosIanaInterfaceType.IF_TYPE_IEEE80211:
                                 if (InterfaceType== MPosInterfaceType.MPOS_INTERFACE_ETHERNET)
                                 {
                                     await sendMessage("FIND", 48780, 48781, hostname.IPInformation.NetworkAdapter);
@@ -191,7 +191,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     MposConnectionInformation connectionInfo;
                     MPosEthernetInfo ethernetInfo = new MPosEthernetInfo(byData);
                     connectionInfo = new MposConnectionInformation();
-                    connectionInfo.IntefaceType = MPosInterfaceType.MPOS_INTERFACE_ETHERNET;
+                    connectionInfo.InterfaceType = MPosInterfaceType.MPOS_INTERFACE_ETHERNET;
                     for (int index = 0; index < 4; ++index) connectionInfo.IpAddress += ethernetInfo.Ip[index] + ".";
                     for (int index = 0; index < 6; ++index) connectionInfo.MacAddress += ethernetInfo.MacAddr[index].ToString("X2") + ":";
                     MPosDebug.WriteLine("networkInfoReceived : IpAddress = " + connectionInfo.IpAddress + ", MacAddress = " + connectionInfo.MacAddress);
@@ -216,7 +216,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     MposConnectionInformation connectionInfo;
                     MPosWifiInfo wifiInfo = new MPosWifiInfo(byData);
                     connectionInfo = new MposConnectionInformation();
-                    connectionInfo.IntefaceType = MPosInterfaceType.MPOS_INTERFACE_WIFI;
+                    connectionInfo.InterfaceType = MPosInterfaceType.MPOS_INTERFACE_WIFI;
                     for (int index = 0; index < 4; ++index) connectionInfo.IpAddress += wifiInfo.Ip[index] + ".";
                     for (int index = 0; index < 6; ++index) connectionInfo.MacAddress += wifiInfo.MacAddr[index].ToString("X2") + ":";
                     connectionInfo.IpAddress = connectionInfo.IpAddress.Remove(connectionInfo.IpAddress.Length - 1, 1);

@@ -80,7 +80,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                                     {
                                         _pairedDeviceCollection.Add(new MposConnectionInformation()
                                         {
-                                            IntefaceType = MPosInterfaceType.MPOS_INTERFACE_BLUETOOTH,
+                                            InterfaceType = MPosInterfaceType.MPOS_INTERFACE_BLUETOOTH,
                                             Name = bluetoothDevice.Name,
                                             BluetoothDeviceId = bluetoothDevice.DeviceId,
                                             Address = macAddress,
@@ -137,19 +137,19 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             return MPosNetworkDeviceDiscovery.networkDeviceCollection.Count;
         }
 
-        public async Task<int> refreshDeivcesList(int interfaceType, int timeout = 3)
+        public async Task<int> refreshDevicesList(int interfaceType, int timeout = 3)
         {
             int result = 0;
 
-            MPosDebug.WriteLine("MposLookupImplementation refreshDeivcesList : START");
-            MPosDebug.WriteLine("MposLookupImplementation refreshDeivcesList : interfaceType = " + interfaceType + ", timeout = " + timeout);
+            MPosDebug.WriteLine("MposLookupImplementation refreshDevicesList : START");
+            MPosDebug.WriteLine("MposLookupImplementation refreshDevicesList : interfaceType = " + interfaceType + ", timeout = " + timeout);
 
             bool isAvailableInterfaceType = Enum.GetValues(typeof(MPosInterfaceType)).Cast<int>().Any(x => x == interfaceType);
 
             if(!isAvailableInterfaceType)
             {
-                MPosDebug.WriteLine("MposLookupImplementation refreshDeivcesList : MPOS_FAIL_INVALID_INTERFACE");
-                MPosDebug.WriteLine("MposLookupImplementation refreshDeivcesList : END");
+                MPosDebug.WriteLine("MposLookupImplementation refreshDevicesList : MPOS_FAIL_INVALID_INTERFACE");
+                MPosDebug.WriteLine("MposLookupImplementation refreshDevicesList : END");
                 return MPosResult.MPOS_FAIL_INVALID_INTERFACE;
             }
 
@@ -172,11 +172,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 }
             } catch (Exception ex)
             {
-                MPosDebug.WriteLine("MposLookupImplementation refreshDeivcesList : ex = " + ex.Message);
+                MPosDebug.WriteLine("MposLookupImplementation refreshDevicesList : ex = " + ex.Message);
             }
 
-            MPosDebug.WriteLine("MposLookupImplementation refreshDeivcesList : count = " + result);
-            MPosDebug.WriteLine("MposLookupImplementation refreshDeivcesList : END");
+            MPosDebug.WriteLine("MposLookupImplementation refreshDevicesList : count = " + result);
+            MPosDebug.WriteLine("MposLookupImplementation refreshDevicesList : END");
             
             if (result > 0)
                 return 0;
@@ -204,7 +204,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (MPosNetworkDeviceDiscovery.networkDeviceCollection.Count > 0)
             {
-                if (MPosNetworkDeviceDiscovery.networkDeviceCollection[0].IntefaceType != MPosInterfaceType.MPOS_INTERFACE_ETHERNET)
+                if (MPosNetworkDeviceDiscovery.networkDeviceCollection[0].InterfaceType != MPosInterfaceType.MPOS_INTERFACE_ETHERNET)
                     return null;
 
                 return MPosNetworkDeviceDiscovery.networkDeviceCollection;
@@ -221,7 +221,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (MPosNetworkDeviceDiscovery.networkDeviceCollection.Count > 0)
             {
-                if (MPosNetworkDeviceDiscovery.networkDeviceCollection[0].IntefaceType != MPosInterfaceType.MPOS_INTERFACE_WIFI)
+                if (MPosNetworkDeviceDiscovery.networkDeviceCollection[0].InterfaceType != MPosInterfaceType.MPOS_INTERFACE_WIFI)
                     return null;
 
                 return MPosNetworkDeviceDiscovery.networkDeviceCollection;

@@ -6,7 +6,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
     /** Finding printers: implemented by MposLookupImplementation. */
     interface MposLookup
     {
-        Task<int> refreshDeivcesList(int interfaceType, int timeout = 3);
+        Task<int> refreshDevicesList(int interfaceType, int timeout = 3);
 
         ObservableCollection<MposConnectionInformation> getDeviceList(int interfaceType);
     }
@@ -14,7 +14,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
     /** A printer found by the lookup. */
     class MposConnectionInformation
     {
-        public MPosInterfaceType IntefaceType { get; set; }
+        public MPosInterfaceType InterfaceType { get; set; }
         public string Name { get; set; }
         public string Address { get; set; }
         public string IpAddress { get; set; }
@@ -24,7 +24,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
     }
 
     /** IANA ifType of the adapters discovery runs on. */
-    enum MPosIanInterfaceType : uint
+    enum MPosIanaInterfaceType : uint
     {
         IF_TYPE_ETHERNET_CSMACD = 6,
         IF_TYPE_IEEE80211 = 71,
