@@ -207,22 +207,22 @@ namespace WinRT.EltaTix.UwpWrapper
 
         public IAsyncOperation<int> printText(string data, Abstractions.MPosFontAttribute attribute)
         {
-            Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontAttribute _attibute = null;
+            Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontAttribute sdkAttribute = null;
             if (attribute != null)
             {
-                _attibute = new Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontAttribute();
-                _attibute.FontType = (Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontType)attribute.FontType;
-                _attibute.Width = (Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontSizeWidth)attribute.Width;
-                _attibute.Height = (Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontSizeHeight)attribute.Height;
-                _attibute.Underline = (Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontUnderline)attribute.Underline;
-                _attibute.Alignment = (Plugin.CyroviaMpXamarinSDK.Abstractions.MPosAlignment)attribute.Alignment;
-                _attibute.Bold = attribute.Bold;
-                _attibute.Color = attribute.Color;
-                _attibute.Reverse = attribute.Reverse;
-                _attibute.CodePage = attribute.CodePage;
+                sdkAttribute = new Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontAttribute();
+                sdkAttribute.FontType = (Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontType)attribute.FontType;
+                sdkAttribute.Width = (Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontSizeWidth)attribute.Width;
+                sdkAttribute.Height = (Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontSizeHeight)attribute.Height;
+                sdkAttribute.Underline = (Plugin.CyroviaMpXamarinSDK.Abstractions.MPosFontUnderline)attribute.Underline;
+                sdkAttribute.Alignment = (Plugin.CyroviaMpXamarinSDK.Abstractions.MPosAlignment)attribute.Alignment;
+                sdkAttribute.Bold = attribute.Bold;
+                sdkAttribute.Color = attribute.Color;
+                sdkAttribute.Reverse = attribute.Reverse;
+                sdkAttribute.CodePage = attribute.CodePage;
             }
 
-            return Task.Run(() => _printerDev.printText(data, _attibute)).AsAsyncOperation();
+            return Task.Run(() => _printerDev.printText(data, sdkAttribute)).AsAsyncOperation();
 
         }
 
