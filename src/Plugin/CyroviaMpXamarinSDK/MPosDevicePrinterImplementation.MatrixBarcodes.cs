@@ -14,8 +14,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <param name="alignment">int</param>
         /// <param name="moduleSize">int</param>
         /// <returns>statusCode</returns>
-        public /* BufferReference c947c6ca-4151-437f-8ec4-bb3fbc9bda7e */
-        async Task<int> printDataMatrix(String data, int alignment,
+        public async Task<int> printDataMatrix(String data, int alignment,
                                                int moduleSize)
         {
             MPosDebug.WriteLine("PrinterImplementation printDataMatrix : START");
@@ -30,8 +29,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
 
             //Set print.
-            byte[] commmandFront = { 0x1D, 0x28, 0x6B, 0x00, 0x00, 0x33, 0x50, 0x30 };
-            byte[] commmandEnd = { 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x33, 0x51, 0x30 };
+            byte[] commandFront = { 0x1D, 0x28, 0x6B, 0x00, 0x00, 0x33, 0x50, 0x30 };
+            byte[] commandEnd = { 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x33, 0x51, 0x30 };
             byte[] setData = { 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x33, 0x43, 0x03, 0x1B, 0x61, 0x00 };
 
             //debug
@@ -39,8 +38,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if ((_ModelName ?? "").Contains("SRP") || (_ModelName ?? "").Contains("STP") || (_ModelName ?? "").Contains("BGT"))
             {
-                commmandFront[5] = 0x3D;
-                commmandEnd[5] = 0x3D;
+                commandFront[5] = 0x3D;
+                commandEnd[5] = 0x3D;
                 setData[5] = 0x3D;
             }
 
@@ -80,16 +79,16 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             //Set Barcode dataBytes to byte[]
             byte[] barcodeData = System.Text.Encoding.UTF8.GetBytes(data);
-            commmandFront[3] = (byte)((barcodeData.Length + 3) % 256);
-            commmandFront[4] = (byte)((barcodeData.Length + 3) / 256);
+            commandFront[3] = (byte)((barcodeData.Length + 3) % 256);
+            commandFront[4] = (byte)((barcodeData.Length + 3) / 256);
 
             int writtenBytes = 0;
             try
             {
-                byte[] twoBytes = new byte[commmandFront.Length + barcodeData.Length + commmandEnd.Length];
-                Buffer.BlockCopy(commmandFront, 0, twoBytes, 0, commmandFront.Length);
-                Buffer.BlockCopy(barcodeData, 0, twoBytes, commmandFront.Length, barcodeData.Length);
-                Buffer.BlockCopy(commmandEnd, 0, twoBytes, commmandFront.Length + barcodeData.Length, commmandEnd.Length);
+                byte[] twoBytes = new byte[commandFront.Length + barcodeData.Length + commandEnd.Length];
+                Buffer.BlockCopy(commandFront, 0, twoBytes, 0, commandFront.Length);
+                Buffer.BlockCopy(barcodeData, 0, twoBytes, commandFront.Length, barcodeData.Length);
+                Buffer.BlockCopy(commandEnd, 0, twoBytes, commandFront.Length + barcodeData.Length, commandEnd.Length);
 
                 byte[] threeBytes = new byte[twoBytes.Length + setData.Length];
                 Buffer.BlockCopy(setData, 0, threeBytes, 0, setData.Length);
@@ -122,8 +121,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <param name="alignment">int</param>
         /// <param name="moduleSize">int</param>
         /// <returns>statusCode</returns>
-        public /* BufferReference 39b450d4-48eb-4494-bb26-ee2418887fd2 */
-        async Task<int> printGS1Databar(String data, int symbology,
+        public async Task<int> printGS1Databar(String data, int symbology,
                                                 int alignment, int moduleSize)
         {
             MPosDebug.WriteLine("PrinterImplementation printGS1Databar : START");
@@ -139,8 +137,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
 
             //Set print.
-            byte[] commmandFront = { 0x1D, 0x28, 0x6B, 0x00, 0x00, 0x33, 0x50, 0x30, 0x48 };
-            byte[] commmandEnd = { 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x33, 0x51, 0x30 };
+            byte[] commandFront = { 0x1D, 0x28, 0x6B, 0x00, 0x00, 0x33, 0x50, 0x30, 0x48 };
+            byte[] commandEnd = { 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x33, 0x51, 0x30 };
             byte[] setData = { 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x33, 0x43, 0x02, 0x1B, 0x61, 0x00 };
 
             //Set ModuleSize
@@ -159,10 +157,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             switch (symbologyResult)
             {
                 case (MPosGS1DatabarSymbol.MPOS_BARCODE_GS1_RSS14STACKEDOMNIDIRECTIONAL):
-                    commmandFront[8] = 0x48;
+                    commandFront[8] = 0x48;
                     break;
                 case (MPosGS1DatabarSymbol.MPOS_BARCODE_GS1_RSS14STACKED):
-                    commmandFront[8] = 0x49;
+                    commandFront[8] = 0x49;
                     break;
                 default:
                     MPosDebug.WriteLine("PrinterImplementation printGS1Databar : MPOS_FAIL_INVALID_PARAMETER");
@@ -194,16 +192,16 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             //Set Barcode dataBytes to byte[]
             byte[] barcodeData = System.Text.Encoding.UTF8.GetBytes(data);
-            commmandFront[3] = (byte)((barcodeData.Length + 4) % 256);
-            commmandFront[4] = (byte)((barcodeData.Length + 4) / 256);
+            commandFront[3] = (byte)((barcodeData.Length + 4) % 256);
+            commandFront[4] = (byte)((barcodeData.Length + 4) / 256);
 
             int writtenBytes = 0;
             try
             {
-                byte[] twoBytes = new byte[commmandFront.Length + barcodeData.Length + commmandEnd.Length];
-                Buffer.BlockCopy(commmandFront, 0, twoBytes, 0, commmandFront.Length);
-                Buffer.BlockCopy(barcodeData, 0, twoBytes, commmandFront.Length, barcodeData.Length);
-                Buffer.BlockCopy(commmandEnd, 0, twoBytes, commmandFront.Length + barcodeData.Length, commmandEnd.Length);
+                byte[] twoBytes = new byte[commandFront.Length + barcodeData.Length + commandEnd.Length];
+                Buffer.BlockCopy(commandFront, 0, twoBytes, 0, commandFront.Length);
+                Buffer.BlockCopy(barcodeData, 0, twoBytes, commandFront.Length, barcodeData.Length);
+                Buffer.BlockCopy(commandEnd, 0, twoBytes, commandFront.Length + barcodeData.Length, commandEnd.Length);
 
                 byte[] threeBytes = new byte[twoBytes.Length + setData.Length];
                 Buffer.BlockCopy(setData, 0, threeBytes, 0, setData.Length);
@@ -238,8 +236,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <param name="moduleSize">int</param>
         /// <param name="eccLevel">int</param>
         /// <returns>statusCode</returns>
-        public /* BufferReference 2157f7e2-13b5-4a7e-9fab-bbf63744b718 */
-        async Task<int> printQRCode(String data, int model, int alignment,
+        public async Task<int> printQRCode(String data, int model, int alignment,
                                             int moduleSize, int eccLevel)
         {
             MPosDebug.WriteLine("PrinterImplementation printQRCode : START");
@@ -255,8 +252,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
 
             //Set print.
-            byte[] commmandFront = { 0x1D, 0x28, 0x6B, 0x00, 0x00, 0x31, 0x50, 0x30 };
-            byte[] commmandEnd = { 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x31, 0x51, 0x30 };
+            byte[] commandFront = { 0x1D, 0x28, 0x6B, 0x00, 0x00, 0x31, 0x50, 0x30 };
+            byte[] commandEnd = { 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x31, 0x51, 0x30 };
             byte[] setData = { 0x1D, 0x28, 0x6B, 0x04, 0x00, 0x31, 0x41, 0x31, 0x00, 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x31, 0x43, 0x03, 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x31, 0x45, 0x30, 0x1B, 0x61, 0x00 };
 
             //Set type
@@ -328,16 +325,16 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             //Set Barcode dataBytes to byte[]
             byte[] barcodeData = System.Text.Encoding.UTF8.GetBytes(data);
-            commmandFront[3] = (byte)((barcodeData.Length + 3) % 256);
-            commmandFront[4] = (byte)((barcodeData.Length + 3) / 256);
+            commandFront[3] = (byte)((barcodeData.Length + 3) % 256);
+            commandFront[4] = (byte)((barcodeData.Length + 3) / 256);
 
             int writtenBytes = 0;
             try
             {
-                byte[] twoBytes = new byte[commmandFront.Length + barcodeData.Length + commmandEnd.Length];
-                Buffer.BlockCopy(commmandFront, 0, twoBytes, 0, commmandFront.Length);
-                Buffer.BlockCopy(barcodeData, 0, twoBytes, commmandFront.Length, barcodeData.Length);
-                Buffer.BlockCopy(commmandEnd, 0, twoBytes, commmandFront.Length + barcodeData.Length, commmandEnd.Length);
+                byte[] twoBytes = new byte[commandFront.Length + barcodeData.Length + commandEnd.Length];
+                Buffer.BlockCopy(commandFront, 0, twoBytes, 0, commandFront.Length);
+                Buffer.BlockCopy(barcodeData, 0, twoBytes, commandFront.Length, barcodeData.Length);
+                Buffer.BlockCopy(commandEnd, 0, twoBytes, commandFront.Length + barcodeData.Length, commandEnd.Length);
 
                 byte[] threeBytes = new byte[twoBytes.Length + setData.Length];
                 Buffer.BlockCopy(setData, 0, threeBytes, 0, setData.Length);

@@ -140,7 +140,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <summary>
         /// Get print image byte array data of BMP (GS v 0 cmd + data)
         /// </summary>
-        /// <param name="wb">ExtraXaml's WriteableBitmap</param>
+        /// <param name="wb">Windows.UI.Xaml's WriteableBitmap</param>
         /// <param name="width">Printing width initial value</param>
         /// <param name="alignment">Printing alignment : 0:Left 1:Center 2:Right</param>
         /// <param name="threshold">Printing threshold</param>
@@ -229,7 +229,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <summary>
         /// Get print image byte array data of BMP (GS ( L cmd + data) for building model CL1E/CT1E
         /// </summary>
-        /// <param name="wb">ExtraXaml's WriteableBitmap</param>
+        /// <param name="wb">Windows.UI.Xaml's WriteableBitmap</param>
         /// <param name="width">Printing width initial value</param>
         /// <param name="alignment">Printing alignment : 0:Left 1:Center 2:Right</param>
         /// <param name="brightness">Printing brightness</param>
