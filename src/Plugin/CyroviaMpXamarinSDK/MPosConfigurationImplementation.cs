@@ -36,7 +36,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if( IsOpen ){
                 MPosDebug.WriteLine("ConfigurationImplementation openService : MPOS_ALREADY_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation openService : END");
-                return ((int)MPosResult.MPOS_ALREADY_OPEN);
+                return MPosResult.MPOS_ALREADY_OPEN;
             }
             ret = await openService((uint)DeviceID, timeout);
             return ret;
@@ -55,7 +55,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation openService : MPOS_ALREADY_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation openService : END");
-                return ((int)MPosResult.MPOS_ALREADY_OPEN);
+                return MPosResult.MPOS_ALREADY_OPEN;
             }
 
             this._MPosConnection = MPosConnectionBuilderImplementation.Build(this.InterfaceType, this._ConnectionString, (int)this.CommandMode);
@@ -63,7 +63,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation openService : MPosConnectionBuilder.Current.Build failed.");
                 MPosDebug.WriteLine("ConfigurationImplementation openService : END");
-                return ((int)MPosResult.MPOS_FAIL_OPEN);
+                return MPosResult.MPOS_FAIL_OPEN;
             }
             try
             {
@@ -85,7 +85,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 ret = 0;
             else
             {
-                ret = (int)MPosResult.MPOS_FAIL_OPEN;
+                ret = MPosResult.MPOS_FAIL_OPEN;
                 await closeService();
             }
 
@@ -118,7 +118,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             MPosDebug.WriteLine("ConfigurationImplementation selectCommandMode : END");
             return 0;
@@ -144,7 +144,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             MPosDebug.WriteLine("ConfigurationImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
             MPosDebug.WriteLine("ConfigurationImplementation selectInterface : END");
-            return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+            return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
         }
         public async Task<int> setTransaction(int transactionMode)
         {
@@ -162,7 +162,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation searchDevices : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation searchDevices : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var devIdList = this._MPosConnection.getAllDeviceId();
             MPosDebug.WriteLine("ConfigurationImplementation searchDevices : devIdList.Length = "
@@ -173,7 +173,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 ret = 0;
             }
             else
-                ret = (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+                ret = MPosResult.MPOS_FAIL_READ_TIMEOUT;
 
             MPosDebug.WriteLine("ConfigurationImplementation searchDevices : END");
 
@@ -192,14 +192,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             if ((baudRate < 0) || (7 < baudRate)
                 || (dataBit < 0) || (1 < dataBit) || (stopBit < 0) || (1 < stopBit)
                 || (parityBit < 0) || (2 < parityBit))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             byte[] cmd = null;
@@ -209,10 +209,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
-                return (int)0;
+                return MPosResult.MPOS_SUCCESS;
             }
             MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
-            return (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+            return MPosResult.MPOS_FAIL_READ_TIMEOUT;
         }
         public async Task<int> setSerialConfiguration(int devID, int baudRate, int dataBit, int stopBit, int parityBit, int flowControl)
         {
@@ -227,14 +227,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             if ((baudRate < 0) || (7 < baudRate)
                 || (dataBit < 0) || (1 < dataBit) || (stopBit < 0) || (1 < stopBit)
                 || (parityBit < 0) || (2 < parityBit) || (flowControl < 0) || (1 < flowControl))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             byte[] cmd = null;
@@ -244,10 +244,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
-                return (int)0;
+                return MPosResult.MPOS_SUCCESS;
             }
             MPosDebug.WriteLine("ConfigurationImplementation setSerialConfig : END");
-            return (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+            return MPosResult.MPOS_FAIL_READ_TIMEOUT;
         }
         public async Task<int> getSerialConfig(int devID, Action<int[]> serialConfig)
         {
@@ -258,13 +258,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var devIdList = this._MPosConnection.getAllDeviceId();
             if (false == devIdList.Any(x => x == devID))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             byte[] cmd = null;
@@ -300,11 +300,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     this._CmdDictionary.Remove((byte)0x03);
 
                     MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
-                    return (int)0;
+                    return MPosResult.MPOS_SUCCESS;
                 }
             }
             MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
-            return (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+            return MPosResult.MPOS_FAIL_READ_TIMEOUT;
         }
         public async Task<int> getSerialConfiguration(int devID, Action<int[]> serialConfig)
         {
@@ -314,13 +314,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var devIdList = this._MPosConnection.getAllDeviceId();
             if (false == devIdList.Any(x => x == devID))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             byte[] cmd = null;
@@ -356,11 +356,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     this._CmdDictionary.Remove((byte)0x0D);
 
                     MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
-                    return (int)0;
+                    return MPosResult.MPOS_SUCCESS;
                 }
             }
             MPosDebug.WriteLine("ConfigurationImplementation getSerialConfig : END");
-            return (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+            return MPosResult.MPOS_FAIL_READ_TIMEOUT;
         }
         public async Task<int> getBgateSerialNumber(Action<String> serialNumberDelegate)
         {
@@ -371,7 +371,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getBgateSerialNumber : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation getBgateSerialNumber : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             //2. Get SerialNumber
             byte[] cmd = null;
@@ -399,11 +399,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     this._CmdDictionary.Remove((byte)0x18);
 
                     MPosDebug.WriteLine("ConfigurationImplementation getBgateSerialNumber : END");
-                    return (int)0;
+                    return MPosResult.MPOS_SUCCESS;
                 }
             }
             MPosDebug.WriteLine("ConfigurationImplementation getBgateSerialNumber : END");
-            return (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+            return MPosResult.MPOS_FAIL_READ_TIMEOUT;
         }
         public async Task<int> getUSBDevice(int devID, Action<String> USBDevice)
         {
@@ -414,13 +414,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             var devIdList = this._MPosConnection.getAllDeviceId();
             if (false == devIdList.Any(x => x == devID))
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getUSBDeviceReadCmd(devID);
@@ -446,10 +446,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 this._CmdDictionary.Remove((byte)0x45);
 
                 MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : END");
-                return (int)0;
+                return MPosResult.MPOS_SUCCESS;
             }
             MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : END");
-            return (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+            return MPosResult.MPOS_FAIL_READ_TIMEOUT;
         }
         public async Task<int> getCustomDevices(int DevType, Action<String> CustomDevice)
         {
@@ -459,7 +459,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation getUSBDevice : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             byte[] cmd = null;
@@ -487,10 +487,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 this._CmdDictionary.Remove((byte)0x40);
 
                 MPosDebug.WriteLine("ConfigurationImplementation getCustomDevices : END");
-                return (int)0;
+                return MPosResult.MPOS_SUCCESS;
             }
             MPosDebug.WriteLine("ConfigurationImplementation getCustomDevices : END");
-            return (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+            return MPosResult.MPOS_FAIL_READ_TIMEOUT;
         }
         public async Task<int> addCustomDevice(int DevType, String vid, String pid, Action<String> addCustomDevice)
         {
@@ -502,7 +502,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation addCustomDevice : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation addCustomDevice : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getaddCustomDeviceWriteCmd(DevType, vid, pid);
@@ -510,10 +510,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation addCustomDevice : END");
-                return (int)0;
+                return MPosResult.MPOS_SUCCESS;
             }
             MPosDebug.WriteLine("ConfigurationImplementation addCustomDevice : END");
-            return (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+            return MPosResult.MPOS_FAIL_READ_TIMEOUT;
         }
         public async Task<int> delCustomDevice(int DevType, String vid, String pid, Action<String> delCustomDevice)
         {
@@ -525,7 +525,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation delCustomDevice : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation delCustomDevice : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getdelCustomDeviceWriteCmd(DevType, vid, pid);
@@ -533,10 +533,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation delCustomDevice : END");
-                return (int)0;
+                return MPosResult.MPOS_SUCCESS;
             }
             MPosDebug.WriteLine("ConfigurationImplementation delCustomDevice : END");
-            return (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+            return MPosResult.MPOS_FAIL_READ_TIMEOUT;
         }
         public async Task<int> reInitCustomDeviceType(int DevType, Action<String> reIntCustomDevice)
         {
@@ -545,7 +545,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("ConfigurationImplementation reInitCustomDeviceType : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("ConfigurationImplementation reInitCustomDeviceType : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             byte[] cmd = null;
             cmd = MPosBgateCmdBuilder.getreInitCustomDeviceTypeWriteCmd(DevType);
@@ -553,10 +553,10 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (ret > 0)
             {
                 MPosDebug.WriteLine("ConfigurationImplementation reInitCustomDeviceType : END");
-                return (int)0;
+                return MPosResult.MPOS_SUCCESS;
             }
             MPosDebug.WriteLine("ConfigurationImplementation reInitCustomDeviceType : END");
-            return (int)MPosResult.MPOS_FAIL_READ_TIMEOUT;
+            return MPosResult.MPOS_FAIL_READ_TIMEOUT;
         }
 
         // Data structures
