@@ -66,7 +66,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 			for (int i = 0; i < chString.Length; i++)
 			{
 				bool islast = true;
-				bool isfiest = true;
+				bool isFirst = true;
 				switch (chString[i])
 				{
 					case '\u007F': // {&<>&}
@@ -209,7 +209,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 						{
 							if (!isMonfaselCharacter(chString[i + 1]) &&
 								!isEnglish(chString[i + 1]))
-								isfiest = false;
+								isFirst = false;
 						}
 						if (i - 1 < 0)
 						{
@@ -220,13 +220,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 								islast = false;
 						}
 
-						if (isfiest && islast)
+						if (isFirst && islast)
 							bytedata[i] = 0xE1;
-						else if (!isfiest && islast)
+						else if (!isFirst && islast)
 							bytedata[i] = 0xE2;
-						else if (isfiest && !islast)
+						else if (isFirst && !islast)
 							bytedata[i] = 0xE4;
-						else if (!isfiest && !islast)
+						else if (!isFirst && !islast)
 							bytedata[i] = 0xE3;
 						break;
 					case 'غ': // {&<>&}
@@ -237,7 +237,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 						{
 							if (!isMonfaselCharacter(chString[i + 1]) &&
 								!isEnglish(chString[i + 1]))
-								isfiest = false;
+								isFirst = false;
 						}
 						if (i - 1 < 0)
 						{
@@ -248,13 +248,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 								islast = false;
 						}
 
-						if (isfiest && islast)
+						if (isFirst && islast)
 							bytedata[i] = 0xE5;
-						else if (!isfiest && islast)
+						else if (!isFirst && islast)
 							bytedata[i] = 0xE6;
-						else if (isfiest && !islast)
+						else if (isFirst && !islast)
 							bytedata[i] = 0xE8;
-						else if (!isfiest && !islast)
+						else if (!isFirst && !islast)
 							bytedata[i] = 0xE7;
 						break;
 					case 'ف': // {&<>&}
@@ -324,7 +324,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 						{
 							if (!isMonfaselCharacter(chString[i + 1]) &&
 								!isEnglish(chString[i + 1]))
-								isfiest = false;
+								isFirst = false;
 						}
 						if (i - 1 < 0)
 						{
@@ -335,13 +335,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 								islast = false;
 						}
 
-						if (isfiest && islast)
+						if (isFirst && islast)
 							bytedata[i] = 0xF9;
-						else if (!isfiest && islast)
+						else if (!isFirst && islast)
 							bytedata[i] = 0xF9;
-						else if (isfiest && !islast)
+						else if (isFirst && !islast)
 							bytedata[i] = 0xFB;
-						else if (!isfiest && !islast)
+						else if (!isFirst && !islast)
 							bytedata[i] = 0xFA;
 						break;
 					case 'ی': // {&<>&}
@@ -352,7 +352,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 						{
 							if (!isMonfaselCharacter(chString[i + 1]) &&
 								!isEnglish(chString[i + 1]))
-								isfiest = false;
+								isFirst = false;
 						}
 						if (i - 1 < 0)
 						{
@@ -363,13 +363,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 								islast = false;
 						}
 
-						if (isfiest && islast)
+						if (isFirst && islast)
 							bytedata[i] = 0xFC;
-						else if (!isfiest && islast)
+						else if (!isFirst && islast)
 							bytedata[i] = 0xFD;
-						else if (isfiest && !islast)
+						else if (isFirst && !islast)
 							bytedata[i] = 0xFE;
-						else if (!isfiest && !islast)
+						else if (!isFirst && !islast)
 							bytedata[i] = 0xFE;
 						break;
 					case '۰': // {&<>&}
@@ -616,7 +616,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 			if (No != 0)
 			{
 				ltrIndexes = new int[No];
-				int vaj = 0;
+				int ltrCount = 0;
 				for (i = 0; i < B.Length; i++)
 				{
 					if ((B[i] >= '0' && B[i] <= '9') || (B[i] >= 'A' && B[i] <= 'Z') || (B[i] >= 'a' && B[i] <= 'z') ||
@@ -632,14 +632,14 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 								(B[i - 1] >= 'a' && B[i - 1] <= 'z') || (B[i + 1] >= 'a' && B[i + 1] <= 'z') ||
 								'+' == B[i + 1])
 							{
-								ltrIndexes[vaj] = i;
-								vaj++;
+								ltrIndexes[ltrCount] = i;
+								ltrCount++;
 							}
 							continue;
 						}
 
-						ltrIndexes[vaj] = i;
-						vaj++;
+						ltrIndexes[ltrCount] = i;
+						ltrCount++;
 						continue;
 					}
 
@@ -652,8 +652,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 							(B[i - 1] >= 'A' && B[i - 1] <= 'Z') || (B[i + 1] >= 'A' && B[i + 1] <= 'Z') ||
 							(B[i - 1] >= 'a' && B[i - 1] <= 'z') || (B[i + 1] >= 'a' && B[i + 1] <= 'z'))
 						{
-							ltrIndexes[vaj] = i;
-							vaj++;
+							ltrIndexes[ltrCount] = i;
+							ltrCount++;
 						}
 						continue;
 					}
@@ -665,8 +665,8 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 
 						if ((B[i + 1] >= '0' && B[i + 1] <= '9'))
 						{
-							ltrIndexes[vaj] = i;
-							vaj++;
+							ltrIndexes[ltrCount] = i;
+							ltrCount++;
 						}
 						continue;
 					}
@@ -1133,35 +1133,32 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 		***************************************************/
 		private byte[] unicodeToIranforEng(string charData)
 		{
-			string[] tempint = charData.Split(new char[] { '\n' });
-			var sample= tempint.Where(word => word.Contains("\n"));
-			int count = sample.Count();
 			string[] strArr = charData.Split(new char[] { '\n' });
-			string[] tempint1 = new string[strArr.Length];
+			string[] textLines = new string[strArr.Length];
 
 			if (strArr.Length == 0)
 			{
-				for (int i = 0; i < tempint1.Length; i++)
-					tempint1[i] = "\n";
+				for (int i = 0; i < textLines.Length; i++)
+					textLines[i] = "\n";
 			}
 			else
 			{
 				for (int i = 0; i < strArr.Length; i++)
-					tempint1[i] = strArr[i];
-				for (int i = 0; i < tempint1.Length - 1; i++)
-					if (tempint1[i].Length == 0)
-						tempint1[i] = "\n";
+					textLines[i] = strArr[i];
+				for (int i = 0; i < textLines.Length - 1; i++)
+					if (textLines[i].Length == 0)
+						textLines[i] = "\n";
 			}
 
 			MemoryStream arrayStream = new MemoryStream();
 			BinaryWriter arrbinarystream = new BinaryWriter(arrayStream);
 
-			for (int q = 0; q < tempint1.Length; q++)
+			for (int q = 0; q < textLines.Length; q++)
 			{
-				string data = tempint1[q];
-				string temp2 = "";
+				string data = textLines[q];
+				string run = "";
 				bool isenglish = false;
-				bool flag1 = false;
+				bool wasEnglish = false;
 				char[] temp = data.ToCharArray();
 				byte[] arByte = null;
 				for (int i = (temp.Length - 1); i >= 0; i--)
@@ -1172,20 +1169,20 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 						if (isEnglish(temp[i]))
 						{
 							isenglish = true;
-							if (!flag1)
-								arByte = getFarsiEncodingBytes(temp2, false);
+							if (!wasEnglish)
+								arByte = getFarsiEncodingBytes(run, false);
 						}
 						else
 						{
 							isenglish = false;
-							if (flag1)
-								arByte = getFarsiEncodingBytes(temp2, true);
+							if (wasEnglish)
+								arByte = getFarsiEncodingBytes(run, true);
 						}
 
 						if (arByte != null)
 						{
 							arrbinarystream.Write(arByte);
-							temp2 = "";
+							run = "";
 						}
 					}
 					else if (temp[i] == ' ')
@@ -1196,11 +1193,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 							{
 								if (!(isEnglish(temp[j]) == isenglish))
 								{
-									arByte = getFarsiEncodingBytes(temp2, isenglish);
+									arByte = getFarsiEncodingBytes(run, isenglish);
 									if (arByte != null)
 									{
 										arrbinarystream.Write(arByte);
-										temp2 = "";
+										run = "";
 									}
 								}
 								else
@@ -1211,20 +1208,20 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Abstractions
 						}
 					}
 
-					temp2 += temp[i].ToString();
-					flag1 = isenglish;
+					run += temp[i].ToString();
+					wasEnglish = isenglish;
 					if (i == 0)
 					{
 						if (isenglish)
-							arByte = getFarsiEncodingBytes(temp2, true);
+							arByte = getFarsiEncodingBytes(run, true);
 						else
-							arByte = getFarsiEncodingBytes(temp2, false);
+							arByte = getFarsiEncodingBytes(run, false);
 						if (arByte != null)
 							arrbinarystream.Write(arByte);
 					}
 					arByte = null;
 				}
-				if (q < tempint1.Length - 1 && data != "\n")
+				if (q < textLines.Length - 1 && data != "\n")
 					arrbinarystream.Write((byte)'\n');
 			}
 
