@@ -23,7 +23,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         protected int _tempDataIdx = 0;
         protected int _nRepeatCount = 4;
 
-        protected byte[] _dbAsBSave = new byte[4];
+        protected byte[] _dbASBSave = new byte[4];
         protected byte[] _dbASBTemp = new byte[8];
 
         public MPosDataParser(Action<int> statusDataEvent = null, Action<int> normalDataEvent = null)
@@ -41,21 +41,21 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             return false;
         }
-        protected bool is2stASB(byte dbData)
+        protected bool is2ndASB(byte dbData)
         {
             if (dbData == 0x00 || dbData == 0x20 || dbData == 0x40 || dbData == 0x60
                             || dbData == 0x02 || dbData == 0x08 || dbData == 0x04 || dbData == 0x01) return true;
 
             return false;
         }
-        protected bool is3stASB(byte dbData)
+        protected bool is3rdASB(byte dbData)
         {
             if (dbData == 0x00 || dbData == 0x03 || dbData == 0x0C || dbData == 0x0F
                             || dbData == 0x80) return true;
 
             return false;
         }
-        protected bool is4stASB(byte dbData)
+        protected bool is4thASB(byte dbData)
         {
             if (dbData == 0x0F || dbData == 0x4F || dbData == 0x00) return true;
 
@@ -66,9 +66,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             switch (np)
             {
                 case 0: return is1stASB(dbByte);
-                case 1: return is2stASB(dbByte);
-                case 2: return is3stASB(dbByte);
-                case 3: return is4stASB(dbByte);
+                case 1: return is2ndASB(dbByte);
+                case 2: return is3rdASB(dbByte);
+                case 3: return is4thASB(dbByte);
                 default: return false;
             }
         }
@@ -86,7 +86,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     // 감압지 상태 프로토콜 인식
                     if (compareASB(readByteArray[wPt], _statusIdxToCompare))
                     {
-                        _dbAsBSave[_statusIdxToCompare++] = readByteArray[wPt];
+                        _dbASBSave[_statusIdxToCompare++] = readByteArray[wPt];
                         _dbASBTemp[_tempDataIdx++] = readByteArray[wPt];
                         wPt++;
 
@@ -141,9 +141,9 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                         for (int i = 0; i < 4; i++)
                         {
                             MPosDebug.WriteLine("MPosDataParser dataEnqueue : (3) ic = " + i.ToString());
-                            _statusQueue.Enqueue(_dbAsBSave[i]);
+                            _statusQueue.Enqueue(_dbASBSave[i]);
                         }
-                        string hexaString = _dbAsBSave.Select(d => d.ToString("X2")).Aggregate((current, next) => current + " " + next);
+                        string hexaString = _dbASBSave.Select(d => d.ToString("X2")).Aggregate((current, next) => current + " " + next);
 
                         MPosDebug.WriteLine("MPosDataParser dataEnqueue : _statusQueue Count = " + _statusQueue.Count.ToString() + ", hexaString = " + hexaString);
                         _StatusDataEnQueueEvent?.Invoke(_DeviceId);

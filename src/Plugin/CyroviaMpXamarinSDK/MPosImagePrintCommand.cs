@@ -573,7 +573,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             uint convWidth = 0;
             uint index = 0;
             byte[] imgBuffer = null;
-            byte[] copmBuffer = null;
+            byte[] compBuffer = null;
             byte[] outBuffer = null;
 
             convWidth = X / 8 + ((X % 8 == 0) ? 0u : 1u);
@@ -614,20 +614,20 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             outBuffer[index++] = (byte)(Y / 256); // high		
 
             //compress-set
-            copmBuffer = LZMA.Compress(imgBuffer);
-            if (imgBuffer.Length < copmBuffer.Length)
+            compBuffer = LZMA.Compress(imgBuffer);
+            if (imgBuffer.Length < compBuffer.Length)
             {
-                byte[] get_history = new byte[copmBuffer.Length + 15];
+                byte[] get_history = new byte[compBuffer.Length + 15];
                 System.Buffer.BlockCopy(outBuffer, 0, get_history, 0, (int)index);
                 outBuffer = get_history;
             }
 
-            outBuffer[index++] = (byte)((uint)copmBuffer.Length % 256);
-            outBuffer[index++] = (byte)((uint)copmBuffer.Length / 256);
-            outBuffer[index++] = (byte)((uint)copmBuffer.Length / (256 * 256));
+            outBuffer[index++] = (byte)((uint)compBuffer.Length % 256);
+            outBuffer[index++] = (byte)((uint)compBuffer.Length / 256);
+            outBuffer[index++] = (byte)((uint)compBuffer.Length / (256 * 256));
 
-            Buffer.BlockCopy(copmBuffer, 0, outBuffer, (int)index, copmBuffer.Length);
-            index = index + (uint)copmBuffer.Length;
+            Buffer.BlockCopy(compBuffer, 0, outBuffer, (int)index, compBuffer.Length);
+            index = index + (uint)compBuffer.Length;
 
             byte[] forSizeoutBuffer = new byte[index];
             System.Buffer.BlockCopy(outBuffer, 0, forSizeoutBuffer, 0, (int)index);
@@ -949,7 +949,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             uint drawHeight;
             byte[] imgBuffer = null;
             byte[] tmpBuffer = null;
-            byte[] copmBuffer = null;
+            byte[] compBuffer = null;
             byte[] outBuffer = null;
 
             MPosDebug.WriteLine("getLZMACmd : START");
@@ -981,11 +981,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 tmpBuffer[7] = (byte)(RasHeight / 256);
 
                 System.Buffer.BlockCopy(imgBuffer, (int)(convWidth * PrintY), tmpBuffer, (int)HeaderRemainData, sourceLen);
-                copmBuffer = LZMA.Compress(tmpBuffer);
+                compBuffer = LZMA.Compress(tmpBuffer);
 
-                if (wIndx + copmBuffer.Length + 12 > outBuffer.Length)
+                if (wIndx + compBuffer.Length + 12 > outBuffer.Length)
                 {   /* 圧縮できなかったら配列を伸ばす */
-                    byte[] rltbyte = new byte[(wIndx + copmBuffer.Length + 12)];
+                    byte[] rltbyte = new byte[(wIndx + compBuffer.Length + 12)];
                     System.Buffer.BlockCopy(outBuffer, 0, rltbyte, 0, outBuffer.Length);
                     outBuffer = rltbyte;
                 }
@@ -996,11 +996,11 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 outBuffer[wIndx++] = 0x00;
                 outBuffer[wIndx++] = 0x00;
                 /* ブロック化データlength */
-                outBuffer[wIndx++] = (byte)(copmBuffer.Length % 256);
-                outBuffer[wIndx++] = (byte)(copmBuffer.Length / 256);
-                outBuffer[wIndx++] = (byte)(copmBuffer.Length / (256 * 256));
-                System.Buffer.BlockCopy(copmBuffer, 0, outBuffer, (int)wIndx, copmBuffer.Length);
-                wIndx += (uint)copmBuffer.Length;
+                outBuffer[wIndx++] = (byte)(compBuffer.Length % 256);
+                outBuffer[wIndx++] = (byte)(compBuffer.Length / 256);
+                outBuffer[wIndx++] = (byte)(compBuffer.Length / (256 * 256));
+                System.Buffer.BlockCopy(compBuffer, 0, outBuffer, (int)wIndx, compBuffer.Length);
+                wIndx += (uint)compBuffer.Length;
                 outBuffer[wIndx++] = 0x08;
                 outBuffer[wIndx++] = 0x43;
                 outBuffer[wIndx++] = 0x4C;
