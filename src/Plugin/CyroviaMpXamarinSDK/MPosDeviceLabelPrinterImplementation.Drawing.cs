@@ -18,7 +18,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
     {
         public async Task<int> drawImageWithBase64(string base64String, int xPos, int yPos, int width, int threshold, int ditheringType, int compressType)
         {
-            int ret = 1000;
+            int ret = MPosResult.MPOS_FAIL;
 
             MPosDebug.WriteLine($"LabelPrinterImplementation drawImageWithBase64 : START");
             MPosDebug.WriteLine($"LabelPrinterImplementation drawImageWithBase64 : threshold = {threshold}, xPos = {xPos}, yPos = {yPos}, width = {width}");
@@ -28,7 +28,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine($"LabelPrinterImplementation drawImageWithBase64 : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine($"LabelPrinterImplementation drawImageWithBase64 : END");
 
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             try
@@ -138,7 +138,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <param name="thickness">線/面太さ[dot]</param>
         public async Task<int> drawBlock(int startPosX, int startPosY, int endPosX, int endPosY, char option, int thickness)
         {
-            int ret = 1000;
+            int ret = MPosResult.MPOS_FAIL;
 
             MPosDebug.WriteLine($"LabelPrinterImplementation drawBlock : START");
             MPosDebug.WriteLine($"LabelPrinterImplementation drawBlock : startPosX = {startPosX}, startPosY = {startPosY}");
@@ -148,7 +148,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine($"LabelPrinterImplementation drawBlock : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine($"LabelPrinterImplementation drawBlock : END");
 
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             
             bool IsValid = Enum.GetValues(typeof(MPosLabelBlock)).Cast<int>().Any(x => x == option);
@@ -157,7 +157,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine($"LabelPrinterImplementation drawBlock : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine($"LabelPrinterImplementation drawBlock : END");
 
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             
             if (startPosX < 0) startPosX = 0;
@@ -199,7 +199,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine($"PrinterImplementation drawBlock : written bytes = {writenBytes}");
             MPosDebug.WriteLine($"PrinterImplementation drawBlock : END");
 
-            ret = writenBytes > 0 ? 0 : 1000;
+            ret = writenBytes > 0 ? MPosResult.MPOS_SUCCESS : MPosResult.MPOS_FAIL;
 
             return ret;
         }
@@ -216,7 +216,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <param name="rotation">回転方向</param>
         public async Task<int> drawBarcode1D(string data, int xPos, int yPos, int barcodeType, int widthNarrow, int widthWide, int height, int hri, int quietZoneWidth, int rotation)
         {
-            int ret = 1000;
+            int ret = MPosResult.MPOS_FAIL;
 
             MPosDebug.WriteLine($"LabelPrinterImplementation drawBarcode1D : START");
             MPosDebug.WriteLine($"LabelPrinterImplementation drawBarcode1D : data = {data}, xPos = {xPos}, yPos = {yPos}");
@@ -227,7 +227,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine($"LabelPrinterImplementation drawBarcode1D : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine($"LabelPrinterImplementation drawBarcode1D : END");
 
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             
             bool[] paramSetCheckArray = {true, true, true};
@@ -241,7 +241,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine($"LabelPrinterImplementation drawBarcode1D : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine($"LabelPrinterImplementation drawBarcode1D : END");
 
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             
             if (xPos < 0) xPos = 0;
@@ -269,7 +269,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             MPosDebug.WriteLine($"PrinterImplementation drawBarcode1D : written bytes = {writenBytes}");
             MPosDebug.WriteLine($"PrinterImplementation drawBarcode1D : END");
 
-            ret = writenBytes > 0 ? 0 : 1000;
+            ret = writenBytes > 0 ? MPosResult.MPOS_SUCCESS : MPosResult.MPOS_FAIL;
 
             return ret;
         }

@@ -31,7 +31,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <param name="compressType">バイナリデータの圧縮タイプ兼データフォーマット種別</param>
         public async Task<int> drawImage(object bitmapSrc, int startPosX, int startPosY, int width, int threshold, int ditheringType, int compressType)
         {
-            int resultCode = 1000;
+            int resultCode = MPosResult.MPOS_FAIL;
 
             MPosDebug.WriteLine("LabelPrinterImplementation drawImage : START");
             MPosDebug.WriteLine("LabelPrinterImplementation drawImage : threshold = " + threshold + ", startPosX = " + startPosX + ", startPosY = " + startPosY);
@@ -40,7 +40,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImage : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImage : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             WriteableBitmap bmp = bitmapSrc as WriteableBitmap;
@@ -48,13 +48,13 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImage : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImage : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             if (width == 0)
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImage : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImage : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             try
@@ -154,7 +154,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                         if (writeSize > 0)
                             resultCode = 0;
                         else
-                            resultCode = 1000;
+                            resultCode = MPosResult.MPOS_FAIL;
 
                         printData = null;
                     }
@@ -197,7 +197,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <param name="isCompress">RLE圧縮するか</param>
         public async Task<int> drawImageFile(string filePath, int startPosX, int startPosY, int width, int brightness, bool isDithering, bool isCompress)
         {
-            int resultCode = 1000;
+            int resultCode = MPosResult.MPOS_FAIL;
 
             MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : START");
             MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : filePath = " + filePath + ", brightness = " + brightness + ", startPosX = " + startPosX + ", startPosY = " + startPosY);
@@ -206,7 +206,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             Guid decoderId;
@@ -227,7 +227,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             try
@@ -279,7 +279,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     if (writeSize > 0)
                         resultCode = 0;
                     else
-                        resultCode = 1000;
+                        resultCode = MPosResult.MPOS_FAIL;
 
                     printData = null;
                 }

@@ -33,7 +33,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             // Please refer here to deal with specific return code from StorageFile.GetFileFromApplicationUriAsync API.
             // https://docs.microsoft.com/en-us/uwp/api/windows.storage.storagefile.getfilefromapplicationuriasync?view=winrt-22621
 
-            int writtenBytes = 1000;
+            int writtenBytes = MPosResult.MPOS_FAIL;
 
             MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : START");
 
@@ -46,7 +46,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             string filePathCopy = filePath.ToUpper();
@@ -67,7 +67,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageFile : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             try
@@ -114,7 +114,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                     if (writtenBytes > 0)
                         writtenBytes = 0;
                     else
-                        writtenBytes = 1000;
+                        writtenBytes = MPosResult.MPOS_FAIL;
                 }
 
                 file = null;
@@ -161,7 +161,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>result code</returns>
         public async Task<int> drawImageWithBase64(string base64String, int xPos, int yPos, int width, int brightness, bool isDithering, bool isCompress)
         {
-            int writtenBytes = 1000;
+            int writtenBytes = MPosResult.MPOS_FAIL;
 
             MPosDebug.WriteLine("LabelPrinterImplementation drawImageWithBase64 : START");
 
@@ -178,7 +178,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageWithBase64 : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawImageWithBase64 : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             try
@@ -252,7 +252,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                             if (writtenBytes == buffer.Length)
                                 writtenBytes = 0;
                             else
-                                writtenBytes = 1000;
+                                writtenBytes = MPosResult.MPOS_FAIL;
                         }
                     }
 

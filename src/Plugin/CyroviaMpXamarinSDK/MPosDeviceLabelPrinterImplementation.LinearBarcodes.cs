@@ -25,7 +25,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePlessey : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePlessey : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             bool[] checkedParameter =
@@ -39,7 +39,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePlessey : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePlessey : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if (xPos < 0)    xPos = 0;
@@ -101,7 +101,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writtenBytes <= 0)
             {
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
 
             return 0;
@@ -118,7 +118,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeTLC39 : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeTLC39 : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             bool checkedParameter;
@@ -127,7 +127,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeTLC39 : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeTLC39 : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if (xPos < 0)    xPos = 0;
@@ -159,7 +159,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writtenBytes <= 0)
             {
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
 
             return 0;
@@ -176,7 +176,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeRSS : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeRSS : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             bool[] checkedParameter =
@@ -191,7 +191,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeRSS : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeRSS : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if (xPos < 0)    xPos = 0;
@@ -223,7 +223,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             if (writtenBytes <= 0)
             {
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
 
             return 0;

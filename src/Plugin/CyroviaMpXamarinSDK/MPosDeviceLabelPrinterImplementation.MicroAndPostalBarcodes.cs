@@ -25,7 +25,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMicroPDF : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMicroPDF : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             //Check Parameters
@@ -35,7 +35,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMicroPDF : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMicroPDF : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             //--------------------------------------------------
 
@@ -73,7 +73,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (written <= 0)
             {
                 //SendFailed
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
 
             ret = 0;
@@ -94,7 +94,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeIMB : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeIMB : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             //Check Parameters
@@ -104,7 +104,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeIMB : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeIMB : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             //--------------------------------------------------
 
@@ -131,7 +131,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (written <= 0)
             {
                 //SendFailed
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
 
             ret = 0;
@@ -155,7 +155,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMSI : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMSI : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             //Check Parameters
@@ -169,7 +169,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMSI : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeMSI : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
             //--------------------------------------------------
 
@@ -227,7 +227,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             if (written <= 0)
             {
                 //SendFailed
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
 
             ret = 0;

@@ -18,7 +18,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK{
             if (this.IsOpen == false) {
                 MPosDebug.WriteLine("LabelPrinterImplementation setRewinder : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setRewinder : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             string cmd = "";
@@ -31,7 +31,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK{
             MPosDebug.WriteLine("PrinterImplementation setRewinder : END");
 
             if (size <= 0) {
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
             return iRes;
         }

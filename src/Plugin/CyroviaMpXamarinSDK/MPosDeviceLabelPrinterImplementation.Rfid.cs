@@ -20,7 +20,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>Result code</returns>
         public async Task<int> setupRFID(int rfidType, int numberOfRetries, int numberOfLabel, int radioPower)
         {
-            int rc = 1000;
+            int rc = MPosResult.MPOS_FAIL;
             int writtenBytes = 0;
 
             string printCommand = "";
@@ -34,7 +34,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation setupRFID : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setupRFID : END");
 
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             bool containValue = Enum.GetValues(typeof(MPosLabelRfidTransponderType)).Cast<int>().Any(x => x == rfidType);
@@ -43,7 +43,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation setupRFID : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation setupRFID : END");
 
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if (numberOfRetries < 1)
@@ -103,7 +103,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>Result code</returns>
         public async Task<int> setRFIDPosition(int transPosition)
         {
-            int rc = 1000;
+            int rc = MPosResult.MPOS_FAIL;
             int writtenBytes = 0;
             string printCommand = "";
 
@@ -116,7 +116,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation setRFIDPosition : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setRFIDPosition : END");
 
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             printCommand = ">RFTP,";
@@ -155,7 +155,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>Result code</returns>
         public async Task<int> calibrateRFID()
         {
-            int rc = 1000;
+            int rc = MPosResult.MPOS_FAIL;
             int writtenBytes = 0;
             string printCommand = "";
 
@@ -167,7 +167,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation calibrateRFID : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation calibrateRFID : END");
 
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             printCommand = ">RFCP,";
@@ -201,7 +201,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>Result code</returns>
         public async Task<int> writeRFID(int dataType, int startingBlockNumber, int dataLength, string data)
         {
-            int rc = 1000;
+            int rc = MPosResult.MPOS_FAIL;
             int writtenBytes = 0;
             string printCommand = "";
 
@@ -215,7 +215,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation writeRFID : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation writeRFID : END");
 
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             bool containValue = Enum.GetValues(typeof(MPosLabelRfidDataType)).Cast<int>().Any(x => x == dataType);
@@ -224,7 +224,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation writeRFID : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation writeRFID : END");
 
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
 
@@ -292,7 +292,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>Result code</returns>
         public async Task<int> setRFIDPassword(string oldAccessPwd, string oldKillPwd, string newAccessPwd, string newKillPwd)
         {
-            int rc = 1000;
+            int rc = MPosResult.MPOS_FAIL;
             int writtenBytes = 0;
             string printCommand = "";
 
@@ -305,7 +305,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation setRFIDPassword : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setRFIDPassword : END");
 
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             printCommand = ">RFZ,";
@@ -337,7 +337,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>Result code</returns>
         public async Task<int> lockRFID()
         {
-            int rc = 1000;
+            int rc = MPosResult.MPOS_FAIL;
             int writtenBytes = 0;
             string printCommand = "";
 
@@ -349,7 +349,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation lockRFID : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation lockRFID : END");
 
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             printCommand = ">RFLK,";
@@ -380,7 +380,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         /// <returns>Result code</returns>
         public async Task<int> setEPCDataStructure(int totalSize, string fieldSizes)
         {
-            int rc = 1000;
+            int rc = MPosResult.MPOS_FAIL;
             int writtenBytes = 0;
             string printCommand = "";
             int fieldCount = 0;
@@ -395,7 +395,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation setEPCDataStructure : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("LabelPrinterImplementation setEPCDataStructure : END");
 
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             string[] fieldSizeArray = fieldSizes.Split(',');
@@ -403,7 +403,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             fieldCount = 0;
             foreach (string s in fieldSizeArray)
             {
-                if (!int.TryParse(s, out int fieldSize)) return 1004; fieldCount = fieldCount + fieldSize;
+                if (!int.TryParse(s, out int fieldSize)) return MPosResult.MPOS_FAIL_INVALID_PARAMETER; fieldCount = fieldCount + fieldSize;
             }
 
             if (totalSize != fieldCount)
@@ -412,7 +412,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
                 MPosDebug.WriteLine("LabelPrinterImplementation setEPCDataStructure : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation setEPCDataStructure : END");
 
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
 

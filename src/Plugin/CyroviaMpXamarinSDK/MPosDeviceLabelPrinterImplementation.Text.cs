@@ -25,7 +25,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
       {
         MPosDebug.WriteLine("LabelPrinterImplementation drawTextVectorFont : MPOS_FAIL_NO_OPEN");
         MPosDebug.WriteLine("LabelPrinterImplementation drawTextVectorFont : END");
-        return 1002;
+        return MPosResult.MPOS_FAIL_NO_OPEN;
       }
       MPosDebug.WriteLine("LabelPrinterImplementation drawTextVectorFont : test-0");
       bool[] checkResult = new bool[] { true, true, true };
@@ -41,7 +41,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
       {
         MPosDebug.WriteLine("LabelPrinterImplementation drawTextVectorFont : MPOS_FAIL_INVALID_PARAMETER");
         MPosDebug.WriteLine("LabelPrinterImplementation drawTextVectorFont : END");
-        return 1004;
+        return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
       }
       if (xPos < 0)
         xPos = 0;
@@ -135,7 +135,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
         MPosDebug.WriteLine("PrinterImplementation drawTextVectorFont : written bytes = " + returnWriteLength);
         if (returnWriteLength <= 0)
-          resultCode = 1000;
+          resultCode = MPosResult.MPOS_FAIL;
         
         sendCommand = null;
       }
@@ -153,7 +153,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
       {
         MPosDebug.WriteLine("LabelPrinterImplementation drawTextDeviceFont : MPOS_FAIL_NO_OPEN");
         MPosDebug.WriteLine("LabelPrinterImplementation drawTextDeviceFont : END");
-        return 1002;
+        return MPosResult.MPOS_FAIL_NO_OPEN;
       }
       bool[] checkResult = new bool[] { true, true, true };
       checkResult[0] = Enum.GetValues(typeof(MPosLabelBitmapFont)).Cast<int>().Any(x => x == fontSelection);
@@ -164,7 +164,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
       {
         MPosDebug.WriteLine("LabelPrinterImplementation drawTextDeviceFont : MPOS_FAIL_INVALID_PARAMETER");
         MPosDebug.WriteLine("LabelPrinterImplementation drawTextDeviceFont : END");
-        return 1004;
+        return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
       }
       if (xPos < 0)
         xPos = 0;
@@ -256,7 +256,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         int returnWriteLength = await _MPosConnection.writeAsync(DeviceID, sendCommand, true, true, 3000);
         MPosDebug.WriteLine("PrinterImplementation drawTextDeviceFont : written bytes = " + returnWriteLength);
         if (returnWriteLength <= 0)
-          resultCode = 1000;
+          resultCode = MPosResult.MPOS_FAIL;
 
         sendCommand = null;
       }

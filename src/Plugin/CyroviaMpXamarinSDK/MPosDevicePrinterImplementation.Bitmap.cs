@@ -14,7 +14,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 
 		public async Task<int> PrintBitmapWithBase64(string base64String, int width, int alignment, int threshold, int ditheringType, int compressType) {
 
-			int ret = 1000;
+			int ret = MPosResult.MPOS_FAIL;
 
 			byte[] imgPrintCmd = null;
 
@@ -23,7 +23,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			if (!IsOpen || _MPosConnection == null) {
 				MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : MPOS_FAIL_NO_OPEN");
 				MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : END");
-				return 1002;
+				return MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 
 			MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : width = " + width + 
@@ -103,7 +103,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			}
 			catch (Exception ex) {
 				MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : ex = " + ex.Message);
-				ret = 5003;
+				ret = MPosResult.MPOS_FAIL_WRITE;
 			}
 
 			MPosDebug.WriteLine("PrinterImplementation printBitmapWithBase64 : END");
@@ -114,7 +114,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 
 
 		public async Task<int> printBitmap(object platformImage, int width, int alignment, int brightness, bool isDithering, bool isCompress) {
-			int ret = 1000;
+			int ret = MPosResult.MPOS_FAIL;
 
 			MPosDebug.WriteLine("PrinterImplementation printBitmap : START");
 
@@ -124,19 +124,19 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			if (!IsOpen || _MPosConnection == null) {
 				MPosDebug.WriteLine("PrinterImplementation printBitmap : MPOS_FAIL_NO_OPEN");
 				MPosDebug.WriteLine("PrinterImplementation printBitmap : END");
-				return 1002;
+				return MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 
 			if (width == 0) {
 				MPosDebug.WriteLine("PrinterImplementation printBitmap : MPOS_FAIL_INVALID_PARAMETER");
 				MPosDebug.WriteLine("PrinterImplementation printBitmap : END");
-				return 1004;
+				return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
 			}
 
 			if (!(platformImage is BitmapImage) && !(platformImage is WriteableBitmap)) {
 				MPosDebug.WriteLine("PrinterImplementation printBitmap : Type not supported");
 				MPosDebug.WriteLine("PrinterImplementation printBitmap : END");
-				return 1004;
+				return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
 			}
 
 			int writtenBytes = 0;
@@ -173,7 +173,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 				ret = 0;
 			}
 			else {
-				ret = 1000;
+				ret = MPosResult.MPOS_FAIL;
 			}
 
 			return ret;

@@ -7,17 +7,17 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			if (IsOpen == false || _MPosConnection == null) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printBitmap : MPOS_FAIL_NO_OPEN");
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printBitmap : END");
-				return 1002;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 			if (width == 0) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printBitmap : MPOS_FAIL_INVALID_PARAMETER");
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printBitmap : END");
-				return 1004;
+				return Abstractions.MPosResult.MPOS_FAIL_INVALID_PARAMETER;
 			}
 			if (platformImage is Windows.UI.Xaml.Media.Imaging.BitmapImage == false && platformImage as Windows.UI.Xaml.Media.Imaging.WriteableBitmap == null) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printBitmap : Type not supported");
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printBitmap : END");
-				return 1004;
+				return Abstractions.MPosResult.MPOS_FAIL_INVALID_PARAMETER;
 			}
 			int writtenBytes = 0;
 			System.Byte[] printData = null;
@@ -47,7 +47,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			Abstractions.MPosDebug.WriteLine("PrinterImplementation printBitmap : written bytes = " + writtenBytes.ToString());
 			Abstractions.MPosDebug.WriteLine("PrinterImplementation printBitmap : END");
 			if (printData == null || writtenBytes != printData.Length) {
-				return 1000;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			return 0;
 		}
@@ -57,12 +57,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			if (IsOpen == false || _MPosConnection == null) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printLine : MPOS_FAIL_NO_OPEN", _DebugId);
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printLine : END");
-				return 1002;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 			if (_MPosConnection._PageModeInOut == false) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printLine : MPOS_FAIL");
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printLine : END");
-				return 1000;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			int writtenBytes = 0;
 			System.Byte[] command = new System.Byte [] {
@@ -112,7 +112,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			Abstractions.MPosDebug.WriteLine("PrinterImplementation printLine : written bytes = " + writtenBytes.ToString());
 			Abstractions.MPosDebug.WriteLine("PrinterImplementation printLine : END");
 			if (writtenBytes <= 0) {
-				return 1000;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			return 0;
 		}
@@ -122,12 +122,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			if (IsOpen == false || _MPosConnection == null) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printBox : MPOS_FAIL_NO_OPEN", _DebugId);
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printBox : END");
-				return 1002;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 			if (_MPosConnection._PageModeInOut == false) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printBox : MPOS_FAIL");
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation printBox : END");
-				return 1000;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			int writtenBytes = 0;
 			System.Byte[] command = new System.Byte [] {
@@ -176,7 +176,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			Abstractions.MPosDebug.WriteLine("PrinterImplementation printBox : written bytes = " + writtenBytes.ToString());
 			Abstractions.MPosDebug.WriteLine("PrinterImplementation printBox : END");
 			if (writtenBytes <= 0) {
-				return 1000;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			return 0;
 		}
@@ -189,12 +189,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			}
 			if (isValid == false) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation setCharacterset : END", _DebugId);
-				return 1004;
+				return Abstractions.MPosResult.MPOS_FAIL_INVALID_PARAMETER;
 			}
 			if (IsOpen == false || _MPosConnection == null) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation setCharacterset : MPOS_FAIL_NO_OPEN", _DebugId);
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation setCharacterset : END", _DebugId);
-				return 1002;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 			System.Byte[] command = getCharactersetCmd(characterset);
 			int writtenBytes = 0;
@@ -203,7 +203,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			Abstractions.MPosDebug.WriteLine("PrinterImplementation setCharacterset : written bytes = " + writtenBytes.ToString(), _DebugId);
 			Abstractions.MPosDebug.WriteLine("PrinterImplementation setCharacterset : END", _DebugId);
 			if (writtenBytes <= 0) {
-				return 1000;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			return 0;
 		}
@@ -213,12 +213,12 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			bool isValid = System.Linq.Enumerable.Any(System.Linq.Enumerable.Cast<int>(System.Enum.GetValues(typeof (Abstractions.MPosICS))), x => x == internationalCharacterset);
 			if (isValid == false) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation setInternationalCharacterset : END", _DebugId);
-				return 1004;
+				return Abstractions.MPosResult.MPOS_FAIL_INVALID_PARAMETER;
 			}
 			if (IsOpen == false || _MPosConnection == null) {
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation setInternationalCharacterset : MPOS_FAIL_NO_OPEN", _DebugId);
 				Abstractions.MPosDebug.WriteLine("PrinterImplementation setInternationalCharacterset : END", _DebugId);
-				return 1002;
+				return Abstractions.MPosResult.MPOS_FAIL_NO_OPEN;
 			}
 			System.Byte[] command = new System.Byte [] {
 				27,
@@ -230,7 +230,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK {
 			Abstractions.MPosDebug.WriteLine("PrinterImplementation setInternationalCharacterset : written bytes = " + writtenBytes.ToString(), _DebugId);
 			Abstractions.MPosDebug.WriteLine("PrinterImplementation setInternationalCharacterset : END", _DebugId);
 			if (writtenBytes <= 0) {
-				return 1000;
+				return Abstractions.MPosResult.MPOS_FAIL;
 			}
 			return 0;
 		}

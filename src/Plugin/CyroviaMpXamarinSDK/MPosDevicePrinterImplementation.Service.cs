@@ -31,7 +31,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("PrinterImplementation openService : MPOS_ALREADY_OPEN", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation openService : END", _DebugId);
-                return 1;
+                return MPosResult.MPOS_ALREADY_OPEN;
             }
             else
             {
@@ -100,7 +100,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("PrinterImplementation directIO : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation directIO : END", _DebugId);
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             int responsecode = 0;
@@ -129,7 +129,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             }
             else
             {
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
         }
 

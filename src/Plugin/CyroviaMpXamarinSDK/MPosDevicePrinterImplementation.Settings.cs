@@ -603,7 +603,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("PrinterImplementation setTextEncoding : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation setTextEncoding : END", _DebugId);
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             else
             {
@@ -741,7 +741,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("PrinterImplementation setPagemodePrintArea : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation setPagemodePrintArea : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             if (!_MPosConnection._PageModeInOut)
@@ -775,7 +775,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("PrinterImplementation setPagemodeDirection : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation setPagemodeDirection : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             if (!_MPosConnection._PageModeInOut)
@@ -799,7 +799,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
                 default:
                     MPosDebug.WriteLine("PrinterImplementation setPagemodeDirection : END");
-                    return 1004;
+                    return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             MPosDebug.WriteLine("PrinterImplementation setPagemodeDirection : END");
@@ -815,7 +815,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("PrinterImplementation setPagemodePosition : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation setPagemodePosition : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             if (!_MPosConnection._PageModeInOut)

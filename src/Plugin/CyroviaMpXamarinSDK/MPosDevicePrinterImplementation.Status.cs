@@ -160,7 +160,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
         //--------------------------------------------------------------
         async public Task<uint> checkBattStatus()
         {
-            uint result = 1000;
+            uint result = MPosResult.MPOS_FAIL;
             byte[] readData = null;
             byte status;
 

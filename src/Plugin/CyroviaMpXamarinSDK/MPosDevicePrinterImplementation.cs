@@ -183,7 +183,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("PrinterImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation selectInterface : END", _DebugId);
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
         }
 
@@ -205,7 +205,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             {
                 MPosDebug.WriteLine("PrinterImplementation selectCommandMode : MPOS_FAIL_INVALID_PARAMETER", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation selectCommandMode : END", _DebugId);
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
         }
 
