@@ -9,8 +9,6 @@ using Windows.Storage;
 using WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK.Exceptions;
 #endif
 
-using System.Threading.Tasks;
-using Windows.Storage;
 using Windows.Storage.Streams;
 
 namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
