@@ -383,7 +383,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             int rc = MPosResult.MPOS_FAIL;
             int writtenBytes = 0;
             string printCommand = "";
-            int fieldCount = 0;
+            int fieldSizeSum = 0;
 
             MPosDebug.WriteLine("LabelPrinterImplementation setEPCDataStructure : START");
             MPosDebug.WriteLine("LabelPrinterImplementation setEPCDataStructure : dataType = " + totalSize + 
@@ -400,15 +400,16 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
 
             string[] fieldSizeArray = fieldSizes.Split(',');
 
-            fieldCount = 0;
+            fieldSizeSum = 0;
             foreach (string s in fieldSizeArray)
             {
-                if (!int.TryParse(s, out int fieldSize)) return MPosResult.MPOS_FAIL_INVALID_PARAMETER; fieldCount = fieldCount + fieldSize;
+                if (!int.TryParse(s, out int fieldSize)) return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                fieldSizeSum = fieldSizeSum + fieldSize;
             }
 
-            if (totalSize != fieldCount)
+            if (totalSize != fieldSizeSum)
             {
-                MPosDebug.WriteLine("LabelPrinterImplementation setEPCDataStructure : fieldCount = " + fieldCount);
+                MPosDebug.WriteLine("LabelPrinterImplementation setEPCDataStructure : fieldSizeSum = " + fieldSizeSum);
                 MPosDebug.WriteLine("LabelPrinterImplementation setEPCDataStructure : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("LabelPrinterImplementation setEPCDataStructure : END");
 
