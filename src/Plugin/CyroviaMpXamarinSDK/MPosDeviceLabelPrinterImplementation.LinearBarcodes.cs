@@ -94,8 +94,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             printCommand += "'" + data + "'" + "\r\n";
             MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodePlessey : printCommand = " + printCommand);
             byte[] writeBytes = Encoding.UTF8.GetBytes(printCommand);
-            var result = await _MPosConnection.writeAsync(DeviceID, writeBytes, true, true, 3000);
-            var writtenBytes = result;
+            var writtenBytes = await _MPosConnection.writeAsync(DeviceID, writeBytes, true, true, 3000);
             MPosDebug.WriteLine("PrinterImplementation drawBarcodePlessey : written bytes = " + writtenBytes);
             MPosDebug.WriteLine("PrinterImplementation drawBarcodePlessey : END");
 
@@ -152,8 +151,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             printCommand += "'" + data + "'" + "\r\n";
             MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeTLC39 : printCommand = " + printCommand);
             byte[] writeBytes = Encoding.UTF8.GetBytes(printCommand);
-            var result = await _MPosConnection.writeAsync(DeviceID, writeBytes, true, true, 3000);
-            var writtenBytes = result;
+            var writtenBytes = await _MPosConnection.writeAsync(DeviceID, writeBytes, true, true, 3000);
             MPosDebug.WriteLine("PrinterImplementation drawBarcodeTLC39 : written bytes = " + writtenBytes);
             MPosDebug.WriteLine("PrinterImplementation drawBarcodeTLC39 : END");
 
@@ -216,8 +214,7 @@ namespace WinRT.EltaTix.Plugin.CyroviaMpXamarinSDK
             printCommand += "'" + data + "'" + "\r\n";
             MPosDebug.WriteLine("LabelPrinterImplementation drawBarcodeRSS : printCommand = " + printCommand);
             byte[] writeBytes = Encoding.UTF8.GetBytes(printCommand);
-            var result = await _MPosConnection.writeAsync(DeviceID, writeBytes, true, true, 3000);
-            var writtenBytes = result;
+            var writtenBytes = await _MPosConnection.writeAsync(DeviceID, writeBytes, true, true, 3000);
             MPosDebug.WriteLine("PrinterImplementation drawBarcodeRSS : written bytes = " + writtenBytes);
             MPosDebug.WriteLine("PrinterImplementation drawBarcodeRSS : END");
 
